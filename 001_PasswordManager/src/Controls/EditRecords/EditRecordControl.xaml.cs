@@ -1,0 +1,50 @@
+using System;
+using System.Windows;
+using System.Windows.Controls;
+
+namespace PasswordManager.Controls.EditRecords
+{
+    /// <summary>
+    /// Interaction logic for EditRecordControl.xaml
+    /// </summary>
+    public partial class EditRecordControl : UserControl
+    {
+        /// <summary>
+        /// Raised by the button below the form; it carries no data about the entry.
+        /// </summary>
+        public event EventHandler Confirmed;
+
+
+        public EditRecordControl()
+        {
+            this.InitializeComponent();
+
+        
+        }
+
+        private void UserControl_DataContextChanged(object sender, DependencyPropertyChangedEventArgs e)
+        {   
+            
+        }
+
+        private void Btn_GenerateValue_Click(object sender, RoutedEventArgs e)
+        {
+           
+        }
+
+        private void BtnRemove_Click(object sender, RoutedEventArgs e)
+        {
+            // Event args are null, not EventArgs.Empty, so handlers should use only sender.
+            Confirmed?.Invoke(this, null);
+        }
+
+        private void PasswordField_GeneratePasswordClicked(object sender, Guid e)
+        {
+            
+        }
+
+        private void PasswordField_GeneratePasswordClicked_1(object sender, EventArgs e)
+        {
+        }
+    }
+}

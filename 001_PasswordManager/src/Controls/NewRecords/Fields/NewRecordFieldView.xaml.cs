@@ -1,0 +1,163 @@
+using PasswordManager.Data;
+using PasswordManager.Data.Repositories;
+using RenneVan;
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Windows;
+using System.Windows.Controls;
+
+namespace PasswordManager.Controls.NewRecords.Fields
+{
+    /// <summary>
+    /// Interaction logic for NewRecordFieldView.xaml
+    /// </summary>
+    public partial class NewRecordFieldView : UserControl
+    {
+        public ViewModel FieldModel { get; set; } =
+            new ViewModel();
+
+        public NewRecordFieldView()
+        {
+            InitializeComponent();
+            // Bindings inside the grid resolve against FieldModel, not against the Credential
+            // given as this control's DataContext, which is copied into CurrentField instead.
+            this.RootGrid.DataContext =
+                this.FieldModel;
+        }
+
+        private void UserControl_DataContextChanged(
+            object sender,
+            DependencyPropertyChangedEventArgs e
+        )
+        {
+            // Runs on every DataContext change, so the visible editor always follows the new
+            // Credential's content type.
+            this.FieldModel.CurrentField =
+                this.DataContext as Credential;
+            this.UpdateFieldVisibility();
+        }
+
+        private void UpdateFieldVisibility()
+        {
+            List<string> options = new List<string>();
+            // The template is looked up by the field's SourceId; with no template or a blank hint,
+            // options stay empty.
+            FieldEditData template =
+                TemplateFieldRepository.GetById(
+                    new Section(),
+                    this.FieldModel.CurrentField.SourceId
+                );
+            if (
+                template != null
+                && !string.IsNullOrEmpty(
+                    template.Hint.Trim()
+                )
+            )
+            {
+                // A hint such as "Home, Work" gives the options "Home" and "Work", each trimmed.
+                options = template
+                    .Hint.Split(',')
+                    .Select(x => x.Trim())
+                    .ToList();
+            }
+
+            // Exactly one of the four editors is visible at a time, so each branch collapses the
+            // other three.
+            if (
+                this.FieldModel.CurrentField.ContentType
+                == "PASSWORD"
+            )
+            {
+                this.passwordField.Visibility = Visibility.Visible;
+                this.textField.Visibility = Visibility.Collapsed;
+                this.linesField.Visibility = Visibility.Collapsed;
+                this.fieldFile.Visibility = Visibility.Collapsed;
+            }
+            else if (
+                this.FieldModel.CurrentField.ContentType
+                == "BINARY_FILE"
+            )
+            {
+                this.fieldFile.Visibility = Visibility.Visible;
+                this.textField.Visibility = Visibility.Collapsed;
+                this.linesField.Visibility = Visibility.Collapsed;
+                this.passwordField.Visibility = Visibility.Collapsed;
+            }
+            else if (
+                this.FieldModel.CurrentField.ContentType
+                    == "TEXT"
+                && 0 < options.Count
+            )
+            {
+                // TEXT fields whose template supplies options get the choice list instead of free
+                // text.
+                this.linesField.Visibility = Visibility.Visible;
+                this.linesField.lf2ee156b63e09c5dcfd20854c4e6f279(
+                    options
+                );
+                this.textField.Visibility = Visibility.Collapsed;
+                this.passwordField.Visibility = Visibility.Collapsed;
+                this.fieldFile.Visibility = Visibility.Collapsed;
+            }
+            else
+            {
+                // Any other content type, and TEXT without options, uses the plain text box.
+                this.textField.Visibility = Visibility.Visible;
+                this.passwordField.Visibility = Visibility.Collapsed;
+                this.linesField.Visibility = Visibility.Collapsed;
+                this.fieldFile.Visibility = Visibility.Collapsed;
+            }
+        }
+
+        private void TextField_ValueChanged(object sender, EventArgs e)
+        {
+            // Only the plain text box raises this, so validation runs only while that editor is
+            // used.
+            this.FieldModel.Validate();
+        }
+
+        public class ViewModel : BindableBase
+        {
+            private Credential currentField;
+
+            public Credential CurrentField
+            {
+                get { return currentField; }
+                set
+                {
+                    base.setProperty(ref this.currentField, value, "CurrentField");
+                }
+            }
+
+            private string errorMessage = "";
+
+            public string ErrorMessage
+            {
+                get { return this.errorMessage; }
+                set
+                {
+                    base.setProperty(ref this.errorMessage, value, "ErrorMessage");
+                }
+            }
+
+            /// <summary>
+            /// Clears the message first so a corrected value removes it; the field counts as
+            /// required when IsFavorite is set and FileId is null or empty.
+            /// </summary>
+            public void Validate()
+            {
+                this.ErrorMessage = "";
+                if (
+                    this.CurrentField.IsFavorite
+                    && string.IsNullOrEmpty(
+                        this.CurrentField.FileId
+                    )
+                )
+                {
+                    this.ErrorMessage = "Field is required";
+                }
+            }
+        };
+    }
+}

@@ -1,0 +1,12 @@
+using Newtonsoft.Json;
+using RenneVan;
+
+namespace PasswordManager.Data
+{
+    public class DataCategory: FolderNode
+    {
+        public DataCategory()
+        {
+        }
+    }
+}

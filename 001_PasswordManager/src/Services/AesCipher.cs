@@ -1,0 +1,70 @@
+using System;
+using System.Security.Cryptography;
+using System.Text;
+
+namespace PasswordManager.Services
+{
+    public class AesCipher
+    {
+        public static string EncryptString(string text, string key)
+        {
+            byte[] valueBytes = Encoding.Unicode.GetBytes(text);
+
+
+            using (ICryptoTransform encryptor = CreateTransform(key, false))
+            {
+                return Convert.ToBase64String(encryptor.TransformFinalBlock(valueBytes, 0, valueBytes.Length));
+            }
+        }
+        public static byte[] EncryptBytes(byte[] bytes, string key)
+        {
+
+            using (ICryptoTransform encryptor = CreateTransform(key, false))
+            {
+                return encryptor.TransformFinalBlock(bytes, 0, bytes.Length);
+            }
+        }
+        public static byte[] DecryptBytes(byte[] bytes, string key)
+        {
+
+            using (ICryptoTransform decryptor = CreateTransform(key, true))
+            {
+                return decryptor.TransformFinalBlock(bytes, 0, bytes.Length);
+            }
+        }
+        public static string DecryptString(string text, string key)
+        {
+            byte[] valueBytes = Convert.FromBase64String(text);
+
+
+            using (ICryptoTransform decryptor = CreateTransform(key, true))
+            {
+                byte[] descrypterBytes = decryptor.TransformFinalBlock(valueBytes, 0, valueBytes.Length);
+                return Encoding.Unicode.GetString(descrypterBytes);
+            }
+
+        }
+
+
+
+        static ICryptoTransform CreateTransform(string aesKey, bool decrypt)
+        {
+            var sha256 = new SHA256CryptoServiceProvider();
+            byte[] keyBytes = sha256.ComputeHash(Encoding.Unicode.GetBytes(aesKey));
+
+            var Key = new byte[16];
+            var IV = new byte[16];
+
+            Buffer.BlockCopy(keyBytes, 0, Key, 0, 16);
+
+
+
+            if (decrypt)
+            {
+                return new AesCryptoServiceProvider().CreateDecryptor(Key, IV);
+
+            }
+            return new AesCryptoServiceProvider().CreateEncryptor(Key, IV);
+        }
+    }
+}

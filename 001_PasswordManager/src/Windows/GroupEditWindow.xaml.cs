@@ -1,0 +1,31 @@
+using System.Windows;
+using PasswordManager.Windows.ViewModels;
+
+// ReSharper disable once CheckNamespace
+namespace PasswordManager.Windows
+{
+  public partial class GroupEditWindow
+  {
+    public ViewModels.MainViewModel ViewModel { get; set; } = new ViewModels.MainViewModel();
+
+    public GroupEditWindow()
+    {
+      InitializeComponent();
+      DataContext = ViewModel;
+      ViewModel.LoadVaults();
+    }
+
+    private void Window_DataContextChanged(object sender, DependencyPropertyChangedEventArgs e)
+    {
+
+    }
+
+    private void Window_KeyUp(object sender, System.Windows.Input.KeyEventArgs e)
+    {
+      if (e.Key == System.Windows.Input.Key.Escape)
+      {
+        DialogResult = false;
+      }
+    }
+  }
+}

@@ -1,0 +1,135 @@
+using System;
+using System.Collections.ObjectModel;
+using System.Linq;
+using PasswordManager;
+using PasswordManager.Data;
+using PasswordManager.Data.Repositories;
+using PasswordManager.Services;
+using RenneVan;
+
+namespace PasswordManager.Windows.ViewModels
+{
+    public class MainViewModel: BindableBase
+    {
+        private Vault selectedVault;
+        private bool allRequiredFilled;
+        public Vault SelectedVault 
+        { 
+            get { return selectedVault; }
+            set
+            {
+                setProperty(ref selectedVault, value, nameof(SelectedVault));
+
+                UpdateSelectedVault();
+
+            }
+
+        }
+
+        public FolderNode CurrentNode
+        {
+            get;set;
+        }
+        public Document Tree
+        {
+            get { return tree; }
+            set
+            {
+                setProperty(ref tree, value, nameof(Tree));
+            }
+        }
+
+        public Category SelectedCategory
+        {
+            get { return selectedCategory; }
+            set
+            {
+                setProperty(ref selectedCategory, value, nameof(SelectedCategory));
+            }
+        }
+
+        public bool AllRequiredFilled
+        {
+            get { return allRequiredFilled; }
+            set
+            {
+                setProperty(ref allRequiredFilled, value, nameof(AllRequiredFilled));
+            }
+        }
+
+
+        private void UpdateSelectedVault()
+        {
+            LoadSections(SelectedVault);
+            Tree
+                .ApplyTemplate(SelectedVault);
+            Tree.Folder = CurrentNode;
+
+            ValidateRequiredFields();
+
+            SortedCategories.Clear();
+            SelectedCategory = Tree
+                .Categories
+                .FirstOrDefault(x => x.Name == "_DEFAULT_");
+
+            foreach (Category category in Tree
+                .Categories
+                .Where(x=>x.Name != "_DEFAULT_")
+                .OrderBy(x=> x.Position))
+            {
+                SortedCategories.Add(category);
+            }
+        }
+
+
+        public void ValidateRequiredFields()
+        {
+            bool result = true;
+            foreach(Category category in Tree
+                .Categories)
+            {
+                int t = category.Credentials
+                    .Where(x => x.IsFavorite && string.IsNullOrEmpty(x.FileId))
+                    .Count();
+
+                if (t > 0)
+                {
+                    result = false;
+                }
+            }
+            AllRequiredFilled = result;
+        }
+        private void LoadSections(Vault selected)
+        {
+            selected.Sections.Clear();
+            foreach (Section section in TemplateSectionRepository.GetAllSections(selected))
+            {
+                selected.Sections.Add(section);
+                section.Vault = selected;
+
+                foreach (FieldEditData field in TemplateFieldRepository.GetAllByParent(section))
+                {
+                    section.Fields.Add(field);
+                    field.FieldType = section;
+                }
+            }
+        }
+
+        public void LoadVaults()
+        {
+            Vaults.Clear();
+            foreach (Vault vault in TemplateRepository.GetAllTemplates())
+            {
+                Vaults.Add(vault);
+            }
+        }
+        public ObservableCollection<Vault> Vaults { get; set; } = new ObservableCollection<Vault>();
+        private Document tree = new Document();
+        private Category selectedCategory = new Category();
+
+        public ObservableCollection<Category> SortedCategories { get; set; } 
+            = new ObservableCollection<Category>();
+
+ 
+    }
+}

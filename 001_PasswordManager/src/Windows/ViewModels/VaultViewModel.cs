@@ -1,0 +1,42 @@
+using System.Linq;
+using RenneVan;
+using PasswordManager.Data;
+using PasswordManager.Properties;
+using PasswordManager.Services;
+using System.Collections.ObjectModel;
+
+// ReSharper disable once CheckNamespace
+namespace PasswordManager.Windows.ViewModels
+{
+  public class VaultViewModel
+  : BindableBase
+  {
+    public FolderNode Selected { get; set; }
+    private Document vault = new Document();
+    public Document Vault
+    {
+      get { return vault; }
+      set { setProperty(ref vault, value); }
+    }
+
+    private Category defaultProfile = new Category();
+    public Category DefaultProfile
+    {
+      get { return defaultProfile; }
+      set { setProperty(ref defaultProfile, value); }
+    }
+
+    public ObservableCollection<Category> Entries { get; set; } = new ObservableCollection<Category>();
+
+    public void LoadVault(Document document)
+    {
+      this.Vault = document;
+      DefaultProfile = document.Categories.FirstOrDefault(x => x.Name == "_DEFAULT_");
+      Entries.Clear();
+      foreach (var category in document.Categories.Where(x => x.Name != "_DEFAULT_").OrderBy(x => x.Position))
+      {
+        Entries.Add(category);
+      }
+    }
+  }
+}

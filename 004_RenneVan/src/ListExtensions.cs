@@ -1,0 +1,34 @@
+using System;
+using System.Net.Http;
+using System.Collections.Generic;
+using System.Windows;
+
+
+
+
+
+namespace RenneVan
+{
+	public static class ListExtensions
+	{
+		private static Random random = new Random();
+		
+		/// <summary>
+		/// Fisher-Yates shuffle in place: each step swaps position n with a random index in 0..n.
+		/// Empty and one-item lists are left unchanged. The shared Random is not thread-safe.
+		/// </summary>
+		public static void Shuffle<T>(this IList<T> list)
+		{
+			int sd = random.Next(Math.Abs((int)DateTime.Now.Ticks));
+			int n = list.Count;
+			while (n > 1)
+			{
+				n--;
+				int k =random.Next(n + 1);
+				T value = list[k];
+				list[k] = list[n];
+				list[n] = value;
+			}
+		}
+    }
+}
