@@ -263,9 +263,7 @@ namespace RenneVan
                 memoryStream.Position = 0L;
                 using (var gzipStream = new System.IO.Compression.GZipStream(memoryStream, System.IO.Compression.CompressionMode.Decompress))
                 {
-                    // The result of a single Read is not checked. If fewer than count bytes are
-                    // returned, the rest of array2 stays zero.
-                    gzipStream.Read(array2, 0, array2.Length);
+                    gzipStream.ReadExactly(array2, 0, array2.Length);
                 }
                 return Encoding.Unicode.GetString(array2, 0, array2.Length);
             }

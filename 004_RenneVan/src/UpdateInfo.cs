@@ -39,5 +39,10 @@ namespace RenneVan
         }
 
         public string Description { get; set; }
+
+        /// <summary>
+        /// Where the installer of this release is downloaded from.
+        /// </summary>
+        public string installUrl { get; set; }
     }
 }

@@ -132,7 +132,7 @@ namespace RenneVan.ISV
                 try
                 {
                     var client = new ApiClient("");
-                    var request = new ActivationRequest(applicationCodeName, activationKey, machineName, applicationVersion);
+                    var request = new ActivationRequest(applicationCodeName, machineName, activationKey, applicationVersion);
                     string ret = client.uploadJson(ApiBaseUrl + StringDecryptor.Decrypt("Mp4pesvPhPYPy6oo+PEn7lC1GnKEyfaN"), JsonConvert.SerializeObject(request));
                     if (ret == null)
                     {

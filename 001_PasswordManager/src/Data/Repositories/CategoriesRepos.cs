@@ -1,3 +1,4 @@
+using RenneVan;
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -31,7 +32,7 @@ namespace PasswordManager.Data.Repositories
             foreach (DataRow row in dt.Rows)
             {
                 System.Guid id = DataRowExtensions.GetGuid(row, 0);
-                string name = AesCipher.DecryptString(DataRowExtensions.GetString(row, 1), MainViewModel.GetInstance().FilePath);
+                string name = Cipher.Decrypt(DataRowExtensions.GetString(row, 1), MainViewModel.GetInstance().FilePath);
                 retList.Add(new DataCategory()
                 {
                     Id = id,
@@ -55,7 +56,7 @@ namespace PasswordManager.Data.Repositories
             {
                 DataRow row = dt.Rows[0];
                 System.Guid id = DataRowExtensions.GetGuid(row, 0);
-                string name = AesCipher.DecryptString(DataRowExtensions.GetString(row, 1), MainViewModel.GetInstance().FilePath);
+                string name = Cipher.Decrypt(DataRowExtensions.GetString(row, 1), MainViewModel.GetInstance().FilePath);
                 return new DataCategory()
                 {
                     Id = id,
@@ -86,7 +87,7 @@ namespace PasswordManager.Data.Repositories
             System.Collections.Specialized.NameValueCollection args =
                 new System.Collections.Specialized.NameValueCollection();
             args.Add("@id", dataCategory.Id.ToString());
-            args.Add("@name", AesCipher.EncryptString(dataCategory.Name, MainViewModel.GetInstance().FilePath));
+            args.Add("@name", Cipher.Encrypt(dataCategory.Name, MainViewModel.GetInstance().FilePath));
             // Update also forces the parent back to root, so any other parent_id set elsewhere is
             // lost on save.
             args.Add("@parent_id", System.Guid.Empty.ToString());
@@ -98,7 +99,7 @@ namespace PasswordManager.Data.Repositories
             System.Collections.Specialized.NameValueCollection args =
                 new System.Collections.Specialized.NameValueCollection();
             args.Add("@id", dataCategory.Id.ToString());
-            args.Add("@name", AesCipher.EncryptString(dataCategory.Name, MainViewModel.GetInstance().FilePath));
+            args.Add("@name", Cipher.Encrypt(dataCategory.Name, MainViewModel.GetInstance().FilePath));
             args.Add("@parent_id", System.Guid.Empty.ToString());
             SqliteDatabase.GetInstance().ExecuteSqlWithParameters(sql, args);
         }
@@ -146,11 +147,11 @@ namespace PasswordManager.Data.Repositories
                 System.Guid id = DataRowExtensions.GetGuid(row, 0);
                 // Must decrypt with oldKey before the master key is switched; decrypting with the
                 // new key would fail or give garbage.
-                string name = AesCipher.DecryptString(DataRowExtensions.GetString(row, 1), oldKey);
+                string name = Cipher.Decrypt(DataRowExtensions.GetString(row, 1), oldKey);
                 sql = "UPDATE `groups` SET `name`=@name WHERE `id`=@id";
                 System.Collections.Specialized.NameValueCollection args2 = new System.Collections.Specialized.NameValueCollection();
                 args2.Add("@id", id.ToString());
-                args2.Add("@name", AesCipher.EncryptString(name, newKey));
+                args2.Add("@name", Cipher.Encrypt(name, newKey));
                 SqliteDatabase.GetInstance().ExecuteSqlWithParameters(sql, args2);
             }
         }

@@ -1,3 +1,4 @@
+using RenneVan;
 using System;
 using System.Data;
 
@@ -25,7 +26,7 @@ namespace PasswordManager.Data.Repositories
                 DataTable dt = SqliteDatabase.GetInstance().QueryTable(sql, args);
                 if ((null != dt) && (0 < dt.Rows.Count))
                 {
-                    string val = AesCipher.DecryptString(DataRowExtensions.GetString(dt.Rows[0],
+                    string val = Cipher.Decrypt(DataRowExtensions.GetString(dt.Rows[0],
                       0), key);
                     // Only an exact, case-sensitive match counts as ownership.
                     if ("password_manager" == val)
@@ -51,7 +52,7 @@ namespace PasswordManager.Data.Repositories
             System.Collections.Specialized.NameValueCollection args =
                 new System.Collections.Specialized.NameValueCollection();
             args.Add("@var", "db_owner");
-            args.Add("@val", AesCipher.EncryptString("password_manager", key));
+            args.Add("@val", Cipher.Encrypt("password_manager", key));
             SqliteDatabase.GetInstance().ExecuteSqlWithParameters(sql, args);
         }
 

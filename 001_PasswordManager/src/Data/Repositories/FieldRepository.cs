@@ -1,3 +1,4 @@
+using RenneVan;
 using System;
 using System.Collections.Generic;
 using System.Collections.Specialized;
@@ -31,8 +32,8 @@ namespace PasswordManager.Data.Repositories
 				list.Add(new Credential
 				{
 					Id = DataRowExtensions.GetGuid(row, 0),
-					Title = AesCipher.DecryptString(DataRowExtensions.GetString(row, 1), MainViewModel.GetInstance().FilePath),
-					FileId = AesCipher.DecryptString(DataRowExtensions.GetString(row, 2), MainViewModel.GetInstance().FilePath),
+					Title = Cipher.Decrypt(DataRowExtensions.GetString(row, 1), MainViewModel.GetInstance().FilePath),
+					FileId = Cipher.Decrypt(DataRowExtensions.GetString(row, 2), MainViewModel.GetInstance().FilePath),
 
 					ContentType = DataRowExtensions.GetString(row, 3),
 					SourceId = DataRowExtensions.GetGuid(row, 4),
@@ -67,8 +68,8 @@ namespace PasswordManager.Data.Repositories
 				return new Credential 
 				{ 
 					Id = DataRowExtensions.GetGuid(row, 0),
-					Title = AesCipher.DecryptString(DataRowExtensions.GetString(row, 1), MainViewModel.GetInstance().FilePath),
-					FileId = AesCipher.DecryptString(DataRowExtensions.GetString(row, 2), MainViewModel.GetInstance().FilePath),
+					Title = Cipher.Decrypt(DataRowExtensions.GetString(row, 1), MainViewModel.GetInstance().FilePath),
+					FileId = Cipher.Decrypt(DataRowExtensions.GetString(row, 2), MainViewModel.GetInstance().FilePath),
 
 					ContentType = DataRowExtensions.GetString(row, 3),
 					SourceId = DataRowExtensions.GetGuid(row, 4),
@@ -104,8 +105,8 @@ namespace PasswordManager.Data.Repositories
 			NameValueCollection parameters = new NameValueCollection
 			{
 				{ "@id", field.Id.ToString() },
-				{ "@name", AesCipher.EncryptString(field.Title, MainViewModel.GetInstance().FilePath) },
-				{ "@value", AesCipher.EncryptString(field.FileId, MainViewModel.GetInstance().FilePath) },
+				{ "@name", Cipher.Encrypt(field.Title, MainViewModel.GetInstance().FilePath) },
+				{ "@value", Cipher.Encrypt(field.FileId, MainViewModel.GetInstance().FilePath) },
 				{ "@parent_id", field.CategoryId.ToString() },
 
 				{ "@type", field.ContentType },
@@ -127,8 +128,8 @@ namespace PasswordManager.Data.Repositories
 			NameValueCollection parameters = new NameValueCollection
 			{
 				{ "@id", field.Id.ToString() },
-				{ "@name", AesCipher.EncryptString(field.Title, MainViewModel.GetInstance().FilePath) },
-				{ "@value", AesCipher.EncryptString(field.FileId, MainViewModel.GetInstance().FilePath) },
+				{ "@name", Cipher.Encrypt(field.Title, MainViewModel.GetInstance().FilePath) },
+				{ "@value", Cipher.Encrypt(field.FileId, MainViewModel.GetInstance().FilePath) },
 				{ "@parent_id", field.CategoryId.ToString() },
 
 				{ "@type", field.ContentType },
@@ -189,16 +190,16 @@ namespace PasswordManager.Data.Repositories
 			{
 				Guid id = DataRowExtensions.GetGuid(row, 0);
 
-				string name = AesCipher.DecryptString(DataRowExtensions.GetString(row, 1), oldKey);
-				string value = AesCipher.DecryptString(DataRowExtensions.GetString(row, 2), oldKey);
+				string name = Cipher.Decrypt(DataRowExtensions.GetString(row, 1), oldKey);
+				string value = Cipher.Decrypt(DataRowExtensions.GetString(row, 2), oldKey);
 
 
 				query = @"UPDATE `fields` SET `name`=@name, `value`=@value WHERE `id`=@id";
 				parameters = new NameValueCollection
 				{
 					 { "@id", id.ToString() },
-					 { "@name", AesCipher.EncryptString(name, newKey) },
-					 { "@value", AesCipher.EncryptString(value, newKey) }
+					 { "@name", Cipher.Encrypt(name, newKey) },
+					 { "@value", Cipher.Encrypt(value, newKey) }
 				};
 
 				SqliteDatabase.GetInstance().ExecuteSqlWithParameters(query, parameters);

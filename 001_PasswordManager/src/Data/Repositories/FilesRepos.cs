@@ -1,3 +1,4 @@
+using RenneVan;
 using System;
 using System.Data;
 
@@ -25,7 +26,7 @@ namespace PasswordManager.Data.Repositories
             {
                 DataRow row = dt.Rows[0];
                 itmDlg.Id = id;
-                itmDlg.FileName = AesCipher.DecryptString(DataRowExtensions.GetString(row, 0), MainViewModel.GetInstance().FilePath);
+                itmDlg.FileName = Cipher.Decrypt(DataRowExtensions.GetString(row, 0), MainViewModel.GetInstance().FilePath);
                 itmDlg.Size = DataRowExtensions.GetLong(row, 1);
             }
             return itmDlg;
@@ -48,7 +49,7 @@ namespace PasswordManager.Data.Repositories
             {
                 DataRow row = dt.Rows[0];
                 itmDlg.Id = id;
-                itmDlg.FileName = AesCipher.DecryptString(DataRowExtensions.GetString(row, 0), MainViewModel.GetInstance().FilePath);
+                itmDlg.FileName = Cipher.Decrypt(DataRowExtensions.GetString(row, 0), MainViewModel.GetInstance().FilePath);
                 itmDlg.Size = DataRowExtensions.GetLong(row, 1);
             }
             // The same args, holding @id, are reused for the blob query.
@@ -56,7 +57,7 @@ namespace PasswordManager.Data.Repositories
             itmDlg.Content = SqliteDatabase.GetInstance().selectBlobWithReader(sql, args);
             // When no row matched, Content is whatever selectBlobWithReader returns for a missing
             // row, and that value is still passed to DecryptBytes.
-            itmDlg.Content = AesCipher.DecryptBytes(itmDlg.Content, MainViewModel.GetInstance().FilePath);
+            itmDlg.Content = Cipher.DecryptBytes(itmDlg.Content, MainViewModel.GetInstance().FilePath);
             return itmDlg;
         }
 
@@ -66,10 +67,10 @@ namespace PasswordManager.Data.Repositories
             System.Collections.Specialized.NameValueCollection args =
                 new System.Collections.Specialized.NameValueCollection();
             args.Add("@id", file.Id.ToString());
-            args.Add("@file_name", AesCipher.EncryptString(file.FileName, MainViewModel.GetInstance().FilePath));
+            args.Add("@file_name", Cipher.Encrypt(file.FileName, MainViewModel.GetInstance().FilePath));
             // The size is stored in plain form and stays readable without the key.
             args.Add("@file_size", file.Size.ToString());
-            byte[] data = AesCipher.EncryptBytes(file.Content, MainViewModel.GetInstance().FilePath);
+            byte[] data = Cipher.EncryptBytes(file.Content, MainViewModel.GetInstance().FilePath);
             SqliteDatabase.GetInstance().updateBlob(sql, args, "@data", data);
         }
         public static void DeleteFile(System.Guid fileId)
@@ -95,11 +96,11 @@ namespace PasswordManager.Data.Repositories
             foreach (DataRow row in dt.Rows)
             {
                 System.Guid id = DataRowExtensions.GetGuid(row, 0);
-                string name = AesCipher.DecryptString(DataRowExtensions.GetString(row, 1), oldKey);
+                string name = Cipher.Decrypt(DataRowExtensions.GetString(row, 1), oldKey);
                 sql = "UPDATE `files` SET `file_name`=@file_name WHERE `id`=@id";
                 System.Collections.Specialized.NameValueCollection args2 = new System.Collections.Specialized.NameValueCollection();
                 args2.Add("@id", id.ToString());
-                args2.Add("@file_name", AesCipher.EncryptString(name, newKey));
+                args2.Add("@file_name", Cipher.Encrypt(name, newKey));
                 SqliteDatabase.GetInstance().ExecuteSqlWithParameters(sql, args2);
 
                 sql = "SELECT `data` FROM `files` WHERE `id`=@id";
@@ -108,8 +109,8 @@ namespace PasswordManager.Data.Repositories
                 byte[] data = SqliteDatabase.GetInstance().selectBlobWithReader(sql, args3);
                 // The decrypt with oldKey must come before the encrypt with newKey; the plaintext
                 // exists only in memory between the two calls.
-                data = AesCipher.DecryptBytes(data, oldKey);
-                data = AesCipher.EncryptBytes(data, newKey);
+                data = Cipher.DecryptBytes(data, oldKey);
+                data = Cipher.EncryptBytes(data, newKey);
                 sql = "UPDATE `files` SET `data`=@data WHERE `id`=@id";
                 // args3 supplies @id to the UPDATE, and the blob is bound separately as @data.
                 SqliteDatabase.GetInstance().updateBlob(sql, args3, "@data", data);

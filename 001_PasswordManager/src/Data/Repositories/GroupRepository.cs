@@ -1,3 +1,4 @@
+using RenneVan;
 using System;
 using System.Collections.Generic;
 using System.Collections.Specialized;
@@ -30,7 +31,7 @@ namespace PasswordManager.Data.Repositories
 				list.Add(new FolderNode
 				{
 					Id = DataRowExtensions.GetGuid(row, 0),
-					Name = AesCipher.DecryptString(DataRowExtensions.GetString(row, 1), MainViewModel.GetInstance().FilePath),
+					Name = Cipher.Decrypt(DataRowExtensions.GetString(row, 1), MainViewModel.GetInstance().FilePath),
 
 					Parent = group,
 				});
@@ -61,7 +62,7 @@ namespace PasswordManager.Data.Repositories
 				return new FolderNode
 				{
 					Id = DataRowExtensions.GetGuid(row, 0),
-					Name = AesCipher.DecryptString(DataRowExtensions.GetString(row, 1), MainViewModel.GetInstance().FilePath),
+					Name = Cipher.Decrypt(DataRowExtensions.GetString(row, 1), MainViewModel.GetInstance().FilePath),
 				};
 			}
 
@@ -91,7 +92,7 @@ namespace PasswordManager.Data.Repositories
 			NameValueCollection parameters = new NameValueCollection
 			{
 				{ "@id", group.Id.ToString() },
-				{ "@name", AesCipher.EncryptString(group.Name, MainViewModel.GetInstance().FilePath) },
+				{ "@name", Cipher.Encrypt(group.Name, MainViewModel.GetInstance().FilePath) },
 				{ "@parent_id", group.ParentId.ToString() }
 			};
 
@@ -109,7 +110,7 @@ namespace PasswordManager.Data.Repositories
 			NameValueCollection parameters = new NameValueCollection
 			{
 				{ "@id", group.Id.ToString() },
-				{ "@name", AesCipher.EncryptString(group.Name, MainViewModel.GetInstance().FilePath) },
+				{ "@name", Cipher.Encrypt(group.Name, MainViewModel.GetInstance().FilePath) },
 				{ "@parent_id", group.ParentId.ToString() }
 			};
 
@@ -166,13 +167,13 @@ namespace PasswordManager.Data.Repositories
 			{
 				Guid id = DataRowExtensions.GetGuid(row, 0);
 
-				string name = AesCipher.DecryptString(DataRowExtensions.GetString(row, 1), oldKey);
+				string name = Cipher.Decrypt(DataRowExtensions.GetString(row, 1), oldKey);
 
 				query = "UPDATE `groups` SET `name`=@name WHERE `id`=@id";
 				parameters = new NameValueCollection
 				{
 					 { "@id", id.ToString() },
-					 { "@name", AesCipher.EncryptString(name, newKey) }
+					 { "@name", Cipher.Encrypt(name, newKey) }
 				};
 
 				SqliteDatabase.GetInstance().ExecuteSqlWithParameters(query, parameters);

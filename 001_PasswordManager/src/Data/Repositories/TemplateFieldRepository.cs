@@ -1,3 +1,4 @@
+using RenneVan;
 using System;
 using System.Collections.Specialized;
 using System.Collections.Generic;
@@ -25,11 +26,11 @@ namespace PasswordManager.Data.Repositories
                 result.Add(new FieldEditData
                 {
                     FieldId = DataRowExtensions.GetGuid(row, 0),
-                    Name = AesCipher.DecryptString(DataRowExtensions.GetString(row, 1), MainViewModel.GetInstance().FilePath),
-                    Title = AesCipher.DecryptString(DataRowExtensions.GetString(row, 2), MainViewModel.GetInstance().FilePath),
+                    Name = Cipher.Decrypt(DataRowExtensions.GetString(row, 1), MainViewModel.GetInstance().FilePath),
+                    Title = Cipher.Decrypt(DataRowExtensions.GetString(row, 2), MainViewModel.GetInstance().FilePath),
                     FieldType = section,
-                    Hint = AesCipher.DecryptString(DataRowExtensions.GetString(row, 3), MainViewModel.GetInstance().FilePath),
-                    Note = AesCipher.DecryptString(DataRowExtensions.GetString(row, 4), MainViewModel.GetInstance().FilePath),
+                    Hint = Cipher.Decrypt(DataRowExtensions.GetString(row, 3), MainViewModel.GetInstance().FilePath),
+                    Note = Cipher.Decrypt(DataRowExtensions.GetString(row, 4), MainViewModel.GetInstance().FilePath),
                     IsBinaryFile = DataRowExtensions.GetBool(row, 5)
                 });
             }
@@ -54,11 +55,11 @@ namespace PasswordManager.Data.Repositories
                 return new FieldEditData
                 {
                     FieldId = DataRowExtensions.GetGuid(row, 0),
-                    Name = AesCipher.DecryptString(DataRowExtensions.GetString(row, 1), MainViewModel.GetInstance().FilePath),
-                    Title = AesCipher.DecryptString(DataRowExtensions.GetString(row, 2), MainViewModel.GetInstance().FilePath),
+                    Name = Cipher.Decrypt(DataRowExtensions.GetString(row, 1), MainViewModel.GetInstance().FilePath),
+                    Title = Cipher.Decrypt(DataRowExtensions.GetString(row, 2), MainViewModel.GetInstance().FilePath),
                     FieldType = section,
-                    Hint = AesCipher.DecryptString(DataRowExtensions.GetString(row, 3), MainViewModel.GetInstance().FilePath),
-                    Note = AesCipher.DecryptString(DataRowExtensions.GetString(row, 4), MainViewModel.GetInstance().FilePath),
+                    Hint = Cipher.Decrypt(DataRowExtensions.GetString(row, 3), MainViewModel.GetInstance().FilePath),
+                    Note = Cipher.Decrypt(DataRowExtensions.GetString(row, 4), MainViewModel.GetInstance().FilePath),
                     IsBinaryFile = DataRowExtensions.GetBool(row, 5)
                 };
             }
@@ -74,11 +75,11 @@ namespace PasswordManager.Data.Repositories
             string query = "UPDATE `template_fields` SET `name`=@name, `parent_id`=@parent_id, `type`=@type, `enums`=@enums, `description`=@description, `is_required`=@is_required WHERE `id`=@id";
             NameValueCollection parameters = new NameValueCollection();
             parameters.Add("@id", field.FieldId.ToString());
-            parameters.Add("@name", AesCipher.EncryptString(field.Name, MainViewModel.GetInstance().FilePath));
+            parameters.Add("@name", Cipher.Encrypt(field.Name, MainViewModel.GetInstance().FilePath));
             parameters.Add("@parent_id", field.TypeId.ToString());
-            parameters.Add("@type", AesCipher.EncryptString(field.Title, MainViewModel.GetInstance().FilePath));
-            parameters.Add("@enums", AesCipher.EncryptString(field.Hint, MainViewModel.GetInstance().FilePath));
-            parameters.Add("@description", AesCipher.EncryptString(field.Note, MainViewModel.GetInstance().FilePath));
+            parameters.Add("@type", Cipher.Encrypt(field.Title, MainViewModel.GetInstance().FilePath));
+            parameters.Add("@enums", Cipher.Encrypt(field.Hint, MainViewModel.GetInstance().FilePath));
+            parameters.Add("@description", Cipher.Encrypt(field.Note, MainViewModel.GetInstance().FilePath));
             parameters.Add("@is_required", field.IsBinaryFile ? "1" : "0");
             SqliteDatabase.GetInstance().ExecuteSqlWithParameters(query, parameters);
         }
@@ -92,11 +93,11 @@ namespace PasswordManager.Data.Repositories
             string query = "INSERT INTO `template_fields` (`id`, `name`, `parent_id`, `type`, `enums`, `description`, `is_required`) VALUES (@id, @name, @parent_id, @type, @enums, @description, @is_required)";
             NameValueCollection parameters = new NameValueCollection();
             parameters.Add("@id", field.FieldId.ToString());
-            parameters.Add("@name", AesCipher.EncryptString(field.Name, MainViewModel.GetInstance().FilePath));
+            parameters.Add("@name", Cipher.Encrypt(field.Name, MainViewModel.GetInstance().FilePath));
             parameters.Add("@parent_id", field.TypeId.ToString());
-            parameters.Add("@type", AesCipher.EncryptString(field.Title, MainViewModel.GetInstance().FilePath));
-            parameters.Add("@enums", AesCipher.EncryptString(field.Hint, MainViewModel.GetInstance().FilePath));
-            parameters.Add("@description", AesCipher.EncryptString(field.Note, MainViewModel.GetInstance().FilePath));
+            parameters.Add("@type", Cipher.Encrypt(field.Title, MainViewModel.GetInstance().FilePath));
+            parameters.Add("@enums", Cipher.Encrypt(field.Hint, MainViewModel.GetInstance().FilePath));
+            parameters.Add("@description", Cipher.Encrypt(field.Note, MainViewModel.GetInstance().FilePath));
             parameters.Add("@is_required", field.IsBinaryFile ? "1" : "0");
             SqliteDatabase.GetInstance().ExecuteSqlWithParameters(query, parameters);
         }
@@ -141,20 +142,20 @@ namespace PasswordManager.Data.Repositories
                 Guid id = DataRowExtensions.GetGuid(row, 0);
                 // Each field is decrypted with the old key before any value is written, so a row
                 // is never left half old-key and half new-key within one update.
-                string name = AesCipher.DecryptString(DataRowExtensions.GetString(row, 1), oldKey);
-                string type = AesCipher.DecryptString(DataRowExtensions.GetString(row, 2), oldKey);
-                string enums = AesCipher.DecryptString(DataRowExtensions.GetString(row, 3), oldKey);
-                string description = AesCipher.DecryptString(DataRowExtensions.GetString(row, 4), oldKey);
+                string name = Cipher.Decrypt(DataRowExtensions.GetString(row, 1), oldKey);
+                string type = Cipher.Decrypt(DataRowExtensions.GetString(row, 2), oldKey);
+                string enums = Cipher.Decrypt(DataRowExtensions.GetString(row, 3), oldKey);
+                string description = Cipher.Decrypt(DataRowExtensions.GetString(row, 4), oldKey);
 
                 // Writes back only the four encrypted text columns; parent_id and is_required are
                 // stored unencrypted and stay unchanged across a key change.
                 query = "UPDATE `template_fields` SET `name`=@name, `type`=@type, `enums`=@enums, `description`=@description WHERE `id`=@id";
                 NameValueCollection updateParameters = new NameValueCollection();
                 updateParameters.Add("@id", id.ToString());
-                updateParameters.Add("@name", AesCipher.EncryptString(name, newKey));
-                updateParameters.Add("@type", AesCipher.EncryptString(type, newKey));
-                updateParameters.Add("@enums", AesCipher.EncryptString(enums, newKey));
-                updateParameters.Add("@description", AesCipher.EncryptString(description, newKey));
+                updateParameters.Add("@name", Cipher.Encrypt(name, newKey));
+                updateParameters.Add("@type", Cipher.Encrypt(type, newKey));
+                updateParameters.Add("@enums", Cipher.Encrypt(enums, newKey));
+                updateParameters.Add("@description", Cipher.Encrypt(description, newKey));
 
                 SqliteDatabase.GetInstance().ExecuteSqlWithParameters(query, updateParameters);
             }

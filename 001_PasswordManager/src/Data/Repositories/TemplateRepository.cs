@@ -1,3 +1,4 @@
+using RenneVan;
 using System;
 using System.Collections.Generic;
 
@@ -16,7 +17,7 @@ namespace PasswordManager.Data.Repositories
                 ret.Add(new Vault
                 {
                     Id = Services.DataRowExtensions.GetGuid(r, 0),
-                    Name = Services.AesCipher.DecryptString(Services.DataRowExtensions.GetString(r, 1), MainViewModel.GetInstance().FilePath)
+                    Name = Services.Cipher.Decrypt(Services.DataRowExtensions.GetString(r, 1), MainViewModel.GetInstance().FilePath)
                 });
             }
 
@@ -35,7 +36,7 @@ namespace PasswordManager.Data.Repositories
                 return new Vault
                 {
                     Id = Services.DataRowExtensions.GetGuid(r, 0),
-                    Name = Services.AesCipher.DecryptString(Services.DataRowExtensions.GetString(r, 1), MainViewModel.GetInstance().FilePath)
+                    Name = Services.Cipher.Decrypt(Services.DataRowExtensions.GetString(r, 1), MainViewModel.GetInstance().FilePath)
                 };
             }
 
@@ -50,7 +51,7 @@ namespace PasswordManager.Data.Repositories
                 {"@id", item.Id.ToString()},
                 {
                     "@name",
-                    Services.AesCipher.EncryptString(item.Name, MainViewModel.GetInstance().FilePath)
+                    Services.Cipher.Encrypt(item.Name, MainViewModel.GetInstance().FilePath)
                 }
             };
             Services.SqliteDatabase.GetInstance().ExecuteSqlWithParameters(q_, pars);
@@ -64,7 +65,7 @@ namespace PasswordManager.Data.Repositories
                 {"@id", item.Id.ToString()},
                 {
                     "@name",
-                    Services.AesCipher.EncryptString(item.Name, MainViewModel.GetInstance().FilePath)
+                    Services.Cipher.Encrypt(item.Name, MainViewModel.GetInstance().FilePath)
                 }
             };
             Services.SqliteDatabase.GetInstance().ExecuteSqlWithParameters(q_, pars);
@@ -96,13 +97,13 @@ namespace PasswordManager.Data.Repositories
             foreach (System.Data.DataRow r in Services.SqliteDatabase.GetInstance().QueryTable(q_1, pars).Rows)
             {
                 Guid id = Services.DataRowExtensions.GetGuid(r, 0);
-                string name = Services.AesCipher.DecryptString(Services.DataRowExtensions.GetString(r, 1), source_lang_uid);
+                string name = Services.Cipher.Decrypt(Services.DataRowExtensions.GetString(r, 1), source_lang_uid);
 
                 const string q_2 = "UPDATE `templates` SET `name`=@name WHERE `id`=@id";
                 var args = new System.Collections.Specialized.NameValueCollection
                 {
                     {"@id", id.ToString()},
-                    {"@name", Services.AesCipher.EncryptString(name, destination_lang_uid)}
+                    {"@name", Services.Cipher.Encrypt(name, destination_lang_uid)}
                 };
                 Services.SqliteDatabase.GetInstance().ExecuteSqlWithParameters(q_2, args);
             }

@@ -2,11 +2,11 @@ using System;
 using System.Security.Cryptography;
 using System.Text;
 
-namespace PasswordManager.Services
+namespace RenneVan
 {
-    public class AesCipher
+    public class Cipher
     {
-        public static string EncryptString(string text, string key)
+        public static string Encrypt(string text, string key)
         {
             byte[] valueBytes = Encoding.Unicode.GetBytes(text);
 
@@ -32,7 +32,7 @@ namespace PasswordManager.Services
                 return decryptor.TransformFinalBlock(bytes, 0, bytes.Length);
             }
         }
-        public static string DecryptString(string text, string key)
+        public static string Decrypt(string text, string key)
         {
             byte[] valueBytes = Convert.FromBase64String(text);
 
