@@ -15,6 +15,9 @@ namespace RSSReader
             // Startup runs before the StartupUri window is created, so these directories exist
             // before MainWindow is constructed.
             AppPaths.EnsureDirectories();
+            Settings.Instance.Load();
+            CrashReporter.ServiceUrl = Settings.Instance.ServiceUrl;
+            FeedbackSender.ServiceUrl = Settings.Instance.ServiceUrl;
         }
 
         private void Application_DispatcherUnhandledException(object sender, DispatcherUnhandledExceptionEventArgs e)

@@ -32,6 +32,7 @@ namespace RSSReader
             MainViewModel.Instance.initCenter();
             this.DataContext = MainViewModel.Instance;
             MainViewModel.Instance.LoadData();
+            FeedCrawler.Instance.onUpdated += (s, args) => DataManager.refreshNewCounters();
         }
 
         private void buttonUpdateAll_Click(object sender, RoutedEventArgs e)
@@ -51,7 +52,7 @@ namespace RSSReader
 
         private void sourceAndPrivacy_Click(object sender, RoutedEventArgs e)
         {
-            Process.Start(Properties.Resources.WebSite);
+            Process.Start(new ProcessStartInfo(Properties.Resources.WebSite) { UseShellExecute = true });
         }
 
         private void about_Click(object sender, RoutedEventArgs e)

@@ -41,6 +41,10 @@ namespace RSSReader.Data
         [JsonProperty(PropertyName = "window_y")]
         public double WindowY { get; set; }
 
+        // address of the service that takes crash reports and feedback
+        [JsonProperty(PropertyName = "service_url")]
+        public string ServiceUrl { get; set; } = "http://127.0.0.1:5080/";
+
         /// <summary>
         /// Copies the values field by field so that the existing Instance keeps its identity after
         /// a load.
@@ -52,6 +56,7 @@ namespace RSSReader.Data
             this.WindowY = theSettings.WindowY;
             this.WindowWidth = theSettings.WindowWidth;
             this.WindowHeight = theSettings.WindowHeight;
+            this.ServiceUrl = theSettings.ServiceUrl;
         }
 
 

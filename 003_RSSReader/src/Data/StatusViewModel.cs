@@ -7,7 +7,7 @@ namespace RSSReader.Data
     /// Bindable state for the status bar. Each setter goes through setProperty with the property's
     /// name, so that name string must match the property for bindings to update.
     /// </summary>
-    public class StatusViewModel : RSSReader.Data.ViewModelBase
+    public class StatusViewModel : RenneVan.BindableBase
     {
 
         private string _statusText = "";

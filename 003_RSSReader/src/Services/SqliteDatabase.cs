@@ -311,7 +311,7 @@ namespace RSSReader.Services
                 string text2 = sQLiteParameter.Value is string ? "'" : "";
                 // Values are pasted into the text only for the log; the command still runs with
                 // real parameters.
-                text = text.Replace(sQLiteParameter.ParameterName.ToString(), text2 + sQLiteParameter.Value.ToString() + text2);
+                text = text.Replace(sQLiteParameter.ParameterName.ToString(), text2 + sQLiteParameter.Value?.ToString() + text2);
             }
             Console.WriteLine(string.Format("{0} SQL QUERY:\r\n{1}", DateTime.Now, text));
         }

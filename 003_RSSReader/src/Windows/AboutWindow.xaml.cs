@@ -20,7 +20,7 @@ namespace RSSReader.Windows
         {
             // Same shell launch of the WebSite resource as the main window's Source and privacy
             // item.
-            Process.Start(Properties.Resources.WebSite);
+            Process.Start(new ProcessStartInfo(Properties.Resources.WebSite) { UseShellExecute = true });
         }
 
         private void ok_Clicked(object sender, RoutedEventArgs e)

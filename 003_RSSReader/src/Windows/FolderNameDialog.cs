@@ -10,7 +10,7 @@ namespace RSSReader.Windows
         /// </summary>
         public FolderViewModel viewModel { get; set; } = new FolderViewModel();
 
-        public class FolderViewModel : RSSReader.Data.ViewModelBase
+        public class FolderViewModel : RenneVan.BindableBase
         {
             public string folderName { get { return _folderName; } set { setProperty(ref _folderName, value); } }
             private string _folderName = "";
