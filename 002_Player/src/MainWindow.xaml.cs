@@ -73,7 +73,6 @@ namespace Player
             if (File.Exists(CurrentApp.TestFile))
             {
                 CurrentApp.DataWork.LoadData(CurrentApp.TestFile);
-                ShowHomeView();
             }
             else
             {
@@ -133,6 +132,8 @@ namespace Player
                 ("" != CurrentApp.ViewModel.dataTestContext.number.Trim() ? CurrentApp.ViewModel.dataTestContext.number + StringDecoder.__ds("0gk6wgK2FeQ=") : "") +
                 CurrentApp.ViewModel.dataTestContext.name;
 
+            if (SettingsView.ExamComboBox.SelectedIndex < 0)
+                SettingsView.ExamComboBox.SelectedIndex = 0;
             if ("" != CurrentApp.ViewModel.dataTestContext.shortDescription)
                 ShowStartView();
             else
@@ -276,7 +277,6 @@ namespace Player
             foreach (DataQuestion dq in CurrentApp.ViewModel.dataQuestionList)
             {
                 dq.userAnswer = "";
-                dq.number = "";
                 dq.result = "";
                 dq.isMarked = false;
             }
@@ -671,11 +671,13 @@ namespace Player
 
         public void OnPauseClick(object sender, RoutedEventArgs e)
         {
+            bool isTimed = CurrentApp.Timer.IsEnabled;
             CurrentApp.Timer.Stop();
             RichTextUtilities.FadeIn(PauseBorder);
             MessageBox.Show(Player.Properties.Resources.Text_ExamIsPaused, Player.Properties.Resources.Text_Paused, MessageBoxButton.OK, MessageBoxImage.Asterisk);
             RichTextUtilities.FadeOut(PauseBorder);
-            CurrentApp.Timer.Start();
+            if (isTimed)
+                CurrentApp.Timer.Start();
         }
 
         private void DismissButton_Click(object sender, RoutedEventArgs e)
@@ -798,10 +800,10 @@ namespace Player
                     case Key.V:
                         KeyEventHandler_PanelAnswer(21);
                         break;
-                    case Key.X:
+                    case Key.W:
                         KeyEventHandler_PanelAnswer(22);
                         break;
-                    case Key.W:
+                    case Key.X:
                         KeyEventHandler_PanelAnswer(23);
                         break;
                     case Key.Y:
@@ -828,7 +830,7 @@ namespace Player
 
         private void WebsiteLink_MouseLeftButtonUp(object sender, MouseButtonEventArgs e)
         {
-            Process.Start(StringDecoder.__ds("pJ+yqagFHPRW17K/wUbZzkaF5LkchAd3LaO49zLe6x3T+w1Nl9Xj3g=="));
+            Process.Start(new ProcessStartInfo(StringDecoder.__ds("pJ+yqagFHPRW17K/wUbZzkaF5LkchAd3LaO49zLe6x3T+w1Nl9Xj3g==")) { UseShellExecute = true });
         }
 
         private void CaseStudyButton_Click(object sender, RoutedEventArgs e)

@@ -33,7 +33,7 @@ namespace Player.Controls
 		{
 			var appHandlerFunc = this.DataContext as TestViewModel;
 			if(appHandlerFunc == null) return;
-			appHandlerFunc.testPage.questionPanel.Margin = new Thickness(50,50,30,14);
+			appHandlerFunc.MainWindowInstance.questionPanel.Margin = new Thickness(50,50,30,14);
 			appHandlerFunc.isPracticeExamType = false;
 			StartExam();
 		}
@@ -42,7 +42,7 @@ namespace Player.Controls
 		{  
 			var appHandlerFunc = this.DataContext as TestViewModel;
 			if (appHandlerFunc == null) return;
-			appHandlerFunc.testPage.questionPanel.Margin = new Thickness(50, 50, 120, 14);
+			appHandlerFunc.MainWindowInstance.questionPanel.Margin = new Thickness(50, 50, 120, 14);
 			appHandlerFunc.isPracticeExamType = true;
 			StartExam();
 		}
@@ -66,11 +66,12 @@ namespace Player.Controls
 			int questionsPerPage = 5;
 			if(-1 == CurrentApp.questionLimitMode){
 				questionsPerPage = 0;
-				foreach(DataExam dr in CurrentApp.mainViewModel.dataTestContext.exams)
+				foreach(DataExam dr in CurrentApp.ViewModel.dataTestContext.exams)
 					questionsPerPage+=dr.questions.Count;
 			}			
+			appHandlerFunc.dataSettings.SaveSettings();
 			appHandlerFunc.markedQuestions.Clear();
-			appHandlerFunc.currentQuestions.Clear();
+			appHandlerFunc.dataQuestionList.Clear();
 			var displayNumbers = new ObservableCollection<int>();// Display list
 			var questionIds = new ObservableCollection<int>();// Question list
 			if(this.RadioExam.IsChecked.Value){
@@ -121,20 +122,20 @@ namespace Player.Controls
 					question.number = (i+1).ToString();
 					question.result = "";
 					question.isMarked = false;
-					appHandlerFunc.currentQuestions.Add(question);
+					appHandlerFunc.dataQuestionList.Add(question);
 					displayNumbers.Add(i+1);
 				}
             }
             if (appHandlerFunc.dataSettings.isRandomAnswers){
-				foreach (var x in appHandlerFunc.currentQuestions){
+				foreach (var x in appHandlerFunc.dataQuestionList){
 					if(1 < x.answers.Count)
 						x.answersShuffle();
 				}
             }
             // With no questions the test is not started and the panel stays as it is.
-            if(appHandlerFunc.currentQuestions.Count == 0) {
+            if(appHandlerFunc.dataQuestionList.Count == 0) {
             }else{					
-				appHandlerFunc.testPage.startTest();
+				appHandlerFunc.MainWindowInstance.StartNewTest();
 			}
         }
     }
