@@ -74,7 +74,7 @@ namespace PasswordManager.Windows
 
         private void Hyperlink_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
         {
-            System.Diagnostics.Process.Start(PasswordManager.Properties.Resources.TextUrlWebSite);
+            System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo(PasswordManager.Properties.Resources.TextUrlWebSite) { UseShellExecute = true });
         }
     }
 }

@@ -15,7 +15,7 @@ namespace PasswordManager.Windows
 
     private void OrderButton_Click(object sender, RoutedEventArgs e)
     {
-      Process.Start(Resources.OrderUrl);
+      Process.Start(new ProcessStartInfo(Properties.Resources.OrderUrl) { UseShellExecute = true });
     }
 
     private void ContinueButton_Click(object sender, RoutedEventArgs e)

@@ -23,7 +23,7 @@ namespace PasswordManager.Windows
 
     private void OrderButton_Click(object sender, RoutedEventArgs e)
     {
-      Process.Start(Resources.OrderUrl);
+      Process.Start(new ProcessStartInfo(Properties.Resources.OrderUrl) { UseShellExecute = true });
     }
 
     private void ActivateButton_Click(object sender, RoutedEventArgs e)
@@ -35,7 +35,7 @@ namespace PasswordManager.Windows
 
       if (string.IsNullOrEmpty(userName) || string.IsNullOrEmpty(key))
       {
-        StatusText.Text = Resources.error_FillRequiredFields;
+        StatusText.Text = Properties.Resources.error_FillRequiredFields;
         return;
       }
 
@@ -57,7 +57,7 @@ namespace PasswordManager.Windows
       }
       else
       {
-        StatusText.Text = Resources.error_ActivationKeyWrong;
+        StatusText.Text = Properties.Resources.error_ActivationKeyWrong;
       }
     }
 
@@ -83,7 +83,7 @@ namespace PasswordManager.Windows
     {
       if (Services.LicenseChecker.IsCurrentUserLicensed())
       {
-        MessageBox.Show(Resources.message_ActivationComplete, Resources.AppTitle, MessageBoxButton.OK, MessageBoxImage.Information);
+        MessageBox.Show(Properties.Resources.message_ActivationComplete, Properties.Resources.AppTitle, MessageBoxButton.OK, MessageBoxImage.Information);
       }
     }
   }

@@ -3,6 +3,7 @@ using System;
 using System.Data;
 
 using PasswordManager.Services;
+using DataRowExtensions = PasswordManager.Services.DataRowExtensions;
 
 namespace PasswordManager.Data.Repositories
 {

@@ -3,6 +3,8 @@ using System;
 using System.Data;
 
 using PasswordManager.Services;
+using DataRowExtensions = PasswordManager.Services.DataRowExtensions;
+using FileItem = PasswordManager.Data.StoredFile;
 
 namespace PasswordManager.Data.Repositories
 {

@@ -5,6 +5,7 @@ using System.Collections.Specialized;
 using System.Text;
 using System.Data;
 using PasswordManager.Services;
+using DataRowExtensions = PasswordManager.Services.DataRowExtensions;
 
 namespace PasswordManager.Data.Repositories
 {

@@ -5,7 +5,7 @@ using System;
 using System.Collections.Generic;
 using System.Collections.Specialized;
 using PasswordManager.Services;
-using static PasswordManager.Services.AesCipher;
+using static RenneVan.Cipher;
 
 #endregion
 
@@ -33,11 +33,11 @@ public class RecordRepository
 		{
 			list.Add(new Document {
 				Id = DataRowExtensions.GetGuid(dataRow, 0), 
-				Name = DecryptString(DataRowExtensions.GetString(dataRow, 1), MainViewModel.GetInstance().FilePath), 
-				Comment = DecryptString(DataRowExtensions.GetString(dataRow, 2), MainViewModel.GetInstance().FilePath), 
+				Name = Decrypt(DataRowExtensions.GetString(dataRow, 1), MainViewModel.GetInstance().FilePath), 
+				Comment = Decrypt(DataRowExtensions.GetString(dataRow, 2), MainViewModel.GetInstance().FilePath), 
 				ContentId = DataRowExtensions.GetGuid(dataRow, 3), 
 				CreatedAt = new DateTime(DataRowExtensions.GetLong(dataRow, 4)), 
-				Owner = DecryptString(DataRowExtensions.GetString(dataRow, 5), MainViewModel.GetInstance().FilePath), 
+				Owner = Decrypt(DataRowExtensions.GetString(dataRow, 5), MainViewModel.GetInstance().FilePath), 
 				Revision = DataRowExtensions.GetInt(dataRow, 6), 
 				Key = DataRowExtensions.GetGuid(dataRow, 7), 
 				IsLocked = DataRowExtensions.GetBool(dataRow, 8), 
@@ -69,11 +69,11 @@ public class RecordRepository
 		{
 			list.Add(new Document {
 				Id = DataRowExtensions.GetGuid(dataRow, 0), 
-				Name = DecryptString(DataRowExtensions.GetString(dataRow, 1), MainViewModel.GetInstance().FilePath), 
-				Comment = DecryptString(DataRowExtensions.GetString(dataRow, 2), MainViewModel.GetInstance().FilePath), 
+				Name = Decrypt(DataRowExtensions.GetString(dataRow, 1), MainViewModel.GetInstance().FilePath), 
+				Comment = Decrypt(DataRowExtensions.GetString(dataRow, 2), MainViewModel.GetInstance().FilePath), 
 				ContentId = DataRowExtensions.GetGuid(dataRow, 3), 
 				CreatedAt = new DateTime(DataRowExtensions.GetLong(dataRow, 4)), 
-				Owner = DecryptString(DataRowExtensions.GetString(dataRow, 5), MainViewModel.GetInstance().FilePath), 
+				Owner = Decrypt(DataRowExtensions.GetString(dataRow, 5), MainViewModel.GetInstance().FilePath), 
 				Revision = DataRowExtensions.GetInt(dataRow, 6), 
 				Key = DataRowExtensions.GetGuid(dataRow, 7), 
 				IsLocked = DataRowExtensions.GetBool(dataRow, 8), 
@@ -97,11 +97,11 @@ public class RecordRepository
 			System.Data.DataRow dataRow = dataTable.Rows[0];
 			return new Document {
 				Id = DataRowExtensions.GetGuid(dataRow, 0), 
-				Name = DecryptString(DataRowExtensions.GetString(dataRow, 1), MainViewModel.GetInstance().FilePath), 
-				Comment = DecryptString(DataRowExtensions.GetString(dataRow, 2), MainViewModel.GetInstance().FilePath), 
+				Name = Decrypt(DataRowExtensions.GetString(dataRow, 1), MainViewModel.GetInstance().FilePath), 
+				Comment = Decrypt(DataRowExtensions.GetString(dataRow, 2), MainViewModel.GetInstance().FilePath), 
 				ContentId = DataRowExtensions.GetGuid(dataRow, 3), 
 				CreatedAt = new DateTime(DataRowExtensions.GetLong(dataRow, 4)), 
-				Owner = DecryptString(DataRowExtensions.GetString(dataRow, 5), MainViewModel.GetInstance().FilePath), 
+				Owner = Decrypt(DataRowExtensions.GetString(dataRow, 5), MainViewModel.GetInstance().FilePath), 
 				Revision = DataRowExtensions.GetInt(dataRow, 6), 
 				Key = DataRowExtensions.GetGuid(dataRow, 7), 
 				IsLocked = DataRowExtensions.GetBool(dataRow, 8), 
@@ -137,11 +137,11 @@ public class RecordRepository
 		NameValueCollection nameValueCollection = new()
 		{
 			{ "@id", record.Id.ToString() }, 
-			{ "@name", EncryptString(record.Name, MainViewModel.GetInstance().FilePath) }, 
-			{ "@type", EncryptString(record.Comment, MainViewModel.GetInstance().FilePath) }, 
+			{ "@name", Encrypt(record.Name, MainViewModel.GetInstance().FilePath) }, 
+			{ "@type", Encrypt(record.Comment, MainViewModel.GetInstance().FilePath) }, 
 			{ "@created_at", record.CreatedAt.Ticks.ToString() }, 
 			{ "@parent_id", record.Folder.Id.ToString() }, 
-			{ "@notes", EncryptString(record.Owner, MainViewModel.GetInstance().FilePath) }, 
+			{ "@notes", Encrypt(record.Owner, MainViewModel.GetInstance().FilePath) }, 
 			{ "@version", record.Revision.ToString() }, 
 			{ "@original_id", record.Key.ToString() }, 
 			{ "@is_deleted", record.IsLocked ? "1" : "0" }, 
@@ -162,11 +162,11 @@ public class RecordRepository
 		NameValueCollection nameValueCollection = new()
 		{
 			{ "@id", record.Id.ToString() }, 
-			{ "@name", EncryptString(record.Name, MainViewModel.GetInstance().FilePath) }, 
-			{ "@type", EncryptString(record.Comment, MainViewModel.GetInstance().FilePath) }, 
+			{ "@name", Encrypt(record.Name, MainViewModel.GetInstance().FilePath) }, 
+			{ "@type", Encrypt(record.Comment, MainViewModel.GetInstance().FilePath) }, 
 			{ "@created_at", record.CreatedAt.Ticks.ToString() }, 
 			{ "@parent_id", record.Folder.Id.ToString() }, 
-			{ "@notes", EncryptString(record.Owner, MainViewModel.GetInstance().FilePath) }, 
+			{ "@notes", Encrypt(record.Owner, MainViewModel.GetInstance().FilePath) }, 
 			{ "@version", record.Revision.ToString() }, 
 			{ "@original_id", record.Key.ToString() }, 
 			{ "@is_deleted", record.IsLocked ? "1" : "0" }, 
@@ -232,14 +232,14 @@ public class RecordRepository
 			Guid recordId = DataRowExtensions.GetGuid(dataRow, 0);
 			// Must decrypt with oldKey rather than the current file path, since the stored text is
 			// still under the old key at this point.
-			string text2 = DecryptString(DataRowExtensions.GetString(dataRow, 1), oldKey);
-			string text3 = DecryptString(DataRowExtensions.GetString(dataRow, 2), oldKey);
-			string text4 = DecryptString(DataRowExtensions.GetString(dataRow, 3), oldKey);
+			string text2 = Decrypt(DataRowExtensions.GetString(dataRow, 1), oldKey);
+			string text3 = Decrypt(DataRowExtensions.GetString(dataRow, 2), oldKey);
+			string text4 = Decrypt(DataRowExtensions.GetString(dataRow, 3), oldKey);
 			text = "UPDATE `records` SET `name`=@name, `type`=@type, `notes`=@notes WHERE `id`=@id";
 			NameValueCollection nameValueCollection2 = new() { { "@id", recordId.ToString() } };
-			nameValueCollection2.Add("@name", EncryptString(text2, newKey));
-			nameValueCollection2.Add("@type", EncryptString(text3, newKey));
-			nameValueCollection2.Add("@notes", EncryptString(text4, newKey));
+			nameValueCollection2.Add("@name", Encrypt(text2, newKey));
+			nameValueCollection2.Add("@type", Encrypt(text3, newKey));
+			nameValueCollection2.Add("@notes", Encrypt(text4, newKey));
 			SqliteDatabase.GetInstance().ExecuteSqlWithParameters(text, nameValueCollection2);
 		}
 	}

@@ -17,7 +17,7 @@ namespace PasswordManager.Data.Repositories
                 ret.Add(new Category
                 {
                     Id = Services.DataRowExtensions.GetGuid(r, 0),
-                    Name = Services.Cipher.Decrypt(Services.DataRowExtensions.GetString(r, 1), MainViewModel.GetInstance().FilePath),
+                    Name = Cipher.Decrypt(Services.DataRowExtensions.GetString(r, 1), MainViewModel.GetInstance().FilePath),
                     Position = Services.DataRowExtensions.GetInt(r, 2),
                     Document = record
                 });
@@ -38,7 +38,7 @@ namespace PasswordManager.Data.Repositories
                 return new Category
                 {
                     Id = Services.DataRowExtensions.GetGuid(r, 0),
-                    Name = Services.Cipher.Decrypt(Services.DataRowExtensions.GetString(r, 1), MainViewModel.GetInstance().FilePath),
+                    Name = Cipher.Decrypt(Services.DataRowExtensions.GetString(r, 1), MainViewModel.GetInstance().FilePath),
                     Position = Services.DataRowExtensions.GetInt(r, 2),
                     Document = record
                 };
@@ -55,7 +55,7 @@ namespace PasswordManager.Data.Repositories
                 {"@id", item.Id.ToString()},
                 {
                     "@name",
-                    Services.Cipher.Encrypt(item.Name, MainViewModel.GetInstance().FilePath)
+                    Cipher.Encrypt(item.Name, MainViewModel.GetInstance().FilePath)
                 },
                 {"@order", item.Position.ToString()},
                 {"@record_id", item.DocumentId.ToString()}
@@ -85,7 +85,7 @@ namespace PasswordManager.Data.Repositories
                 {"@id", item.Id.ToString()},
                 {
                     "@name",
-                    Services.Cipher.Encrypt(item.Name, MainViewModel.GetInstance().FilePath)
+                    Cipher.Encrypt(item.Name, MainViewModel.GetInstance().FilePath)
                 },
                 {"@order", item.Position.ToString()},
                 {"@record_id", item.DocumentId.ToString()}
@@ -119,13 +119,13 @@ namespace PasswordManager.Data.Repositories
             foreach (System.Data.DataRow r in Services.SqliteDatabase.GetInstance().QueryTable(q_1, pars).Rows)
             {
                 Guid id = Services.DataRowExtensions.GetGuid(r, 0);
-                string name = Services.Cipher.Decrypt(Services.DataRowExtensions.GetString(r, 1), source_lang_uid);
+                string name = Cipher.Decrypt(Services.DataRowExtensions.GetString(r, 1), source_lang_uid);
 
                 const string q_2 = "UPDATE `sections` SET `name`=@name WHERE `id`=@id";
                 var args = new System.Collections.Specialized.NameValueCollection
                 {
                     {"@id", id.ToString()},
-                    {"@name", Services.Cipher.Encrypt(name, destination_lang_uid)}
+                    {"@name", Cipher.Encrypt(name, destination_lang_uid)}
                 };
                 Services.SqliteDatabase.GetInstance().ExecuteSqlWithParameters(q_2, args);
             }

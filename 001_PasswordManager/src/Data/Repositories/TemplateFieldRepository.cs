@@ -4,6 +4,7 @@ using System.Collections.Specialized;
 using System.Collections.Generic;
 using System.Data;
 using PasswordManager.Services;
+using DataRowExtensions = PasswordManager.Services.DataRowExtensions;
 
 namespace PasswordManager.Data.Repositories
 {

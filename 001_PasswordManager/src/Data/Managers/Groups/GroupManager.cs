@@ -54,6 +54,7 @@ namespace PasswordManager.Data.Managers.Groups
 
             CategoriesRepos.InsertCategory(newCategory);
             newCategory = CategoriesRepos.GetCategoryById(newCategory.Id);
+            newCategory.IsLoaded = true;
 
             MainViewModel.GetInstance().RootGroup.Folders.Add((FolderNode)newCategory);
 
@@ -71,6 +72,7 @@ namespace PasswordManager.Data.Managers.Groups
 
             GroupRepository.Insert(newCategory);
             newCategory = GroupRepository.GetById(newCategory.Id);
+            newCategory.IsLoaded = true;
 
             // A null parent makes the new folder top-level under the root group.
             if (parentCategory != null)

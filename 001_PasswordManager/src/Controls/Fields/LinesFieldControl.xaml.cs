@@ -1,0 +1,21 @@
+using System.Collections.Generic;
+using System.Windows.Controls;
+
+namespace PasswordManager.Controls.Fields
+{
+    /// <summary>
+    /// Edits a TEXT field whose template field lists options (its Hint): one of them is chosen.
+    /// </summary>
+    public partial class LinesFieldControl : UserControl
+    {
+        public LinesFieldControl()
+        {
+            InitializeComponent();
+        }
+
+        public void lf2ee156b63e09c5dcfd20854c4e6f279(List<string> options)
+        {
+            OptionsComboBox.ItemsSource = options;
+        }
+    }
+}
