@@ -20,6 +20,21 @@ namespace PasswordManager.Windows
 
     }
 
+    private void Templates_SelectionChanged(object sender, System.Windows.Controls.SelectionChangedEventArgs e)
+    {
+      MainTabs.SelectedIndex = 1;
+    }
+
+    private void SaveButton_Click(object sender, RoutedEventArgs e)
+    {
+      if (ViewModel.SaveRecord() == null)
+      {
+        StatusText.Text = Properties.Resources.error_FillRequiredFields;
+        return;
+      }
+      DialogResult = true;
+    }
+
     private void Window_KeyUp(object sender, System.Windows.Input.KeyEventArgs e)
     {
       if (e.Key == System.Windows.Input.Key.Escape)

@@ -1,4 +1,7 @@
 using System;
+using System.Linq;
+using PasswordManager.Windows;
+using PasswordManager.Windows.ViewModels;
 using System.Windows;
 using System.Windows.Controls;
 
@@ -27,9 +30,17 @@ namespace PasswordManager.Controls.EditRecords
             
         }
 
+        /// <summary>
+        /// Puts a generated password into the record's password field.
+        /// </summary>
         private void Btn_GenerateValue_Click(object sender, RoutedEventArgs e)
         {
-           
+            var field = (DataContext as VaultViewModel)?.Vault.Categories.SelectMany(x => x.Credentials).FirstOrDefault(x => x.ContentType == "PASSWORD");
+            PasswordGeneratorWindow window = new PasswordGeneratorWindow() { Owner = Window.GetWindow(this) };
+            if (field != null && window.ShowDialog() == true)
+            {
+                field.FileId = window.Settings.Password;
+            }
         }
 
         private void BtnRemove_Click(object sender, RoutedEventArgs e)

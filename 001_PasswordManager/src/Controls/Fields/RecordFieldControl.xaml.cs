@@ -34,6 +34,8 @@ namespace PasswordManager.Controls.Fields
             DependencyPropertyChangedEventArgs e
         )
         {
+            // A container taken out of its list gets a placeholder context, not a field.
+            if (!(this.DataContext is Credential)) return;
             this.FieldModel.UpdateFromRecord(
                 this.DataContext as Credential
             );

@@ -25,6 +25,7 @@ namespace PasswordManager.Controls.RecordView
         private void onDataContextChanged(object sender, DependencyPropertyChangedEventArgs e)
         {
             Document x = DataContext as Document;
+            control.Visibility = x == null ? Visibility.Collapsed : Visibility.Visible;
         }
 
 

@@ -3,6 +3,8 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using PasswordManager;
 using PasswordManager.Data;
+using PasswordManager.Data.Managers.Field;
+using PasswordManager.Data.Managers.Records;
 using PasswordManager.Data.Repositories;
 using PasswordManager.Services;
 using RenneVan;
@@ -123,6 +125,29 @@ namespace PasswordManager.Windows.ViewModels
                 Vaults.Add(vault);
             }
         }
+        /// <summary>
+        /// Writes the record built from the template into CurrentNode, with its sections and
+        /// fields; null while a required field is empty.
+        /// </summary>
+        public Document SaveRecord()
+        {
+            ValidateRequiredFields();
+            if (SelectedVault == null || !AllRequiredFilled)
+            {
+                return null;
+            }
+            Document record = RecordManager.AddRecord(CurrentNode, Tree.Name);
+            foreach (Category category in Tree.Categories.OrderBy(x => x.Position))
+            {
+                Category section = RecordManager.AddSection(record, category.Name);
+                foreach (Credential field in category.Credentials)
+                {
+                    FieldManager.AddField(section, field.Title, field.ContentType, field.FileId, field.Notes, field.IsFavorite, field.SourceId).Attachment = field.Attachment;
+                }
+            }
+            return record;
+        }
+
         public ObservableCollection<Vault> Vaults { get; set; } = new ObservableCollection<Vault>();
         private Document tree = new Document();
         private Category selectedCategory = new Category();

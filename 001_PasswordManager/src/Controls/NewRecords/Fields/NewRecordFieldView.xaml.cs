@@ -33,6 +33,7 @@ namespace PasswordManager.Controls.NewRecords.Fields
         {
             // Runs on every DataContext change, so the visible editor always follows the new
             // Credential's content type.
+            if (!(this.DataContext is Credential)) return;
             this.FieldModel.CurrentField =
                 this.DataContext as Credential;
             this.UpdateFieldVisibility();
