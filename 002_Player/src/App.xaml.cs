@@ -31,11 +31,6 @@ namespace Player
         public string AnswerLetters = "ABCDEFGHIJKLMNOPQRSTUVWXYZ";
         public double feadAnimationTime = 0.3;
 
-        public TestViewModel mainViewModel
-        {
-            get { return ViewModel; }
-        }
-
         public TestViewModel aSysTest
         {
             get { return ViewModel; }

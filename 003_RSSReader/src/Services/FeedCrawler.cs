@@ -23,6 +23,8 @@ namespace RSSReader.Services
 
         public event EventHandler onUpdated;
 
+        private System.Collections.Generic.List<string> failedFeeds = new System.Collections.Generic.List<string>();
+
         /// <summary>
         /// The first access creates the instance and starts its worker loop; this check is not
         /// locked, so first access is expected from one thread.
@@ -74,10 +76,14 @@ namespace RSSReader.Services
             else
             {
                 MainViewModel.Instance.dataStatusBar.progressValue = e.ProgressPercentage;
-                // 100 means the batch counted in maxQueueLength is done.
+                var done = e.UserState as Channel;
+                if (done.isError) failedFeeds.Add(done.dataFeedUrl);
+                // 100 means the batch counted in maxQueueLength is done; the feeds that failed in
+                // it stay listed until the next batch.
                 if (100 == e.ProgressPercentage)
                 {
-                    MainViewModel.Instance.dataStatusBar.statusText = "Ready";
+                    MainViewModel.Instance.dataStatusBar.statusText = failedFeeds.Count == 0 ? "Ready" : "Failed: " + string.Join(", ", failedFeeds);
+                    failedFeeds.Clear();
                     onUpdated?.Invoke(this, null);
                 }
             }
@@ -112,7 +118,6 @@ namespace RSSReader.Services
                     processedCount = 0;
                     maxQueueLength = 0;
                     MainViewModel.Instance.dataStatusBar.progressVisible = Visibility.Collapsed;
-                    MainViewModel.Instance.dataStatusBar.statusText = "Ready";
                     System.Threading.Thread.Sleep(1000);
                     continue;
                 }
