@@ -145,6 +145,20 @@ namespace Tests
             Assert.Equal(3, model.RootFolder.newCount);
         }
 
+        /// <summary>
+        /// Moves an item the way ChannelsView's drop handler does: out of the parent found in the
+        /// tree, into the target, stored with its new parent.
+        /// </summary>
+        private void Move(TreeItem item, Folder target)
+        {
+            model.findParentByObject(item).Result.Children.Remove(item);
+            target.Children.Add(item);
+            item.parentObject = target;
+            if (item is Folder) FolderRepository.updateFolder((Folder)item);
+            else ChannelRepository.updateChannel((Channel)item);
+            DataManager.sortItems(target);
+        }
+
         [Fact]
         public void AddMoveAndDeleteAreStored()
         {
@@ -159,24 +173,27 @@ namespace Tests
             StoreItem(plants, "Roses", false, DateTime.Now);
             Folder garden = (Folder)home.Children.Single(x => x is Folder);
 
-            FolderManager.detachChannelFromFolder(plants);
-            FolderManager.attachChannelToFolder(plants, work);
-            ChannelRepository.updateChannel(plants);
-            FolderManager.detachFolderFromFolder(garden);
-            Assert.True(FolderManager.attachFolderToFolder(garden, work));
-            FolderRepository.updateFolder(garden);
+            // The feed dropped on Work, then the top-level Home dropped on that feed: Home goes into
+            // the feed's folder, which is not one of its own children.
+            Move(plants, work);
+            Folder targetFolder = model.findParentByObject(plants).Result;
+            Assert.Same(work, targetFolder);
+            Assert.False(home.isChild(targetFolder));
+            Move(home, targetFolder);
+            // Work dropped on Garden or on a feed in it would go under its own child: refused.
+            Assert.True(work.isChild(garden));
             model.LoadData();
 
-            Assert.Equal(new[] { "Home", "Work" }, model.RootFolder.Children.Select(x => x.itemTitle));
-            work = (Folder)model.RootFolder.Children[1];
-            Assert.Equal(new[] { "Garden", "Plants" }, work.Children.Select(x => x.itemTitle));
-            Assert.Empty(((Folder)model.RootFolder.Children[0]).Children);
+            work = (Folder)Assert.Single(model.RootFolder.Children);
+            Assert.Equal(new[] { "Home", "Plants" }, work.Children.Select(x => x.itemTitle));
+            Assert.Equal("Garden", Assert.Single(((Folder)work.Children[0]).Children).itemTitle);
             Assert.Equal(1, work.newCount);
 
             DataManager.deleteChannel((Channel)work.Children[1]);
-            DataManager.deleteFolder((Folder)model.RootFolder.Children[0]);
+            DataManager.deleteFolder((Folder)work.Children[0]);
             model.LoadData();
-            Assert.Equal("Garden", Assert.Single(((Folder)Assert.Single(model.RootFolder.Children)).Children).itemTitle);
+            Assert.Equal("Work", Assert.Single(model.RootFolder.Children).itemTitle);
+            Assert.Empty(((Folder)model.RootFolder.Children[0]).Children);
             Assert.Equal(0, SqliteDatabase.sqlite.executeSqlSelect("SELECT `id` FROM `items`").Rows.Count);
         }
 

@@ -224,11 +224,11 @@ namespace RSSReader.Controls
                             if (tviChannel != null)
                             {
                                 // A folder dropped on a feed goes into the folder that holds that
-                                // feed. The move is skipped if that is already its parent or if
-                                // parent.isChild(targetFolder) holds.
+                                // feed. The move is skipped if that is already its parent, or if it
+                                // is the folder itself or one of its own children.
                                 var targetFolder = MainViewModel.Instance.findParentByObject(tviChannel).Result;
                                 var parent = MainViewModel.Instance.findParentByObject(folder).Result;
-                                if (parent != null && targetFolder != null && targetFolder != parent && !parent.isChild(targetFolder))
+                                if (parent != null && targetFolder != null && targetFolder != parent && targetFolder != folder && !folder.isChild(targetFolder))
                                 {
                                     parent.Children.Remove((TreeItem)folder);
                                     targetFolder.Children.Add((TreeItem)folder);
