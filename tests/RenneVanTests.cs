@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Threading.Tasks;
 using Newtonsoft.Json.Linq;
 using RenneVan;
@@ -22,21 +23,6 @@ namespace Tests
         }
 
         [Fact]
-        public void AppLicenseRequestIsRefusedAndLeavesNoLicence()
-        {
-            AppLicense license = AppLicense.GetInstance();
-            license.ServerUrl = service.Url;
-            license.LicenseFilePath = Path.Combine(folder, "license.dat");
-
-            DataActivationResult result = AppLicense.requestLicenseFile("user@example.com", "0123456789ABCDEF0123456789ABCDEF", "1.0", "");
-
-            Assert.False(result.Success);
-            Assert.False(license.IsRegistered);
-            Assert.False(new LicenseStatus().IsValid);
-            Assert.False(File.Exists(license.LicenseFilePath));
-        }
-
-        [Fact]
         public async Task ActivationManagerIsRefusedAndStoresNothing()
         {
             ActivationManager.ApiBaseUrl = service.Url;
@@ -44,6 +30,9 @@ namespace Tests
 
             ActivationResult result = await ActivationManager.Activate("KEY-1", "user@example.com", "1.0", "app");
 
+            // With no answer at all the status would be Activated; a refusal that reached the
+            // service gives Unknown, since its refusal word is a hidden string.
+            Assert.Equal(ActivationResult.ActivationStatus.Unknown, result.Status);
             Assert.False(result.Succeeded);
             Assert.False(File.Exists(ActivationManager.StoragePath));
             Assert.False(new ActivationManager().IsActivated);
@@ -63,21 +52,25 @@ namespace Tests
         }
 
         [Fact]
-        public void ExamplePrintsTheRefusal()
+        public void ExampleLicenceRequestIsRefusedAndLeavesNoLicence()
         {
             var output = new StringWriter();
+            string licenseFile = Path.Combine(folder, "example.dat");
             Console.SetOut(output);
             try
             {
-                RenneVanExample.Program.Main(new[] { "user@example.com", "0123456789ABCDEF0123456789ABCDEF", service.Url, Path.Combine(folder, "example.dat") });
+                RenneVanExample.Program.Main(new[] { "user@example.com", "0123456789ABCDEF0123456789ABCDEF", service.Url, licenseFile });
             }
             finally
             {
                 Console.SetOut(new StreamWriter(Console.OpenStandardOutput()) { AutoFlush = true });
             }
 
-            Assert.Contains("Activation: refused", output.ToString());
+            // NoResponse would mean the request never reached the service.
+            Assert.Contains("Activation: refused (Unknown)", output.ToString());
             Assert.Contains("IsRegistered: False", output.ToString());
+            Assert.False(new LicenseStatus().IsValid);
+            Assert.False(File.Exists(licenseFile));
         }
 
         [Fact]
@@ -115,7 +108,8 @@ namespace Tests
         [Fact]
         public void LicenceFileEncodingAndCompressionRoundTrip()
         {
-            string text = "user@example.com\n" + new string('x', 5000) + "\nЖ";
+            // Text that compresses poorly, so that one Read of the GZip stream does not return it all.
+            string text = "user@example.com\n" + string.Concat(Enumerable.Range(0, 1000).Select(i => Guid.NewGuid().ToString())) + "\nЖ";
 
             Assert.Equal(text, StringHelper.DecompressFromBase64(HashHelper.Decode(HashHelper.Encode(StringHelper.CompressToBase64(text)))));
         }
