@@ -133,7 +133,7 @@ namespace PasswordManager.Properties {
         }
 
         /// <summary>
-        ///   Looks up a localized string similar to Delete the record {{ITEM_NAME}}?.
+        ///   Looks up a localized string similar to Delete {{ITEM_NAME}}?.
         /// </summary>
         public static string QuestionDeleteItem {
             get {

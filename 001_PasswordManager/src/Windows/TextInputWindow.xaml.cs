@@ -44,9 +44,14 @@ namespace PasswordManager.Windows
         }
     }
 
-    public class ViewModel
+    public class ViewModel : BindableBase
     {
-      public string Text { get; set; } = "";
+      private string text = "";
+      public string Text
+      {
+        get { return text; }
+        set { setProperty(ref text, value); }
+      }
     }
   }
 }

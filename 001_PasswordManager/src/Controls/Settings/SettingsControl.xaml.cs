@@ -107,6 +107,16 @@ namespace PasswordManager.Controls.Settings
             Model.LoadSections(DataContext as Vault);
         }
 
+        private void DefaultFieldEditor_FieldDeleted(object sender, System.Guid fieldId)
+        {
+            // The default section's fields are listed here, not in a SectionEditor, so their
+            // delete is handled the way SectionEditor handles its own.
+            var item = Model.DefaultSection.Fields.FirstOrDefault(x => x.FieldId == fieldId);
+            if (item == null) return;
+
+            TemplateManager.DeleteField(item);
+        }
+
         #endregion
     }
 }
