@@ -132,8 +132,6 @@ namespace Player
                 ("" != CurrentApp.ViewModel.dataTestContext.number.Trim() ? CurrentApp.ViewModel.dataTestContext.number + StringDecoder.__ds("0gk6wgK2FeQ=") : "") +
                 CurrentApp.ViewModel.dataTestContext.name;
 
-            if (SettingsView.ExamComboBox.SelectedIndex < 0)
-                SettingsView.ExamComboBox.SelectedIndex = 0;
             if ("" != CurrentApp.ViewModel.dataTestContext.shortDescription)
                 ShowStartView();
             else
@@ -336,7 +334,7 @@ namespace Player
                 return;
 
             if (ResultsBorder.Visibility == Visibility.Visible)
-                RichTextUtilities.FadeOut(ResultsBorder);
+                ShowTestView();
 
             if (dataContext.currentQuestion != null)
             {
@@ -362,7 +360,7 @@ namespace Player
                 return;
 
             if (ResultsBorder.Visibility == Visibility.Visible)
-                RichTextUtilities.FadeOut(ResultsBorder);
+                ShowTestView();
 
             if (dataContext.currentQuestion != null)
             {
@@ -619,7 +617,7 @@ namespace Player
             DataQuestion question = QuestionList.SelectedItem as DataQuestion;
             if (question == null)
                 return;
-            RichTextUtilities.FadeOut(ResultsBorder);
+            ShowTestView();
             int ix = CurrentApp.ViewModel.dataQuestionList.IndexOf(question);
             GotoQuestion(ix);
         }
@@ -663,7 +661,8 @@ namespace Player
         {
             if (QuestionSelector.SelectedItem != null)
             {
-                RichTextUtilities.FadeOut(ResultsBorder);
+                if (ResultsBorder.Visibility == Visibility.Visible)
+                    ShowTestView();
                 int ix = (int)QuestionSelector.SelectedItem;
                 GotoQuestion(ix - 1);
             }
@@ -959,6 +958,10 @@ namespace Player
         {
             HideViewsExcept(null);
             SettingsView.tabControlSettings.SelectedIndex = 0;
+            // StartNewTest's DataContext swap empties the exam list for a moment and loses its
+            // selection, so the first exam is selected again when none is.
+            if (SettingsView.ExamComboBox.SelectedIndex < 0)
+                SettingsView.ExamComboBox.SelectedIndex = 0;
             RichTextUtilities.FadeIn(SettingsView);
         }
 
