@@ -4,7 +4,6 @@ using System.Linq;
 using System.Threading.Tasks;
 using Newtonsoft.Json.Linq;
 using RenneVan;
-using RenneVan.AIS;
 using RenneVan.ISV;
 using RenneVan.ISV.PublicApi;
 using Xunit;
