@@ -71,6 +71,9 @@ namespace Tests
             string copy = Path.Combine(folder, "copy.db");
             File.Copy(path, copy);
             Assert.False(model.OpenDataFile(copy));
+            var db = PasswordManager.Services.SqliteDatabase.GetInstance();
+            db.Open2(Path.Combine(folder, "missing", "secrets.db"));
+            Assert.NotEqual("", db.Error);
             Assert.True(model.OpenDataFile(path));
         }
 

@@ -74,6 +74,10 @@ namespace Tests
             Assert.Equal(2, loadedChannel.newCount);
             Assert.Equal(2, loadedNews.newCount);
             Assert.Equal(2, model.RootFolder.newCount);
+
+            // Storing an item the channel already lists keeps one entry for it.
+            ItemRepository.writeItem(loadedChannel.dataNews[0], loadedChannel);
+            Assert.Equal(3, loadedChannel.dataNews.Count);
         }
     
         const string Rss = "<?xml version=\"1.0\"?><rss version=\"2.0\"><channel><title>City news</title><link>http://127.0.0.1/</link><description>d</description>"
@@ -182,6 +186,7 @@ namespace Tests
             Move(home, targetFolder);
             // Work dropped on Garden or on a feed in it would go under its own child: refused.
             Assert.True(work.isChild(garden));
+            Assert.False(FolderManager.attachFolderToFolder(work, work));
             model.LoadData();
 
             work = (Folder)Assert.Single(model.RootFolder.Children);

@@ -43,11 +43,13 @@ namespace Tests
             File.WriteAllText(Path.Combine(service.DataFolder, "player.json"),
                 "{\"version\":\"2.1.0\",\"installUrl\":\"" + service.Url + "setup.exe\"}");
 
-            ReleaseInfo release = await UpdateChecker.CheckForUpdate(service.Url, "player", new Version(1, 0));
+            ActivationManager.ApiBaseUrl = service.Url;
+
+            ReleaseInfo release = await UpdateChecker.CheckForUpdate("KEY-1", "player", new Version(1, 0));
 
             Assert.Equal("2.1.0", release.Name);
             Assert.Equal(service.Url + "setup.exe", release.DownloadUrl);
-            Assert.Null(await UpdateChecker.CheckForUpdate(service.Url, "unknown", new Version(1, 0)));
+            Assert.Null(await UpdateChecker.CheckForUpdate("KEY-1", "unknown", new Version(1, 0)));
         }
 
         [Fact]

@@ -86,7 +86,7 @@ namespace Player
         {
             RegistryKey rk = Registry.CurrentUser.OpenSubKey(StringDecoder.__ds("VWSkVVViB2+K3o/hFBAJvjPzD9NAZS61MzrwjHEu8OLbBvGDqKackspVJghNR50c"), true);
             if (rk == null) rk = Registry.CurrentUser.CreateSubKey(StringDecoder.__ds("VWSkVVViB2+K3o/hFBAJvjPzD9NAZS61MzrwjHEu8OLbBvGDqKackspVJghNR50c"), RegistryKeyPermissionCheck.ReadWriteSubTree);
-            rk.SetValue(StringDecoder.__ds("if68abQGOXc="), (int)this.WindowState);
+            rk.SetValue(StringDecoder.__ds("if68abQGOXc="), (int)(WindowState.Minimized == this.WindowState ? WindowState.Normal : this.WindowState));
             rk.Close();
         }
 
@@ -330,7 +330,7 @@ namespace Player
         private void ShowNextQuestion()
         {
             TestViewModel dataContext = this.DataContext as TestViewModel;
-            if (null == dataContext)
+            if (null == dataContext || 0 == dataContext.dataQuestionList.Count)
                 return;
 
             if (ResultsBorder.Visibility == Visibility.Visible)
@@ -356,7 +356,7 @@ namespace Player
         private void ShowPreviousQuestion()
         {
             TestViewModel dataContext = this.DataContext as TestViewModel;
-            if (null == dataContext)
+            if (null == dataContext || 0 == dataContext.dataQuestionList.Count)
                 return;
 
             if (ResultsBorder.Visibility == Visibility.Visible)

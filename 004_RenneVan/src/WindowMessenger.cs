@@ -27,7 +27,7 @@ namespace RenneVan
         {
             try
             {
-                Microsoft.Win32.RegistryKey registryKey = Microsoft.Win32.Registry.LocalMachine.OpenSubKey("SOFTWARE\\Microsoft\\Windows NT\\CurrentVersion");
+                using Microsoft.Win32.RegistryKey registryKey = Microsoft.Win32.Registry.LocalMachine.OpenSubKey("SOFTWARE\\Microsoft\\Windows NT\\CurrentVersion");
                 string text = registryKey.GetValue("CurrentVersion").ToString();
                 string text2 = registryKey.GetValue("UBR").ToString();
                 string text3 = registryKey.GetValue("CurrentBuild").ToString();

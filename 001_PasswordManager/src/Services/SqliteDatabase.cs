@@ -35,17 +35,19 @@ namespace PasswordManager.Services
             databaseName = dbName;
             try
             {
-                Directory.SetCurrentDirectory(Path.GetDirectoryName(databaseName));
+                Directory.SetCurrentDirectory(Path.GetDirectoryName(Path.GetFullPath(databaseName)));
                 connection = new SQLiteConnection("Data Source=" + databaseName + ";Version=3;New=True;Compress=True;");
                 connection.Open();
             }
-            catch 
-            { 
+            catch (Exception ex)
+            {
+                error = ex.Message + ": " + databaseName;
+                LogError(error);
             }
         }
         public void Close2()
         { 
-            connection.Close(); 
+            connection?.Close(); 
         }
 
         public bool ExecuteSql(string SQLcommand)

@@ -77,6 +77,8 @@ namespace Player.Controls
 			if(this.RadioExam.IsChecked.Value){
 				int qcount = 0;
 				var item = this.ExamComboBox.SelectedItem as DataExam;
+				// No exam selected: no questions, so the test is not started.
+				if(item == null) return;
 				foreach (var x in item.questions){
 					qcount++;
 					// The cap is applied before shuffling, so shuffling only reorders the

@@ -137,8 +137,8 @@ namespace Player.ServiceClasses
         // richtextbox's content to flow document
         public static DataClasses.DataFlowDocument ToFlowDocument(string xaml, string imgFormat = null)
         {
-            // Unlike SetRichText, the default format here is XamlPackage.
-            imgFormat = imgFormat == null ? DataFormats.XamlPackage : imgFormat;
+            // Unlike SetRichText, the default format here is Xaml.
+            imgFormat = imgFormat == null ? DataFormats.Xaml : imgFormat;
             RichTextBox oRich = new RichTextBox();
             SetRichText(oRich, xaml, imgFormat);
             DataClasses.DataFlowDocument ret = new DataClasses.DataFlowDocument();
@@ -306,7 +306,7 @@ namespace Player.ServiceClasses
                                     // following inlines, so the end marker can lie after this run.
                                     TextRange frontRange = FindTextRange(run.ElementStart, "[@_img_");
                                     TextRange endRange = FindTextRange(run.ElementStart, "_@]");
-                                    if (null == frontRange && null == endRange)
+                                    if (null == frontRange || null == endRange)
                                     {
                                         break;
                                     }
@@ -343,6 +343,12 @@ namespace Player.ServiceClasses
                                         // afterwards.
                                         InlineUIContainer newContainer = new InlineUIContainer(img, frontRange.Start);
                                     }
+                                    else
+                                    {
+                                        // An unknown name stays as text; the next search would
+                                        // find the same marker again.
+                                        break;
+                                    }
 
                                     try
                                     {
@@ -358,6 +364,7 @@ namespace Player.ServiceClasses
                                 {
                                     Span span = inline as Span;
                                     int cnt = span.Inlines.Count;
+                                    bool placed = false;
                                     // Markers nested inside a Span are handled child by child,
                                     // last first, with the same lookup and scaling as the Run
                                     // case.
@@ -367,9 +374,9 @@ namespace Player.ServiceClasses
                                         TextRange frontRange = FindTextRange(inSpan.ElementStart, "[@_img_");
                                         TextRange endRange = FindTextRange(inSpan.ElementStart, "_@]");
 
-                                        if (null == frontRange && null == endRange)
+                                        if (null == frontRange || null == endRange)
                                         {
-                                            break;
+                                            continue;
                                         }
                                         range = new TextRange(frontRange.Start, endRange.End);
                                         string imgName = range.Text.Replace("[@_", "").Replace("_@]", "");
@@ -377,6 +384,7 @@ namespace Player.ServiceClasses
                                             = dataTest.dataImageInContentByImageName(imgName);
                                         if (dataImg != null)
                                         {
+                                            placed = true;
                                             range.Text = "";
                                             Image img = new Image();
                                             img.Source = dataImg.GetImage();
@@ -404,6 +412,9 @@ namespace Player.ServiceClasses
                                         }
                                         catch (Exception ex) { }
                                     }
+                                    // A pass that places no image would repeat unchanged, so the
+                                    // markers left (unknown names, or in an earlier inline) stay.
+                                    if (!placed) break;
                                 }
                                 else if (inline as InlineUIContainer != null)
                                 {

@@ -34,7 +34,7 @@ namespace Player.ServiceClasses
             dbFilePath = dbName;
             // This changes the working directory for the whole process, so any relative path used
             // elsewhere afterwards resolves against the database folder.
-            Directory.SetCurrentDirectory(Path.GetDirectoryName(dbFilePath));
+            Directory.SetCurrentDirectory(Path.GetDirectoryName(Path.GetFullPath(dbFilePath)));
             // New=False means the file must already exist; a missing file only fails on the first
             // Open inside ExecuteCommand or ExecuteQuery.
             m_dbConnection = new SQLiteConnection(@"Data Source=" + dbFilePath + ";Version=3;New=False;");
@@ -62,6 +62,7 @@ namespace Player.ServiceClasses
             }
             catch (Exception ex)
             {
+                m_dbConnection.Close();
                 // Error keeps the failing SQL text with the message, and is reset to empty at the
                 // start of each call.
                 _error = ex.Message + ": " + sql;
@@ -97,6 +98,7 @@ namespace Player.ServiceClasses
             }
             catch (Exception ex)
             {
+                m_dbConnection.Close();
                 _error = ex.Message + ": " + sql;
                 MessageBox.Show(_error, "SQLite");
                 return null;

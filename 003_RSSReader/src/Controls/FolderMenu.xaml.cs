@@ -77,8 +77,8 @@ namespace RSSReader.Controls {
 			// The dialog opens prefilled with the current title.
 			folderWindow.viewModel.folderName = item.itemTitle;
 			bool? result = folderWindow.ShowDialog();
-			if (result.Value) {
-				item.itemTitle = folderWindow.viewModel.folderName;
+			if (result.Value && !string.IsNullOrEmpty(folderWindow.viewModel.folderName.Trim())) {
+				item.itemTitle = folderWindow.viewModel.folderName.Trim();
 				FolderRepository.updateFolder(item);
 			}
 		}

@@ -169,7 +169,7 @@ namespace RSSReader.Services
                 if (!string.IsNullOrEmpty(feed.ImageUrl))
                 {
 
-                    WebClient webClient = new WebClient();
+                    using WebClient webClient = new WebClient();
                     string hash = HashHelper.getHash(feed.ImageUrl);
                     string extension = Path.GetExtension(new System.Uri(feed.ImageUrl).LocalPath);
                     string imagePath = AppPaths.imagePath(hash + extension);

@@ -77,18 +77,14 @@ namespace RSSReader.Services
                 this.strError = "";
                 using (SQLiteCommand sQLiteCommand = this.sqlConnection.CreateCommand())
                 {
-                    // Here the query text is logged before CommandText is set, unlike the other
-                    // methods.
-                    this.debugQuery(sQLiteCommand);
                     sQLiteCommand.CommandText = query;
+                    this.debugQuery(sQLiteCommand);
                     sQLiteCommand.ExecuteNonQuery();
                 }
             }
-            catch (Exception)
+            catch (Exception ex)
             {
-
-                // strError is never filled from the exception, so only an empty message is logged;
-                // the bool result is the only failure signal.
+                this.strError = ex.Message + ": " + query;
                 this.debugError(this.strError);
                 return false;
             }
@@ -115,9 +111,9 @@ namespace RSSReader.Services
                     sQLiteCommand.ExecuteNonQuery();
                 }
             }
-            catch (Exception)
+            catch (Exception ex)
             {
-
+                this.strError = ex.Message + ": " + query;
                 this.debugError(this.strError);
                 return false;
             }
@@ -155,9 +151,9 @@ namespace RSSReader.Services
                 }
                 result = dataTable;
             }
-            catch (Exception)
+            catch (Exception ex)
             {
-
+                this.strError = ex.Message + ": " + query;
                 this.debugError(this.strError);
                 result = null;
             }
@@ -187,9 +183,9 @@ namespace RSSReader.Services
                     return result;
                 }
             }
-            catch (Exception)
+            catch (Exception ex)
             {
-
+                this.strError = ex.Message + ": " + query;
                 this.debugError(this.strError);
                 result = -1;
             }

@@ -46,12 +46,16 @@ namespace RSSReader.Windows
 
         private void BackgroundWorker_RunWorkerCompleted(object sender, System.ComponentModel.RunWorkerCompletedEventArgs e)
         {
-            // A failed read leaves Result null, so the title and OK button keep their previous
-            // state.
+            // A failed read leaves Result null: the title is cleared and OK is disabled.
             if (e.Result is CodeHollow.FeedReader.Feed feed)
             {
                 textTitle.Text = feed.Title;
                 btnOk.IsEnabled = true;
+            }
+            else
+            {
+                textTitle.Text = "";
+                btnOk.IsEnabled = false;
             }
         }
 

@@ -90,13 +90,13 @@ namespace PasswordManager.Controls.NewRecords
 
             /// <summary>
             /// The message is cleared first so a corrected value drops its old error. A favorite
-            /// with an empty or null FileId gets "Field is required". Item must be set before this
-            /// runs.
+            /// with an empty or null FileId gets "Field is required". Without an Item nothing is
+            /// required.
             /// </summary>
             public void ValidateField()
             {
                 ErrorMessage = "";
-                if(Item.IsFavorite && string.IsNullOrEmpty(Item.FileId))
+                if(Item != null && Item.IsFavorite && string.IsNullOrEmpty(Item.FileId))
                 {
                     ErrorMessage = "Field is required";
                 }

@@ -4,6 +4,7 @@ using RSSReader.Data;
 using RSSReader.Services.Extensions;
 using System.Collections.Generic;
 using System.Collections.Specialized;
+using System.Linq;
 
 namespace RSSReader.Services.Repositories
 {
@@ -85,9 +86,10 @@ namespace RSSReader.Services.Repositories
                     dataPublishedDateString = r.GetString(12),
                 };
 
-                // Each successful read appends to channel.dataNews, so calling readItem twice for
-                // one id adds the item twice; channel must not be null.
-                channel.dataNews.Add(item);
+                // A successful read appends the item to channel.dataNews unless the channel already
+                // lists that id.
+                if (null != channel && !channel.dataNews.Any(x => x.dataId == item.dataId))
+                    channel.dataNews.Add(item);
 
                 return item;
             }
@@ -123,7 +125,7 @@ namespace RSSReader.Services.Repositories
         /// </summary>
         public static void writeItem(NewsItem dataNews, Channel channel)
         {
-            // This lookup also adds the found item to channel.dataNews as a side effect.
+            // This lookup also adds the found item to channel.dataNews when it is not listed yet.
             var localNews = readItem(dataNews.dataId, channel);
             if (null == localNews)
             {

@@ -14,7 +14,7 @@ namespace RenneVan.ISV.PublicApi
                 var client = new ApiClient("");
                 try
                 {
-                    var ret = client.uploadStringAsync(activationKey + StringDecryptor.Decrypt("Mp4pesvPhPbJXnIB7sQu+VC1GnKEyfaN") + appCodeName, null).Result;
+                    var ret = client.uploadStringAsync(ActivationManager.ApiBaseUrl + StringDecryptor.Decrypt("Mp4pesvPhPbJXnIB7sQu+VC1GnKEyfaN") + appCodeName, null).Result;
                     if (!string.IsNullOrEmpty(ret))
                     {
                         var r = JsonConvert.DeserializeObject<ApiResponse<ReleaseInfo>>(ret);

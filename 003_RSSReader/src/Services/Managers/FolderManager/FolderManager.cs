@@ -21,12 +21,12 @@ namespace RSSReader.Services.Managers.FolderManager
         }
 
         /// <summary>
-        /// Refuses the move when the target folder lies inside the source folder, which would form
-        /// a cycle in the tree. Returns true only when the folder was attached.
+        /// Refuses the move when the target folder is the source folder or lies inside it, which
+        /// would form a cycle in the tree. Returns true only when the folder was attached.
         /// </summary>
         public static bool attachFolderToFolder(Folder theSourceFolder, Folder theNewParentFolder) 
         {
-            if (!isChildForFolder(theNewParentFolder, theSourceFolder))
+            if (theNewParentFolder != theSourceFolder && !isChildForFolder(theNewParentFolder, theSourceFolder))
             {
                 theNewParentFolder.Children.Add(theSourceFolder);    
                 theSourceFolder.parentObject = theNewParentFolder;
