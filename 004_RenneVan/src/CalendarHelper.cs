@@ -1,9 +1,4 @@
 using System;
-using System.Net.Http;
-using System.Windows;
-
-
-
 
 namespace RenneVan
 {

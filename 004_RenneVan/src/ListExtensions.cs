@@ -1,11 +1,5 @@
 using System;
-using System.Net.Http;
 using System.Collections.Generic;
-using System.Windows;
-
-
-
-
 
 namespace RenneVan
 {
@@ -19,7 +13,6 @@ namespace RenneVan
 		/// </summary>
 		public static void Shuffle<T>(this IList<T> list)
 		{
-			int sd = random.Next(Math.Abs((int)DateTime.Now.Ticks));
 			int n = list.Count;
 			while (n > 1)
 			{

@@ -1,7 +1,5 @@
 using Newtonsoft.Json;
-using System.Net.Http;
 using System.Collections.Generic;
-using RenneVan.ISV;
 
 namespace RenneVan.IsvProducts
 {

@@ -1,6 +1,4 @@
 using Newtonsoft.Json;
-using System.Net.Http;
-using RenneVan.ISV;
 
 namespace RenneVan.IsvProducts
 {
