@@ -39,8 +39,8 @@ namespace RenneVan
 
             using (ICryptoTransform decryptor = CreateTransform(key, true))
             {
-                byte[] descrypterBytes = decryptor.TransformFinalBlock(valueBytes, 0, valueBytes.Length);
-                return Encoding.Unicode.GetString(descrypterBytes);
+                byte[] decryptedBytes = decryptor.TransformFinalBlock(valueBytes, 0, valueBytes.Length);
+                return Encoding.Unicode.GetString(decryptedBytes);
             }
 
         }

@@ -19,11 +19,11 @@ namespace RenneVan
 	
 		private WebHeaderCollection headers = new WebHeaderCollection { };
 		
-		public HttpRequester(string _url, string _method = "GET", string _contentType = "application/json")
+		public HttpRequester(string url, string method = "GET", string contentType = "application/json")
 		{
-			ContentType = _contentType;
-			Method = _method;
-			Url = _url;
+			ContentType = contentType;
+			Method = method;
+			Url = url;
 		}
 
 		/// <summary>

@@ -16,25 +16,25 @@ namespace RenneVan
                                               string start, 
                                               string end)
         {
-            int num = text.IndexOf(start);
-            if (-1 == num)
+            int startIndex = text.IndexOf(start);
+            if (-1 == startIndex)
             {
                 return "";
             }
             // The search for end begins after the whole start marker, so the two markers can never
             // overlap.
-            int v2 = text.IndexOf(end, num + start.Length);
-            if (-1 == v2)
+            int endIndex = text.IndexOf(end, startIndex + start.Length);
+            if (-1 == endIndex)
             {
                 return "";
             }
-            // Moving v2 past end makes the returned substring include the end marker.
-            v2 += end.Length;
-            if (v2 <= num)
+            // Moving endIndex past end makes the returned substring include the end marker.
+            endIndex += end.Length;
+            if (endIndex <= startIndex)
             {
                 return "";
             }
-            return text.Substring(num, v2 - num);
+            return text.Substring(startIndex, endIndex - startIndex);
         }
 
         public enum RandomCharSet
@@ -47,40 +47,40 @@ namespace RenneVan
         }
 
         /// <summary>
-        /// The default set is Symbols. A charSet value outside the enum leaves text2 empty, and
+        /// The default set is Symbols. A charSet value outside the enum leaves alphabet empty, and
         /// NextIndex(0) then throws on the modulo by zero whenever length is above zero.
         /// </summary>
-        public static string RandomString(int length, StringHelper.RandomCharSet charSet = StringHelper.RandomCharSet.Symbols)
+        public static string RandomString(int length, RandomCharSet charSet = RandomCharSet.Symbols)
         {
-            string text = "";
-            string text2 = "";
+            string result = "";
+            string alphabet = "";
             switch (charSet)
             {
-                case StringHelper.RandomCharSet.Symbols:
-                    text2 =
+                case RandomCharSet.Symbols:
+                    alphabet =
 @"RB_qt&B5kJ2mwJUVygYnLeQdGvWk-f(6yP-*YpChrXHe}U^JYAD,U@eW=,jaj@*9^_8kJ}#A^TqNDP<4)8{RN]_r6er<;E,,=-e)RE4:L@m(7RyU[3M<(~";
                     break;
-                case StringHelper.RandomCharSet.Mixed:
-                    text2 =
+                case RandomCharSet.Mixed:
+                    alphabet =
 @"O;gWQgtmU{BN<[_U=KWyhvdl|FKheNe?T!>iB~k,XXSZQ{qmvx@-[=lAIqvMS:U>FDAPjiUo-g.xR|u)-agZ!?bykN;HPm-=M*VxX:=FU<;LTbsThz{A^Uvs+";
                     break;
-                case StringHelper.RandomCharSet.Alpha:
-                    text2 = StringDecryptor.Decrypt("D1McCzKlzMIbdVqgYDrG55uaEhN1JIZ1ePFsAG2OyA96untk+pbGsrndBOxqCqy4FbFv3BglsMUBJ/l3bOe4X2JYABsVwOIfLGFLPEmrZhlLXYEaNuvTWesakjjpsQ6RhseV7bPQQi3PRqKdrMZNYTiIEjkDYImNieGBw1Dr1O1QtRpyhMn2jQ==");
+                case RandomCharSet.Alpha:
+                    alphabet = StringDecryptor.Decrypt("D1McCzKlzMIbdVqgYDrG55uaEhN1JIZ1ePFsAG2OyA96untk+pbGsrndBOxqCqy4FbFv3BglsMUBJ/l3bOe4X2JYABsVwOIfLGFLPEmrZhlLXYEaNuvTWesakjjpsQ6RhseV7bPQQi3PRqKdrMZNYTiIEjkDYImNieGBw1Dr1O1QtRpyhMn2jQ==");
                     break;
-                case StringHelper.RandomCharSet.Extended:
-                    text2 = StringDecryptor.Decrypt("4JruxhBhHKCoSHItaY2dobV3IrS0meqTsUndFOqT8OqjIQ6lvu3OI+KwOwpAWSdQAuU7vyUeWRcfBY4ik6oIbzeuxZfR9ESaUXbQTk0TwO+K4KdWxKWKmAowwFgwPBlYVZ/ii4rTj6aNeYif/Bphj2U0gaD5tpbwqZnM8XG//clQtRpyhMn2jQ==");
+                case RandomCharSet.Extended:
+                    alphabet = StringDecryptor.Decrypt("4JruxhBhHKCoSHItaY2dobV3IrS0meqTsUndFOqT8OqjIQ6lvu3OI+KwOwpAWSdQAuU7vyUeWRcfBY4ik6oIbzeuxZfR9ESaUXbQTk0TwO+K4KdWxKWKmAowwFgwPBlYVZ/ii4rTj6aNeYif/Bphj2U0gaD5tpbwqZnM8XG//clQtRpyhMn2jQ==");
                     break;
-                case StringHelper.RandomCharSet.Numeric:
-                    text2 = StringDecryptor.Decrypt("DkVRJRAvsf+Mi6BlhJgQ7QQUjpBj88aLB2DuUr2ebfRDovVUUjReSo/o1WcZch45+/M4MCtBsPAYtoLTWNbHoUK3Cf0aYMqavYDWCvKOpU/HleKhuY5qWga2CYiK3fKJDkU305heu7H3I4NX2LUQxN7WSoO2+4efB369xS8L/89QtRpyhMn2jQ==");
+                case RandomCharSet.Numeric:
+                    alphabet = StringDecryptor.Decrypt("DkVRJRAvsf+Mi6BlhJgQ7QQUjpBj88aLB2DuUr2ebfRDovVUUjReSo/o1WcZch45+/M4MCtBsPAYtoLTWNbHoUK3Cf0aYMqavYDWCvKOpU/HleKhuY5qWga2CYiK3fKJDkU305heu7H3I4NX2LUQxN7WSoO2+4efB369xS8L/89QtRpyhMn2jQ==");
                     break;
             }
             // Each character is drawn on its own from the chosen set. A length of zero or less
             // returns "".
             for (int i = 0; i < length; i++)
             {
-                text += text2[NextIndex(text2.Length)].ToString();
+                result += alphabet[NextIndex(alphabet.Length)].ToString();
             }
-            return text;
+            return result;
         }
 
         /// <summary>
@@ -103,12 +103,12 @@ namespace RenneVan
                                             string end, 
                                             string replaceString)
         {
-            string text2 = SubstringBetween(text, start, end);
-            if (string.IsNullOrEmpty(text2))
+            string found = SubstringBetween(text, start, end);
+            if (string.IsNullOrEmpty(found))
             {
                 return text;
             }
-            text = text.Replace(text2, replaceString);
+            text = text.Replace(found, replaceString);
             return text;
         }
 
@@ -144,12 +144,12 @@ namespace RenneVan
         /// </summary>
         private static char CharAtWrapped(string value, int index)
         {
-            int num = index;
-            if (value.Length <= num)
+            int position = index;
+            if (value.Length <= position)
             {
-                num = (value.Length - 1) % index;
+                position = (value.Length - 1) % index;
             }
-            return value[num];
+            return value[position];
         }
 
         /// <summary>
@@ -163,15 +163,14 @@ namespace RenneVan
             {
                 return value;
             }
-            string text = "";
+            string result = "";
             for (int i = 0; i < value.Length; i++)
             {
-                uint num = Convert.ToUInt32(CharAtWrapped(key, i));
-                uint num2 = Convert.ToUInt32(CharAtWrapped(value, i));
-                uint num3 = num + num2;
-                text += Convert.ToChar(num3).ToString();
+                uint keyCode = Convert.ToUInt32(CharAtWrapped(key, i));
+                uint valueCode = Convert.ToUInt32(CharAtWrapped(value, i));
+                result += Convert.ToChar(keyCode + valueCode).ToString();
             }
-            return text;
+            return result;
         }
 
         /// <summary>
@@ -184,15 +183,15 @@ namespace RenneVan
             {
                 return value;
             }
-            string text = "";
+            string result = "";
             for (int i = 0; i < value.Length; i++)
             {
-                uint num = Convert.ToUInt32(CharAtWrapped(key, i));
-                uint num2 = Convert.ToUInt32(CharAtWrapped(value, i));
-                uint num3 = num > num2 ? num - num2 : num2 - num;
-                text += Convert.ToChar(num3).ToString();
+                uint keyCode = Convert.ToUInt32(CharAtWrapped(key, i));
+                uint valueCode = Convert.ToUInt32(CharAtWrapped(value, i));
+                uint difference = keyCode > valueCode ? keyCode - valueCode : valueCode - keyCode;
+                result += Convert.ToChar(difference).ToString();
             }
-            return text;
+            return result;
         }
 
         public static string RemoveChars(string chars, string text)
@@ -239,33 +238,33 @@ namespace RenneVan
                     gzipStream.Write(bytes, 0, bytes.Length);
                 }
                 memoryStream.Seek(0L, System.IO.SeekOrigin.Begin);
-                byte[] array = new byte[memoryStream.Length];
-                memoryStream.Read(array, 0, array.Length);
-                byte[] array2 = new byte[array.Length + 4];
-                Buffer.BlockCopy(array, 0, array2, 4, array.Length);
+                byte[] compressed = new byte[memoryStream.Length];
+                memoryStream.Read(compressed, 0, compressed.Length);
+                byte[] prefixed = new byte[compressed.Length + 4];
+                Buffer.BlockCopy(compressed, 0, prefixed, 4, compressed.Length);
                 // DecompressFromBase64 reads this prefix to size its buffer, so the two methods
                 // must agree on the layout.
-                Buffer.BlockCopy(BitConverter.GetBytes(bytes.Length), 0, array2, 0, 4);
-                return Convert.ToBase64String(array2);
+                Buffer.BlockCopy(BitConverter.GetBytes(bytes.Length), 0, prefixed, 0, 4);
+                return Convert.ToBase64String(prefixed);
             }
         }
 
         public static string DecompressFromBase64(string compressed)
         {
-            byte[] array = Convert.FromBase64String(compressed);
+            byte[] data = Convert.FromBase64String(compressed);
             using (var memoryStream = new System.IO.MemoryStream())
             {
                 // count comes from the prefix and is the uncompressed byte length. Input shorter
                 // than 4 bytes throws here.
-                int count = BitConverter.ToInt32(array, 0);
-                memoryStream.Write(array, 4, array.Length - 4);
-                byte[] array2 = new byte[count];
+                int count = BitConverter.ToInt32(data, 0);
+                memoryStream.Write(data, 4, data.Length - 4);
+                byte[] bytes = new byte[count];
                 memoryStream.Position = 0L;
                 using (var gzipStream = new System.IO.Compression.GZipStream(memoryStream, System.IO.Compression.CompressionMode.Decompress))
                 {
-                    gzipStream.ReadExactly(array2, 0, array2.Length);
+                    gzipStream.ReadExactly(bytes, 0, bytes.Length);
                 }
-                return Encoding.Unicode.GetString(array2, 0, array2.Length);
+                return Encoding.Unicode.GetString(bytes, 0, bytes.Length);
             }
         }
 

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Linq;
 using Jose;
 using Newtonsoft.Json;
 
@@ -23,10 +22,7 @@ namespace RenneVan
 
             byte[] secretKey = Convert.FromBase64String(securityKey);
 
-            var alg = JwsAlgorithm.HS256;
-            var _token = Jose.JWT.Encode(payload, secretKey, alg);
-
-            return _token;
+            return Jose.JWT.Encode(payload, secretKey, JwsAlgorithm.HS256);
         }
 
         public static bool isTokenValid(string token, string securityKey, out string email, out string userData)
@@ -42,14 +38,14 @@ namespace RenneVan
                 // Decode checks the HS256 signature with the same key bytes and throws on a
                 // mismatch or a malformed token. The catch below turns that into false.
                 string jsonPayload = Jose.JWT.Decode(token, secretKey);
-                var PayloadData = JsonConvert.DeserializeObject<Dictionary<string, string>>(jsonPayload);
+                var payloadData = JsonConvert.DeserializeObject<Dictionary<string, string>>(jsonPayload);
 
                 // rejecting tokens without a readable expiry or past their expiry
                 string expValue;
                 long exp;
                 // The numeric exp claim arrives as a string here, so it must parse as a long. A
                 // missing or non-numeric exp rejects the token.
-                if (!PayloadData.TryGetValue("exp", out expValue) || !long.TryParse(expValue, out exp))
+                if (!payloadData.TryGetValue("exp", out expValue) || !long.TryParse(expValue, out exp))
                 {
                     return false;
                 }
@@ -61,8 +57,8 @@ namespace RenneVan
                 }
 
                 // extracting the elements from the parsed dictionary
-                email = PayloadData["email"];
-                userData = PayloadData["userData"];
+                email = payloadData["email"];
+                userData = payloadData["userData"];
                 return true;
             }
             catch

@@ -28,10 +28,10 @@ namespace RenneVan
             try
             {
                 using Microsoft.Win32.RegistryKey registryKey = Microsoft.Win32.Registry.LocalMachine.OpenSubKey("SOFTWARE\\Microsoft\\Windows NT\\CurrentVersion");
-                string text = registryKey.GetValue("CurrentVersion").ToString();
-                string text2 = registryKey.GetValue("UBR").ToString();
-                string text3 = registryKey.GetValue("CurrentBuild").ToString();
-                return text + "." + text3 + "." + text2;
+                string currentVersion = registryKey.GetValue("CurrentVersion").ToString();
+                string updateBuild = registryKey.GetValue("UBR").ToString();
+                string currentBuild = registryKey.GetValue("CurrentBuild").ToString();
+                return currentVersion + "." + currentBuild + "." + updateBuild;
             }
             catch
             {
