@@ -1,5 +1,3 @@
-using System;
-
 namespace RenneVan.Data_Classes
 {
     public class UpdateRecord

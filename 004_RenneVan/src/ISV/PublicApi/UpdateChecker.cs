@@ -1,6 +1,4 @@
 using Newtonsoft.Json;
-using System;
-using System.Net.Http;
 using System.Threading.Tasks;
 
 namespace RenneVan.ISV.PublicApi
@@ -14,13 +12,13 @@ namespace RenneVan.ISV.PublicApi
                 var client = new ApiClient("");
                 try
                 {
-                    var ret = client.uploadStringAsync(ActivationManager.ApiBaseUrl + StringDecryptor.Decrypt("Mp4pesvPhPbJXnIB7sQu+VC1GnKEyfaN") + appCodeName, null).Result;
-                    if (!string.IsNullOrEmpty(ret))
+                    var answer = client.uploadStringAsync(ActivationManager.ApiBaseUrl + StringDecryptor.Decrypt("Mp4pesvPhPbJXnIB7sQu+VC1GnKEyfaN") + appCodeName, null).Result;
+                    if (!string.IsNullOrEmpty(answer))
                     {
-                        var r = JsonConvert.DeserializeObject<ApiResponse<ReleaseInfo>>(ret);
-                        if ((r != null && new System.Version(r.Data.Name) != localVersion))
+                        var response = JsonConvert.DeserializeObject<ApiResponse<ReleaseInfo>>(answer);
+                        if (response != null && new System.Version(response.Data.Name) != localVersion)
                         {
-                            return r.Data;
+                            return response.Data;
                         }
                     }
                 }
@@ -29,7 +27,7 @@ namespace RenneVan.ISV.PublicApi
                 }
 
                 return null;
-            });//end Task.Run
+            });
         }
     }
 }
