@@ -91,7 +91,7 @@ namespace PasswordManager
 
         private void About_Click(object sender, RoutedEventArgs e)
         {
-            new MainWindow2() { Owner = this }.ShowDialog();
+            new AboutWindow() { Owner = this }.ShowDialog();
         }
     }
 }

@@ -10,9 +10,9 @@ using PasswordManager.Properties;
 
 namespace PasswordManager.Windows
 {
-    public partial class MainWindow2 : Window
+    public partial class AboutWindow : Window
     {
-        public MainWindow2()
+        public AboutWindow()
         {
             InitializeComponent();
             DataContext = MainViewModel.GetInstance();
@@ -59,7 +59,7 @@ namespace PasswordManager.Windows
             Close();
         }
 
-        private void Activate_Click(object sender, RoutedEventArgs e)
+        private void Deactivate_Click(object sender, RoutedEventArgs e)
         {
             if (MessageBoxResult.Yes ==
                 MessageBox.Show(PasswordManager.Properties.Resources.Questrion_DeactivateThisCopy, PasswordManager.Properties.Resources.AppTitle, MessageBoxButton.YesNo,
