@@ -48,15 +48,15 @@ namespace Tests
             editor.LoadVaults();
             editor.SelectedVault = editor.Vaults.Single(x => x.Name == "Login");
             var fields = editor.Tree.Categories.SelectMany(x => x.Credentials).ToList();
-            fields.Single(x => x.Title == "Password").FileId = password;
-            if (user != null) fields.Single(x => x.Title == "User").FileId = user;
+            fields.Single(x => x.Title == "Password").Value = password;
+            if (user != null) fields.Single(x => x.Title == "User").Value = user;
             return editor.SaveRecord();
         }
 
         private static string[] StoredValues(Document record)
         {
             return RecordSectionRepository.GetAllRecordSections(record).OrderBy(x => x.Position)
-                .SelectMany(section => FieldRepository.GetByParent(section).Select(field => section.Name + "/" + field.Title + "=" + field.FileId))
+                .SelectMany(section => FieldRepository.GetByParent(section).Select(field => section.Name + "/" + field.Title + "=" + field.Value))
                 .ToArray();
         }
 
@@ -129,7 +129,7 @@ namespace Tests
 
             Document draft = RecordManager.NewVersion(record);
             draft.Name = "Mail login";
-            draft.Categories.SelectMany(x => x.Credentials).Single(x => x.Title == "Password").FileId = "new";
+            draft.Categories.SelectMany(x => x.Credentials).Single(x => x.Title == "Password").Value = "new";
             model.ConfirmNewVersion(record, draft);
 
             Document current = Assert.Single(RecordRepository.GetChildRecords(work));

@@ -230,13 +230,13 @@ namespace PasswordManager.Data
                                 // so one bad field does not stop the load.
                                 if (credential.isBinaryFile)
                                 {
-                                    var fileId = new Guid(credential.FileId);
+                                    var fileId = new Guid(credential.Value);
 
                                     // An all-empty id means no file is attached, so the default
                                     // empty StoredFile is kept.
                                     if (Guid.Empty != fileId)
                                     {
-                                        credential.Attachment = FilesRepos.itemDescriptionById(new Guid(credential.FileId));
+                                        credential.Attachment = FilesRepos.itemDescriptionById(new Guid(credential.Value));
                                     }
                                 }
                             }
@@ -486,9 +486,9 @@ namespace PasswordManager.Data
                         Title = field.Name,
                         ContentType = field.Title,
                         Notes = field.Note,
-                        FileId = "",
+                        Value = "",
                         SourceId = field.FieldId,
-                        IsFavorite = field.IsBinaryFile,
+                        IsRequired = field.IsBinaryFile,
                     };
 
                     category.Credentials.Add(credential);
@@ -528,11 +528,11 @@ namespace PasswordManager.Data
                     {
                         if (credential.isBinaryFile)
                         {
-                            var fileId = new Guid(credential.FileId);
+                            var fileId = new Guid(credential.Value);
 
                             if (Guid.Empty != fileId)
                             {
-                                credential.Attachment = FilesRepos.itemDescriptionById(new Guid(credential.FileId));
+                                credential.Attachment = FilesRepos.itemDescriptionById(new Guid(credential.Value));
                             }
                         }
                     }
@@ -593,8 +593,8 @@ namespace PasswordManager.Data
         public Guid Id { get; set; } = Guid.Empty;
 
         public string TitleValue = "";
-        public string FileIdValue = "";
-        private bool isFavorite;
+        public string ValueText = "";
+        private bool isRequired;
         public string ContentType { get; set; } = "";
         public Guid SourceId { get; set; } = Guid.Empty;
 
@@ -629,21 +629,21 @@ namespace PasswordManager.Data
             }
         }
 
-        public string FileId
+        public string Value
         {
-            get { return FileIdValue; }
+            get { return ValueText; }
             set
             {
-                setProperty(ref FileIdValue, value, nameof(FileId));
+                setProperty(ref ValueText, value, nameof(Value));
             }
         }
 
-        public bool IsFavorite
+        public bool IsRequired
         {
-            get { return isFavorite; }
+            get { return isRequired; }
             set
             {
-                setProperty(ref isFavorite, value, nameof(IsFavorite));
+                setProperty(ref isRequired, value, nameof(IsRequired));
             }
         }
 

@@ -39,7 +39,7 @@ namespace PasswordManager.Controls.EditRecords
             PasswordGeneratorWindow window = new PasswordGeneratorWindow() { Owner = Window.GetWindow(this) };
             if (field != null && window.ShowDialog() == true)
             {
-                field.FileId = window.Settings.Password;
+                field.Value = window.Settings.Password;
             }
         }
 

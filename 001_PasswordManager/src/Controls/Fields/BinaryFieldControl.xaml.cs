@@ -30,7 +30,7 @@ namespace PasswordManager.Controls.Fields
                 StoredFile file = new StoredFile() { Id = Guid.NewGuid(), FileName = Path.GetFileName(dialog.FileName), Size = content.Length, Content = content };
                 FilesRepos.InsertFile(file);
                 field.Attachment = file;
-                field.FileId = file.Id.ToString();
+                field.Value = file.Id.ToString();
             }
         }
     }

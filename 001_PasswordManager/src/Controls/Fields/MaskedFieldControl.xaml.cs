@@ -71,9 +71,9 @@ namespace PasswordManager.Controls.Fields
             else
             {
                 // DataContext here is RecordFieldControl's view model, inherited through its
-                // RootBorder; the revealed text is the stored FileId.
+                // RootBorder; the revealed text is the stored Value.
                 this.ValueText.Text =
-                    (this.DataContext as RecordFieldControl.ViewModel).CurrentField.FileId;
+                    (this.DataContext as RecordFieldControl.ViewModel).CurrentField.Value;
                 this.ShowIcon.Visibility = Visibility.Visible;
                 this.HideIcon.Visibility = Visibility.Collapsed;
             }

@@ -21,7 +21,7 @@ namespace PasswordManager.Controls.Fields
             PasswordGeneratorWindow window = new PasswordGeneratorWindow() { Owner = Window.GetWindow(this) };
             if (field != null && window.ShowDialog() == true)
             {
-                field.FileId = window.Settings.Password;
+                field.Value = window.Settings.Password;
             }
         }
     }

@@ -65,10 +65,10 @@ namespace PasswordManager.Controls.Fields
                 return;
             }
 
-            // Copies the stored FileId itself, unmasked, even when the field is shown as a
+            // Copies the stored Value itself, unmasked, even when the field is shown as a
             // password.
             Clipboard.SetDataObject(
-                this.FieldModel.CurrentField.FileId
+                this.FieldModel.CurrentField.Value
             );
             this.CopiedNotice.Visibility = Visibility.Visible;
             // Each click starts its own one-second timer; the tick handler stops it, so the notice
@@ -108,7 +108,7 @@ namespace PasswordManager.Controls.Fields
                 new BigPasswordWindow();
             window.Owner = Application.Current.MainWindow;
             window.DataContext =
-                field.FileId;
+                field.Value;
             window.ShowDialog();
         }
 
@@ -206,7 +206,7 @@ namespace PasswordManager.Controls.Fields
                     // One asterisk per character, e.g. an 8-character value shows "********".
                     for (
                         int i = 0;
-                        i < record.FileId.Length;
+                        i < record.Value.Length;
                         i++
                     )
                     {
@@ -225,7 +225,7 @@ namespace PasswordManager.Controls.Fields
                 {
                     this.ControlType = "TEXT";
                     this.DisplayText =
-                        record.FileId;
+                        record.Value;
                 }
 
                 Console.WriteLine("controlType: " + this.ControlType);

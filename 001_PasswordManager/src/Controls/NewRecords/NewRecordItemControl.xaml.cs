@@ -89,14 +89,14 @@ namespace PasswordManager.Controls.NewRecords
             }
 
             /// <summary>
-            /// The message is cleared first so a corrected value drops its old error. A favorite
-            /// with an empty or null FileId gets "Field is required". Without an Item nothing is
+            /// The message is cleared first so a corrected value drops its old error. A required
+            /// field with an empty or null Value gets "Field is required". Without an Item nothing is
             /// required.
             /// </summary>
             public void ValidateField()
             {
                 ErrorMessage = "";
-                if(Item != null && Item.IsFavorite && string.IsNullOrEmpty(Item.FileId))
+                if(Item != null && Item.IsRequired && string.IsNullOrEmpty(Item.Value))
                 {
                     ErrorMessage = "Field is required";
                 }

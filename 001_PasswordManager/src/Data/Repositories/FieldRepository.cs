@@ -34,11 +34,11 @@ namespace PasswordManager.Data.Repositories
 				{
 					Id = DataRowExtensions.GetGuid(row, 0),
 					Title = Cipher.Decrypt(DataRowExtensions.GetString(row, 1), MainViewModel.GetInstance().FilePath),
-					FileId = Cipher.Decrypt(DataRowExtensions.GetString(row, 2), MainViewModel.GetInstance().FilePath),
+					Value = Cipher.Decrypt(DataRowExtensions.GetString(row, 2), MainViewModel.GetInstance().FilePath),
 
 					ContentType = DataRowExtensions.GetString(row, 3),
 					SourceId = DataRowExtensions.GetGuid(row, 4),
-					IsFavorite = DataRowExtensions.GetBool(row, 5),
+					IsRequired = DataRowExtensions.GetBool(row, 5),
 
 					Category = category
 				});
@@ -70,11 +70,11 @@ namespace PasswordManager.Data.Repositories
 				{ 
 					Id = DataRowExtensions.GetGuid(row, 0),
 					Title = Cipher.Decrypt(DataRowExtensions.GetString(row, 1), MainViewModel.GetInstance().FilePath),
-					FileId = Cipher.Decrypt(DataRowExtensions.GetString(row, 2), MainViewModel.GetInstance().FilePath),
+					Value = Cipher.Decrypt(DataRowExtensions.GetString(row, 2), MainViewModel.GetInstance().FilePath),
 
 					ContentType = DataRowExtensions.GetString(row, 3),
 					SourceId = DataRowExtensions.GetGuid(row, 4),
-					IsFavorite = DataRowExtensions.GetBool(row, 5),
+					IsRequired = DataRowExtensions.GetBool(row, 5),
 
 					Category = category
 				};
@@ -107,12 +107,12 @@ namespace PasswordManager.Data.Repositories
 			{
 				{ "@id", field.Id.ToString() },
 				{ "@name", Cipher.Encrypt(field.Title, MainViewModel.GetInstance().FilePath) },
-				{ "@value", Cipher.Encrypt(field.FileId, MainViewModel.GetInstance().FilePath) },
+				{ "@value", Cipher.Encrypt(field.Value, MainViewModel.GetInstance().FilePath) },
 				{ "@parent_id", field.CategoryId.ToString() },
 
 				{ "@type", field.ContentType },
 				{ "@template_id", field.SourceId.ToString() },
-				{ "@is_required", field.IsFavorite ? "1" : "0" }
+				{ "@is_required", field.IsRequired ? "1" : "0" }
 			};
 
 			SqliteDatabase.GetInstance().ExecuteSqlWithParameters(query, parameters);
@@ -130,12 +130,12 @@ namespace PasswordManager.Data.Repositories
 			{
 				{ "@id", field.Id.ToString() },
 				{ "@name", Cipher.Encrypt(field.Title, MainViewModel.GetInstance().FilePath) },
-				{ "@value", Cipher.Encrypt(field.FileId, MainViewModel.GetInstance().FilePath) },
+				{ "@value", Cipher.Encrypt(field.Value, MainViewModel.GetInstance().FilePath) },
 				{ "@parent_id", field.CategoryId.ToString() },
 
 				{ "@type", field.ContentType },
 				{ "@template_id", field.SourceId.ToString() },
-				{ "@is_required", field.IsFavorite ? "1" : "0" }
+				{ "@is_required", field.IsRequired ? "1" : "0" }
 			};
 
 			SqliteDatabase.GetInstance().ExecuteSqlWithParameters(query, parameters);

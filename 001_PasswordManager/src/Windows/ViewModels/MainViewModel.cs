@@ -91,7 +91,7 @@ namespace PasswordManager.Windows.ViewModels
                 .Categories)
             {
                 int t = category.Credentials
-                    .Where(x => x.IsFavorite && string.IsNullOrEmpty(x.FileId))
+                    .Where(x => x.IsRequired && string.IsNullOrEmpty(x.Value))
                     .Count();
 
                 if (t > 0)
@@ -142,7 +142,7 @@ namespace PasswordManager.Windows.ViewModels
                 Category section = RecordManager.AddSection(record, category.Name);
                 foreach (Credential field in category.Credentials)
                 {
-                    FieldManager.AddField(section, field.Title, field.ContentType, field.FileId, field.Notes, field.IsFavorite, field.SourceId).Attachment = field.Attachment;
+                    FieldManager.AddField(section, field.Title, field.ContentType, field.Value, field.Notes, field.IsRequired, field.SourceId).Attachment = field.Attachment;
                 }
             }
             return record;

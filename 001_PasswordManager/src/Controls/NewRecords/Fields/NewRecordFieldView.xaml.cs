@@ -144,15 +144,15 @@ namespace PasswordManager.Controls.NewRecords.Fields
 
             /// <summary>
             /// Clears the message first so a corrected value removes it; the field counts as
-            /// required when IsFavorite is set and FileId is null or empty.
+            /// required when IsRequired is set and Value is null or empty.
             /// </summary>
             public void Validate()
             {
                 this.ErrorMessage = "";
                 if (
-                    this.CurrentField.IsFavorite
+                    this.CurrentField.IsRequired
                     && string.IsNullOrEmpty(
-                        this.CurrentField.FileId
+                        this.CurrentField.Value
                     )
                 )
                 {

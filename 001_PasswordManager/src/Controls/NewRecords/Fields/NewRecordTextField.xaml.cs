@@ -23,7 +23,7 @@ namespace PasswordManager.Controls.NewRecords.Fields
         )
         {
             // Fires on every keystroke because the binding updates on PropertyChanged; the parent
-            // reads the bound FileId itself, so no event data is passed.
+            // reads the bound Value itself, so no event data is passed.
             this.ValueChanged?.Invoke(this, null);
         }
     }

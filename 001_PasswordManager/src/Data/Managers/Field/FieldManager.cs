@@ -18,16 +18,16 @@ namespace PasswordManager.Data.Managers.Field
         /// <summary>
         /// A null sourceId is stored as Guid.Empty, so the stored value is never null.
         /// </summary>
-        public static Credential AddField(Category category, string title, string contentType = "TEXT", string fileId = "", string notes = "", bool isFavorite = false, Guid? sourceId = null)
+        public static Credential AddField(Category category, string title, string contentType = "TEXT", string value = "", string notes = "", bool isRequired = false, Guid? sourceId = null)
         {
             Credential newEntity = new Credential
             {
                 Id = Guid.NewGuid(),
                 Title = title,
                 ContentType = contentType,
-                FileId = fileId,
+                Value = value,
                 Category = category,
-                IsFavorite = isFavorite,
+                IsRequired = isRequired,
                 Notes = notes,
                 SourceId = sourceId ?? Guid.Empty
             };

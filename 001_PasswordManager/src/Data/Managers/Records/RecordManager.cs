@@ -55,7 +55,7 @@ namespace PasswordManager.Data.Managers.Records
                 {
                     // Attachment is not a parameter of AddField, so it is set on the returned
                     // field afterwards.
-                    Managers.Field.FieldManager.AddField(newGroup, field.Title, field.ContentType, field.FileId, field.Notes, field.IsFavorite, field.SourceId).Attachment = field.Attachment;
+                    Managers.Field.FieldManager.AddField(newGroup, field.Title, field.ContentType, field.Value, field.Notes, field.IsRequired, field.SourceId).Attachment = field.Attachment;
                 }
             }
             return newRecord;
