@@ -32,12 +32,12 @@ namespace Tests
         /// </summary>
         private static Vault StoreTemplate()
         {
-            Vault template = TemplateManager.AddGroup("Login");
+            Vault template = TemplateManager.AddTemplate("Login");
             Section defaultSection = template.Sections.Single();
             FieldEditData user = TemplateManager.AddField(defaultSection, "User", "TEXT");
-            user.IsBinaryFile = true;
+            user.IsRequired = true;
             TemplateFieldRepository.Update(user);
-            Section secret = TemplateManager.AddTemplate(template, "Secret");
+            Section secret = TemplateManager.AddSection(template, "Secret");
             TemplateManager.AddField(secret, "Password", "PASSWORD");
             return template;
         }
@@ -152,7 +152,7 @@ namespace Tests
             Vault template = StoreTemplate();
             Section secret = template.Sections.Single(x => x.Name == "Secret");
             FieldEditData pin = TemplateManager.AddField(secret, "PIN", "TEXT");
-            pin.Hint = "1, 2";
+            pin.Options = "1, 2";
             pin.Note = "bank";
             TemplateFieldRepository.Update(pin);
 
@@ -160,12 +160,12 @@ namespace Tests
             Section storedSecret = TemplateSectionRepository.GetAllSections(stored).Single(x => x.Name == "Secret");
             FieldEditData storedPin = TemplateFieldRepository.GetAllByParent(storedSecret).Single(x => x.Name == "PIN");
             Assert.Equal(new[] { "Password", "PIN" }, TemplateFieldRepository.GetAllByParent(storedSecret).Select(x => x.Name).OrderBy(x => x));
-            Assert.Equal(("TEXT", "1, 2", "bank"), (storedPin.Title, storedPin.Hint, storedPin.Note));
+            Assert.Equal(("TEXT", "1, 2", "bank"), (storedPin.ContentType, storedPin.Options, storedPin.Note));
 
             TemplateManager.DeleteField(pin);
             Assert.Equal("Password", Assert.Single(TemplateFieldRepository.GetAllByParent(storedSecret)).Name);
 
-            TemplateManager.DeleteGroup(template);
+            TemplateManager.DeleteTemplate(template);
             Assert.Empty(TemplateRepository.GetAllTemplates());
             Assert.Empty(TemplateSectionRepository.GetAllSections(template));
             Assert.Empty(TemplateFieldRepository.GetAllByParent(storedSecret));

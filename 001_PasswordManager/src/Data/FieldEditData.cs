@@ -4,8 +4,8 @@ using System;
 namespace PasswordManager.Data
 {
     /// <summary>
-    /// A template field: Title is its type key (TEXT, PASSWORD, BINARY_FILE, ...), Hint the
-    /// comma-separated options, IsBinaryFile whether it is required.
+    /// A template field: ContentType is its type key (TEXT, PASSWORD, BINARY_FILE, ...), Options
+    /// the comma-separated choices.
     /// </summary>
     public class FieldEditData : BindableBase
     {
@@ -18,18 +18,18 @@ namespace PasswordManager.Data
             set { setProperty(ref name, value, nameof(Name)); }
         }
 
-        private string title = "TEXT";
-        public string Title
+        private string contentType = "TEXT";
+        public string ContentType
         {
-            get { return title; }
-            set { setProperty(ref title, value, nameof(Title)); }
+            get { return contentType; }
+            set { setProperty(ref contentType, value, nameof(ContentType)); }
         }
 
-        private string hint = "";
-        public string Hint
+        private string options = "";
+        public string Options
         {
-            get { return hint; }
-            set { setProperty(ref hint, value, nameof(Hint)); }
+            get { return options; }
+            set { setProperty(ref options, value, nameof(Options)); }
         }
 
         private string note = "";
@@ -39,26 +39,26 @@ namespace PasswordManager.Data
             set { setProperty(ref note, value, nameof(Note)); }
         }
 
-        private bool isBinaryFile;
-        public bool IsBinaryFile
+        private bool isRequired;
+        public bool IsRequired
         {
-            get { return isBinaryFile; }
-            set { setProperty(ref isBinaryFile, value, nameof(IsBinaryFile)); }
+            get { return isRequired; }
+            set { setProperty(ref isRequired, value, nameof(IsRequired)); }
         }
 
         /// <summary>
         /// The section the field belongs to.
         /// </summary>
-        public Section FieldType { get; set; }
+        public Section Section { get; set; }
 
         /// <summary>
         /// Guid.Empty when the field is not attached to a section.
         /// </summary>
-        public Guid TypeId
+        public Guid SectionId
         {
             get
             {
-                if (FieldType != null) { return FieldType.Id; }
+                if (Section != null) { return Section.Id; }
                 return Guid.Empty;
             }
         }

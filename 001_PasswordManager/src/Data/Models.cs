@@ -484,11 +484,11 @@ namespace PasswordManager.Data
                         Id = Guid.NewGuid(),
                         Category = category,
                         Title = field.Name,
-                        ContentType = field.Title,
+                        ContentType = field.ContentType,
                         Notes = field.Note,
                         Value = "",
                         SourceId = field.FieldId,
-                        IsRequired = field.IsBinaryFile,
+                        IsRequired = field.IsRequired,
                     };
 
                     category.Credentials.Add(credential);

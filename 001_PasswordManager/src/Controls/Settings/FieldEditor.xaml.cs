@@ -19,7 +19,7 @@ namespace PasswordManager.Controls.Settings {
         public FieldEditor() {
             InitializeComponent();
 
-            // Only the label is localized. The key is what gets written to the field's Title.
+            // Only the label is localized. The key is what gets written to the field's ContentType.
             FieldTypes.Add(new FieldTypeItem() { Label = PasswordManager.Properties.Resources.Title_Text, Key = "TEXT" }); 
             FieldTypes.Add(new FieldTypeItem() { Label = PasswordManager.Properties.Resources.Title_URL, Key = "URL" }); 
             FieldTypes.Add(new FieldTypeItem() { Label = PasswordManager.Properties.Resources.Title_Email, Key = "EMAIL" }); 
@@ -38,13 +38,13 @@ namespace PasswordManager.Controls.Settings {
             var field = this.DataContext as PasswordManager.Data.FieldEditData;
             if (field == null) return;
 
-            // A Title with no matching key leaves the combo empty. Setting SelectedItem raises
-            // SelectionChanged, which writes the same key back to Title.
-            this.TypeComboBox.SelectedItem = this.FieldTypes.FirstOrDefault(x => x.Key == field.Title);
+            // A ContentType with no matching key leaves the combo empty. Setting SelectedItem raises
+            // SelectionChanged, which writes the same key back to ContentType.
+            this.TypeComboBox.SelectedItem = this.FieldTypes.FirstOrDefault(x => x.Key == field.ContentType);
         }
 
         /// <summary>
-        /// The chosen type is stored in the field's Title, not in its Name.
+        /// The chosen type is stored in the field's ContentType, not in its Name.
         /// </summary>
         private void TypeComboBox_SelectionChanged(object sender, SelectionChangedEventArgs e) {
             var field = this.DataContext as PasswordManager.Data.FieldEditData;
@@ -53,7 +53,7 @@ namespace PasswordManager.Controls.Settings {
             var item = this.TypeComboBox.SelectedItem as FieldTypeItem;
             if (item == null) return;
 
-            field.Title = item.Key;
+            field.ContentType = item.Key;
         }
 
         private void DeleteButton_Click(object sender, RoutedEventArgs e) {

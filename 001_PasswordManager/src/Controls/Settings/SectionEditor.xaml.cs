@@ -26,8 +26,8 @@ namespace PasswordManager.Controls.Settings {
         private void MenuItem_Click(object sender, RoutedEventArgs e) {
             // The Tag holds a type key. The new field gets a placeholder name and empty strings
             // for the remaining values.
-            var position = (sender as MenuItem).Tag.ToString();
-            TemplateManager.AddField(this.DataContext as Section, "field name", position, "", "", "");
+            var contentType = (sender as MenuItem).Tag.ToString();
+            TemplateManager.AddField(this.DataContext as Section, "field name", contentType, "", "", "");
         }
 
         private void DeleteButton_Click(object sender, RoutedEventArgs e) {

@@ -94,16 +94,16 @@ namespace PasswordManager.Controls.Settings
         /// </summary>
         private void Button_Click(object sender, RoutedEventArgs e)
         {
-            Vault colletion = DataContext as Vault;
-            if (colletion == null) return;
-            Data.Managers.Templates.TemplateManager.AddTemplate(DataContext as Vault, "New Section", -1);
+            Vault vault = DataContext as Vault;
+            if (vault == null) return;
+            Data.Managers.Templates.TemplateManager.AddSection(DataContext as Vault, "New Section", -1);
             Model.LoadSections(DataContext as Vault);
         }
 
-        private void TemplateControl_onDeleteClicked(object sender, Section e1)
+        private void TemplateControl_onDeleteClicked(object sender, Section section)
         {
             // The list is rebuilt after the delete so the removed section drops out of it.
-            Data.Managers.Templates.TemplateManager.DeleteTemplate(e1);
+            Data.Managers.Templates.TemplateManager.DeleteSection(section);
             Model.LoadSections(DataContext as Vault);
         }
 

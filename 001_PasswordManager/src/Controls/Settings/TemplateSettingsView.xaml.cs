@@ -30,19 +30,19 @@ namespace PasswordManager.Controls.Settings {
         }
 
         private void AddButton_Click(object sender, RoutedEventArgs e) {
-            TemplateManager.AddGroup("New template");
+            TemplateManager.AddTemplate("New template");
             // Reloads the list so the new template shows up.
             this.ViewModel.LoadCategories();
         }
 
         private void SaveButton_Click(object sender, RoutedEventArgs e) {
             // Only the selected template is saved. With no selection, nothing is written.
-            var t = this.TemplateList.SelectedItem as Vault;
-            if (t == null) return;
+            var template = this.TemplateList.SelectedItem as Vault;
+            if (template == null) return;
 
             // Writes the template first, then each section, then each section's fields.
-            TemplateRepository.UpdateTemplate(t);
-            foreach (var section in t.Sections) {
+            TemplateRepository.UpdateTemplate(template);
+            foreach (var section in template.Sections) {
                 TemplateSectionRepository.UpdateSection(section);
                 foreach (var field in section.Fields) {
                     TemplateFieldRepository.Update(field);
@@ -63,7 +63,7 @@ namespace PasswordManager.Controls.Settings {
 
             var cmd = PasswordManager.Properties.Resources.QuestionDeleteTemplate.Replace("{{TEMPLATE_NAME}}", item.Name);
             if (MessageBoxResult.Yes == MessageBox.Show(cmd, PasswordManager.Properties.Resources.AppTitle, MessageBoxButton.YesNo, MessageBoxImage.Question)) {
-                TemplateManager.DeleteGroup(item);
+                TemplateManager.DeleteTemplate(item);
                 ViewModel.Categories.Remove(item);
             }
         }

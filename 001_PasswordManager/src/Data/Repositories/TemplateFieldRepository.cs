@@ -28,11 +28,11 @@ namespace PasswordManager.Data.Repositories
                 {
                     FieldId = DataRowExtensions.GetGuid(row, 0),
                     Name = Cipher.Decrypt(DataRowExtensions.GetString(row, 1), MainViewModel.GetInstance().FilePath),
-                    Title = Cipher.Decrypt(DataRowExtensions.GetString(row, 2), MainViewModel.GetInstance().FilePath),
-                    FieldType = section,
-                    Hint = Cipher.Decrypt(DataRowExtensions.GetString(row, 3), MainViewModel.GetInstance().FilePath),
+                    ContentType = Cipher.Decrypt(DataRowExtensions.GetString(row, 2), MainViewModel.GetInstance().FilePath),
+                    Section = section,
+                    Options = Cipher.Decrypt(DataRowExtensions.GetString(row, 3), MainViewModel.GetInstance().FilePath),
                     Note = Cipher.Decrypt(DataRowExtensions.GetString(row, 4), MainViewModel.GetInstance().FilePath),
-                    IsBinaryFile = DataRowExtensions.GetBool(row, 5)
+                    IsRequired = DataRowExtensions.GetBool(row, 5)
                 });
             }
             return result;
@@ -40,7 +40,7 @@ namespace PasswordManager.Data.Repositories
 
         /// <summary>
         /// Looks up by id only; the section is not part of the filter and is just copied into
-        /// FieldType, so a field belonging to another section is still returned. Returns null when
+        /// Section, so a field belonging to another section is still returned. Returns null when
         /// no row matches.
         /// </summary>
         public static FieldEditData GetById(Section section, Guid fieldId)
@@ -57,18 +57,18 @@ namespace PasswordManager.Data.Repositories
                 {
                     FieldId = DataRowExtensions.GetGuid(row, 0),
                     Name = Cipher.Decrypt(DataRowExtensions.GetString(row, 1), MainViewModel.GetInstance().FilePath),
-                    Title = Cipher.Decrypt(DataRowExtensions.GetString(row, 2), MainViewModel.GetInstance().FilePath),
-                    FieldType = section,
-                    Hint = Cipher.Decrypt(DataRowExtensions.GetString(row, 3), MainViewModel.GetInstance().FilePath),
+                    ContentType = Cipher.Decrypt(DataRowExtensions.GetString(row, 2), MainViewModel.GetInstance().FilePath),
+                    Section = section,
+                    Options = Cipher.Decrypt(DataRowExtensions.GetString(row, 3), MainViewModel.GetInstance().FilePath),
                     Note = Cipher.Decrypt(DataRowExtensions.GetString(row, 4), MainViewModel.GetInstance().FilePath),
-                    IsBinaryFile = DataRowExtensions.GetBool(row, 5)
+                    IsRequired = DataRowExtensions.GetBool(row, 5)
                 };
             }
             return null;
         }
 
         /// <summary>
-        /// Overwrites every column, including parent_id from TypeId, so a field can be moved to
+        /// Overwrites every column, including parent_id from SectionId, so a field can be moved to
         /// another parent here. A missing id changes no rows.
         /// </summary>
         public static void Update(FieldEditData field)
@@ -77,11 +77,11 @@ namespace PasswordManager.Data.Repositories
             NameValueCollection parameters = new NameValueCollection();
             parameters.Add("@id", field.FieldId.ToString());
             parameters.Add("@name", Cipher.Encrypt(field.Name, MainViewModel.GetInstance().FilePath));
-            parameters.Add("@parent_id", field.TypeId.ToString());
-            parameters.Add("@type", Cipher.Encrypt(field.Title, MainViewModel.GetInstance().FilePath));
-            parameters.Add("@enums", Cipher.Encrypt(field.Hint, MainViewModel.GetInstance().FilePath));
+            parameters.Add("@parent_id", field.SectionId.ToString());
+            parameters.Add("@type", Cipher.Encrypt(field.ContentType, MainViewModel.GetInstance().FilePath));
+            parameters.Add("@enums", Cipher.Encrypt(field.Options, MainViewModel.GetInstance().FilePath));
             parameters.Add("@description", Cipher.Encrypt(field.Note, MainViewModel.GetInstance().FilePath));
-            parameters.Add("@is_required", field.IsBinaryFile ? "1" : "0");
+            parameters.Add("@is_required", field.IsRequired ? "1" : "0");
             SqliteDatabase.GetInstance().ExecuteSqlWithParameters(query, parameters);
         }
 
@@ -95,11 +95,11 @@ namespace PasswordManager.Data.Repositories
             NameValueCollection parameters = new NameValueCollection();
             parameters.Add("@id", field.FieldId.ToString());
             parameters.Add("@name", Cipher.Encrypt(field.Name, MainViewModel.GetInstance().FilePath));
-            parameters.Add("@parent_id", field.TypeId.ToString());
-            parameters.Add("@type", Cipher.Encrypt(field.Title, MainViewModel.GetInstance().FilePath));
-            parameters.Add("@enums", Cipher.Encrypt(field.Hint, MainViewModel.GetInstance().FilePath));
+            parameters.Add("@parent_id", field.SectionId.ToString());
+            parameters.Add("@type", Cipher.Encrypt(field.ContentType, MainViewModel.GetInstance().FilePath));
+            parameters.Add("@enums", Cipher.Encrypt(field.Options, MainViewModel.GetInstance().FilePath));
             parameters.Add("@description", Cipher.Encrypt(field.Note, MainViewModel.GetInstance().FilePath));
-            parameters.Add("@is_required", field.IsBinaryFile ? "1" : "0");
+            parameters.Add("@is_required", field.IsRequired ? "1" : "0");
             SqliteDatabase.GetInstance().ExecuteSqlWithParameters(query, parameters);
         }
 

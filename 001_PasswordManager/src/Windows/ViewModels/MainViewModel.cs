@@ -112,7 +112,7 @@ namespace PasswordManager.Windows.ViewModels
                 foreach (FieldEditData field in TemplateFieldRepository.GetAllByParent(section))
                 {
                     section.Fields.Add(field);
-                    field.FieldType = section;
+                    field.Section = section;
                 }
             }
         }

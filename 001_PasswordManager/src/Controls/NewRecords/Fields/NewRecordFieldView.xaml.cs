@@ -42,8 +42,8 @@ namespace PasswordManager.Controls.NewRecords.Fields
         private void UpdateFieldVisibility()
         {
             List<string> options = new List<string>();
-            // The template is looked up by the field's SourceId; with no template or a blank hint,
-            // options stay empty.
+            // The template is looked up by the field's SourceId; with no template or blank Options,
+            // the list stays empty.
             FieldEditData template =
                 TemplateFieldRepository.GetById(
                     new Section(),
@@ -52,13 +52,13 @@ namespace PasswordManager.Controls.NewRecords.Fields
             if (
                 template != null
                 && !string.IsNullOrEmpty(
-                    template.Hint.Trim()
+                    template.Options.Trim()
                 )
             )
             {
-                // A hint such as "Home, Work" gives the options "Home" and "Work", each trimmed.
+                // Options "Home, Work" give the list "Home" and "Work", each trimmed.
                 options = template
-                    .Hint.Split(',')
+                    .Options.Split(',')
                     .Select(x => x.Trim())
                     .ToList();
             }

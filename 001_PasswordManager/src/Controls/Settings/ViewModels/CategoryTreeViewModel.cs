@@ -44,7 +44,7 @@ namespace PasswordManager.Controls.Settings.ViewModels
                     foreach (FieldEditData field in TemplateFieldRepository.GetAllByParent(section))
                     {
                         section.Fields.Add(field);
-                        field.FieldType = section;
+                        field.Section = section;
                     }
                 }
             }

@@ -10,104 +10,103 @@ namespace PasswordManager.Data.Managers.Templates
     /// </summary>
     public class TemplateManager
     {
-        public static void DeleteField(FieldEditData tf)
+        public static void DeleteField(FieldEditData field)
         {
-            TemplateFieldRepository.Delete(tf.FieldId);
-            tf.FieldType.Fields.Remove(tf);
-            tf.FieldType = null;
+            TemplateFieldRepository.Delete(field.FieldId);
+            field.Section.Fields.Remove(field);
+            field.Section = null;
         }
 
-        public static void DeleteTemplate(Section t)
+        public static void DeleteSection(Section section)
         {
-            // ToList takes a copy because DeleteField removes each field from t.Fields while the
-            // loop runs.
-            foreach (FieldEditData field in t.Fields.ToList())
+            // ToList takes a copy because DeleteField removes each field from section.Fields while
+            // the loop runs.
+            foreach (FieldEditData field in section.Fields.ToList())
             {
                 DeleteField(field);
             }
             // Fields are deleted before their section row so no field row is left pointing at a
             // removed section.
-            TemplateSectionRepository.DeleteSection(t.Id);
-            t.Vault.Sections.Remove(t);
-            t.Vault = null;
+            TemplateSectionRepository.DeleteSection(section.Id);
+            section.Vault.Sections.Remove(section);
+            section.Vault = null;
         }
 
-        public static void DeleteGroup(Vault tc)
+        public static void DeleteTemplate(Vault template)
         {
-            // Copied for the same reason: DeleteTemplate removes each section from tc.Sections.
-            foreach (Section section in tc.Sections.ToList())
+            // Copied for the same reason: DeleteSection removes each section from template.Sections.
+            foreach (Section section in template.Sections.ToList())
             {
-                DeleteTemplate(section);
+                DeleteSection(section);
             }
             // Unlike the other deletes, the Vault is not detached from any parent collection here.
-            TemplateRepository.DeleteTemplate(tc.Id);
+            TemplateRepository.DeleteTemplate(template.Id);
         }
 
         /// <summary>
-        /// fieldType is stored in Title, placeholderText in Hint and placeholder in Note; helpText
-        /// is never used.
+        /// helpText is never used.
         /// </summary>
-        public static FieldEditData AddField(Section template, string FieldName, string fieldType = "TEXT", string helpText = "", string placeholderText = "", string placeholder = "")
+        public static FieldEditData AddField(Section section, string fieldName, string contentType = "TEXT", string helpText = "", string options = "", string note = "")
         {
-            FieldEditData newEntity = new FieldEditData
+            FieldEditData newField = new FieldEditData
             {
                 FieldId = System.Guid.NewGuid(),
-                Name = FieldName,
-                Title = fieldType,
-                Hint = placeholderText,
-                Note = placeholder,
-                FieldType = template
+                Name = fieldName,
+                ContentType = contentType,
+                Options = options,
+                Note = note,
+                Section = section
             };
 
-            TemplateFieldRepository.Insert(newEntity);
+            TemplateFieldRepository.Insert(newField);
             // The object re-read from the database replaces the one built above, so only the
-            // stored copy ends up in template.Fields.
-            newEntity = TemplateFieldRepository.GetById(template, newEntity.FieldId);
+            // stored copy ends up in section.Fields.
+            newField = TemplateFieldRepository.GetById(section, newField.FieldId);
 
-            template.Fields.Add(newEntity);
-            newEntity.FieldType = template;
-            return newEntity;
+            section.Fields.Add(newField);
+            newField.Section = section;
+            return newField;
         }
 
-        public static Section AddTemplate(Vault tc, string TemplateName, int Index = -1)
+        public static Section AddSection(Vault template, string sectionName, int position = -1)
         {
             // -1 means append: with 3 sections the new one gets Position 3, so positions here
             // start at 0.
-            if (Index == -1)
+            if (position == -1)
             {
-                Index = tc.Sections.Count;
+                position = template.Sections.Count;
             }
-            Section newTemplate = new Section
+            Section newSection = new Section
             {
                 Id = System.Guid.NewGuid(),
-                Name = TemplateName,
-                Vault = tc,
-                Position = Index,
+                Name = sectionName,
+                Vault = template,
+                Position = position,
             };
 
-            TemplateSectionRepository.InsertSection(newTemplate);
-            newTemplate = TemplateSectionRepository.GetSectionById(tc, newTemplate.Id);
+            TemplateSectionRepository.InsertSection(newSection);
+            newSection = TemplateSectionRepository.GetSectionById(template, newSection.Id);
 
-            tc.Sections.Add(newTemplate);
-            newTemplate.Vault = tc;
-            return newTemplate;
+            template.Sections.Add(newSection);
+            newSection.Vault = template;
+            return newSection;
         }
 
-        public static Vault AddGroup(string ResourceName)
+        public static Vault AddTemplate(string templateName)
         {
-            Vault newTemplateCategory = new Vault
+            Vault newTemplate = new Vault
             {
                 Id = System.Guid.NewGuid(),
-                Name = ResourceName
+                Name = templateName
             };
 
-            TemplateRepository.InsertTemplate(newTemplateCategory);
-            Vault savedTemplateCategory = TemplateRepository.GetTemplateById(newTemplateCategory.Id);
+            TemplateRepository.InsertTemplate(newTemplate);
+            Vault savedTemplate = TemplateRepository.GetTemplateById(newTemplate.Id);
 
-            // Every new group starts with one section named "_DEFAULT_".
-            AddTemplate(savedTemplateCategory, "_DEFAULT_", -1);
+            // Every new template starts with one section named "_DEFAULT_".
+            AddSection(savedTemplate, "_DEFAULT_", -1);
 
-            return savedTemplateCategory;
+            return savedTemplate;
         }
     }
 }
