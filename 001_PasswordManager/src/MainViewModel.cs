@@ -165,13 +165,13 @@ namespace PasswordManager
         /// </summary>
         public void ConfirmNewVersion(Document record, Document draft)
         {
-            draft.IsHidden = false;
+            draft.IsDraft = false;
             draft.Save();
             foreach (Credential field in draft.Categories.SelectMany(x => x.Credentials))
             {
                 field.Save();
             }
-            record.Key = draft.Key;
+            record.OriginalId = draft.OriginalId;
             record.IsArchived = true;
             record.Save();
             FolderNode folder = record.Folder;

@@ -343,7 +343,7 @@ namespace PasswordManager.Data
             }
         }
 
-        public string Description { get; set; } = "";
+        public string ItemHash { get; set; } = "";
 
         public string Name
         {
@@ -355,7 +355,7 @@ namespace PasswordManager.Data
                 UpdatePath();
             }
         }
-        public string Comment { get; set; } = "";
+        public string RecordType { get; set; } = "";
 
         public string Path
         {
@@ -366,12 +366,12 @@ namespace PasswordManager.Data
             }
         }
 
-        public string Owner
+        public string Notes
         {
-            get { return OwnerValue; }
+            get { return NotesValue; }
             set
             {
-                setProperty(ref OwnerValue, value, nameof(Owner));
+                setProperty(ref NotesValue, value, nameof(Notes));
             }
         }
 
@@ -393,11 +393,11 @@ namespace PasswordManager.Data
         /// </summary>
         public String versionNumber { get { return (Revision + 1).ToString(); } }
 
-        public Guid Key {
-            get { return KeyValue; }
+        public Guid OriginalId {
+            get { return OriginalIdValue; }
             set
             {
-                setProperty(ref KeyValue, value, nameof(Key));
+                setProperty(ref OriginalIdValue, value, nameof(OriginalId));
 
                 UpdatePath();
             }
@@ -405,12 +405,12 @@ namespace PasswordManager.Data
 
         public DateTime CreatedAt { get; set; } = DateTime.Now;
 
-        public bool IsLocked
+        public bool IsDeleted
         {
-            get { return IsLockedValue; }
+            get { return IsDeletedValue; }
             set
             {
-                setProperty(ref IsLockedValue, value, nameof(IsLocked));
+                setProperty(ref IsDeletedValue, value, nameof(IsDeleted));
 
                 UpdatePath();
             }
@@ -425,28 +425,28 @@ namespace PasswordManager.Data
             }
         }
 
-        public bool IsHidden
+        public bool IsDraft
         {
-            get { return IsHiddenValue; }
+            get { return IsDraftValue; }
             set
             {
-                setProperty(ref IsHiddenValue, value, nameof(IsHidden));
+                setProperty(ref IsDraftValue, value, nameof(IsDraft));
             }
         }
 
-        public Guid KeyValue = Guid.Empty;
+        public Guid OriginalIdValue = Guid.Empty;
         public string NameValue = "";
         public string PathValue = "";
-        public string OwnerValue = "";
+        public string NotesValue = "";
 
         public Guid Id { get; set; } = Guid.Empty;
-        public Guid ContentId { get; set; } = Guid.Empty;
+        public Guid ParentId { get; set; } = Guid.Empty;
 
         public ObservableCollection<Category> Categories { get; set; } = new ObservableCollection<Category>();
         public int RevisionValue = 0;
-        public bool IsLockedValue = false;
+        public bool IsDeletedValue = false;
         public bool IsArchivedValue = false;
-        public bool IsHiddenValue = false;
+        public bool IsDraftValue = false;
 
         public void Save()
         {

@@ -49,8 +49,8 @@ namespace PasswordManager.Windows
 				historyItems = RecordRepository.historyRecords(Record);
 				// Index 0 holds the stored record itself, ahead of its history, and the last entry
 				// is shown first. Record must not be null here.
-				if (!historyItems.Any(x => x.Id == Record.Key))
-					historyItems.Insert(0, RecordRepository.GetRecordById(Record.Key));
+				if (!historyItems.Any(x => x.Id == Record.OriginalId))
+					historyItems.Insert(0, RecordRepository.GetRecordById(Record.OriginalId));
 				setCurrentRecord(historyItems.LastOrDefault());
 			}
 			public List<Data.Document> historyItems = new List<Data.Document>();

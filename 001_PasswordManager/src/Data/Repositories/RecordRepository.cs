@@ -34,23 +34,23 @@ public class RecordRepository
 			list.Add(new Document {
 				Id = DataRowExtensions.GetGuid(dataRow, 0), 
 				Name = Decrypt(DataRowExtensions.GetString(dataRow, 1), MainViewModel.GetInstance().FilePath), 
-				Comment = Decrypt(DataRowExtensions.GetString(dataRow, 2), MainViewModel.GetInstance().FilePath), 
-				ContentId = DataRowExtensions.GetGuid(dataRow, 3), 
+				RecordType = Decrypt(DataRowExtensions.GetString(dataRow, 2), MainViewModel.GetInstance().FilePath), 
+				ParentId = DataRowExtensions.GetGuid(dataRow, 3), 
 				CreatedAt = new DateTime(DataRowExtensions.GetLong(dataRow, 4)), 
-				Owner = Decrypt(DataRowExtensions.GetString(dataRow, 5), MainViewModel.GetInstance().FilePath), 
+				Notes = Decrypt(DataRowExtensions.GetString(dataRow, 5), MainViewModel.GetInstance().FilePath), 
 				Revision = DataRowExtensions.GetInt(dataRow, 6), 
-				Key = DataRowExtensions.GetGuid(dataRow, 7), 
-				IsLocked = DataRowExtensions.GetBool(dataRow, 8), 
+				OriginalId = DataRowExtensions.GetGuid(dataRow, 7), 
+				IsDeleted = DataRowExtensions.GetBool(dataRow, 8), 
 				IsArchived = DataRowExtensions.GetBool(dataRow, 9), 
-				IsHidden = DataRowExtensions.GetBool(dataRow, 10), 
-				Description = DataRowExtensions.GetString(dataRow, 11)
+				IsDraft = DataRowExtensions.GetBool(dataRow, 10), 
+				ItemHash = DataRowExtensions.GetString(dataRow, 11)
 			});
 		}
 		return list;
 	}
 
 	/// <summary>
-	/// Lists the archived versions of a record, meaning rows whose original_id equals record.Key
+	/// Lists the archived versions of a record, meaning rows whose original_id equals record.OriginalId
 	/// and which have is_archive = 1, in ascending order of version. A record with no archived
 	/// versions gives an empty list.
 	/// </summary>
@@ -59,7 +59,7 @@ public class RecordRepository
 		string text = "SELECT `id`, `name`, `type`, `parent_id`, `created_at`, `notes`, `version`, `original_id`, `is_deleted`, `is_archive`, `is_draft`, `item_hash` FROM `records` WHERE `original_id`=@original_id AND `is_deleted`=@is_deleted AND `is_archive`=@is_archive AND `is_draft`=@is_draft ORDER BY `version` ASC";
 		NameValueCollection nameValueCollection = new()
 		{
-			{  "@original_id", record.Key.ToString() }, 
+			{  "@original_id", record.OriginalId.ToString() }, 
 			{ "@is_deleted", "0" }, 
 			{ "@is_archive", "1" }, 
 			{ "@is_draft", "0" }
@@ -70,16 +70,16 @@ public class RecordRepository
 			list.Add(new Document {
 				Id = DataRowExtensions.GetGuid(dataRow, 0), 
 				Name = Decrypt(DataRowExtensions.GetString(dataRow, 1), MainViewModel.GetInstance().FilePath), 
-				Comment = Decrypt(DataRowExtensions.GetString(dataRow, 2), MainViewModel.GetInstance().FilePath), 
-				ContentId = DataRowExtensions.GetGuid(dataRow, 3), 
+				RecordType = Decrypt(DataRowExtensions.GetString(dataRow, 2), MainViewModel.GetInstance().FilePath), 
+				ParentId = DataRowExtensions.GetGuid(dataRow, 3), 
 				CreatedAt = new DateTime(DataRowExtensions.GetLong(dataRow, 4)), 
-				Owner = Decrypt(DataRowExtensions.GetString(dataRow, 5), MainViewModel.GetInstance().FilePath), 
+				Notes = Decrypt(DataRowExtensions.GetString(dataRow, 5), MainViewModel.GetInstance().FilePath), 
 				Revision = DataRowExtensions.GetInt(dataRow, 6), 
-				Key = DataRowExtensions.GetGuid(dataRow, 7), 
-				IsLocked = DataRowExtensions.GetBool(dataRow, 8), 
+				OriginalId = DataRowExtensions.GetGuid(dataRow, 7), 
+				IsDeleted = DataRowExtensions.GetBool(dataRow, 8), 
 				IsArchived = DataRowExtensions.GetBool(dataRow, 9), 
-				IsHidden = DataRowExtensions.GetBool(dataRow, 10), 
-				Description = DataRowExtensions.GetString(dataRow, 11)
+				IsDraft = DataRowExtensions.GetBool(dataRow, 10), 
+				ItemHash = DataRowExtensions.GetString(dataRow, 11)
 			});
 		}
 		return list;
@@ -98,16 +98,16 @@ public class RecordRepository
 			return new Document {
 				Id = DataRowExtensions.GetGuid(dataRow, 0), 
 				Name = Decrypt(DataRowExtensions.GetString(dataRow, 1), MainViewModel.GetInstance().FilePath), 
-				Comment = Decrypt(DataRowExtensions.GetString(dataRow, 2), MainViewModel.GetInstance().FilePath), 
-				ContentId = DataRowExtensions.GetGuid(dataRow, 3), 
+				RecordType = Decrypt(DataRowExtensions.GetString(dataRow, 2), MainViewModel.GetInstance().FilePath), 
+				ParentId = DataRowExtensions.GetGuid(dataRow, 3), 
 				CreatedAt = new DateTime(DataRowExtensions.GetLong(dataRow, 4)), 
-				Owner = Decrypt(DataRowExtensions.GetString(dataRow, 5), MainViewModel.GetInstance().FilePath), 
+				Notes = Decrypt(DataRowExtensions.GetString(dataRow, 5), MainViewModel.GetInstance().FilePath), 
 				Revision = DataRowExtensions.GetInt(dataRow, 6), 
-				Key = DataRowExtensions.GetGuid(dataRow, 7), 
-				IsLocked = DataRowExtensions.GetBool(dataRow, 8), 
+				OriginalId = DataRowExtensions.GetGuid(dataRow, 7), 
+				IsDeleted = DataRowExtensions.GetBool(dataRow, 8), 
 				IsArchived = DataRowExtensions.GetBool(dataRow, 9), 
-				IsHidden = DataRowExtensions.GetBool(dataRow, 10), 
-				Description = DataRowExtensions.GetString(dataRow, 11)
+				IsDraft = DataRowExtensions.GetBool(dataRow, 10), 
+				ItemHash = DataRowExtensions.GetString(dataRow, 11)
 			};
 		}
 		return null;
@@ -128,8 +128,8 @@ public class RecordRepository
 	}
 
 	/// <summary>
-	/// Reads the parent id from record.Folder, not from ContentId, so Folder must be set before
-	/// this is called. The rows read back fill ContentId from parent_id and leave Folder unset.
+	/// Reads the parent id from record.Folder, not from ParentId, so Folder must be set before
+	/// this is called. The rows read back fill ParentId from parent_id and leave Folder unset.
 	/// </summary>
 	public static void UpdateRecord(Document record)
 	{
@@ -138,16 +138,16 @@ public class RecordRepository
 		{
 			{ "@id", record.Id.ToString() }, 
 			{ "@name", Encrypt(record.Name, MainViewModel.GetInstance().FilePath) }, 
-			{ "@type", Encrypt(record.Comment, MainViewModel.GetInstance().FilePath) }, 
+			{ "@type", Encrypt(record.RecordType, MainViewModel.GetInstance().FilePath) }, 
 			{ "@created_at", record.CreatedAt.Ticks.ToString() }, 
 			{ "@parent_id", record.Folder.Id.ToString() }, 
-			{ "@notes", Encrypt(record.Owner, MainViewModel.GetInstance().FilePath) }, 
+			{ "@notes", Encrypt(record.Notes, MainViewModel.GetInstance().FilePath) }, 
 			{ "@version", record.Revision.ToString() }, 
-			{ "@original_id", record.Key.ToString() }, 
-			{ "@is_deleted", record.IsLocked ? "1" : "0" }, 
+			{ "@original_id", record.OriginalId.ToString() }, 
+			{ "@is_deleted", record.IsDeleted ? "1" : "0" }, 
 			{ "@is_archive", record.IsArchived ? "1" : "0" }, 
-			{ "@is_draft", record.IsHidden ? "1" : "0" }, 
-			{ "@item_hash", record.Description }
+			{ "@is_draft", record.IsDraft ? "1" : "0" }, 
+			{ "@item_hash", record.ItemHash }
 		};
 		SqliteDatabase.GetInstance().ExecuteSqlWithParameters(text, nameValueCollection);
 	}
@@ -163,16 +163,16 @@ public class RecordRepository
 		{
 			{ "@id", record.Id.ToString() }, 
 			{ "@name", Encrypt(record.Name, MainViewModel.GetInstance().FilePath) }, 
-			{ "@type", Encrypt(record.Comment, MainViewModel.GetInstance().FilePath) }, 
+			{ "@type", Encrypt(record.RecordType, MainViewModel.GetInstance().FilePath) }, 
 			{ "@created_at", record.CreatedAt.Ticks.ToString() }, 
 			{ "@parent_id", record.Folder.Id.ToString() }, 
-			{ "@notes", Encrypt(record.Owner, MainViewModel.GetInstance().FilePath) }, 
+			{ "@notes", Encrypt(record.Notes, MainViewModel.GetInstance().FilePath) }, 
 			{ "@version", record.Revision.ToString() }, 
-			{ "@original_id", record.Key.ToString() }, 
-			{ "@is_deleted", record.IsLocked ? "1" : "0" }, 
+			{ "@original_id", record.OriginalId.ToString() }, 
+			{ "@is_deleted", record.IsDeleted ? "1" : "0" }, 
 			{ "@is_archive", record.IsArchived ? "1" : "0" }, 
-			{ "@is_draft", record.IsHidden ? "1" : "0" }, 
-			{ "@item_hash", record.Description }
+			{ "@is_draft", record.IsDraft ? "1" : "0" }, 
+			{ "@item_hash", record.ItemHash }
 		};
 		SqliteDatabase.GetInstance().ExecuteSqlWithParameters(text, nameValueCollection);
 	}

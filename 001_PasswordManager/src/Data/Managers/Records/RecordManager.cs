@@ -7,7 +7,7 @@ namespace PasswordManager.Data.Managers.Records
     public class RecordManager
     {
         /// <summary>
-        /// Copies a record as a hidden, unlocked revision with Revision one higher, then copies its
+        /// Copies a record as a draft, undeleted revision with Revision one higher, then copies its
         /// sections and fields as new rows.
         /// </summary>
         public static Document NewVersion(Document record)
@@ -15,29 +15,29 @@ namespace PasswordManager.Data.Managers.Records
             Guid startingRecord = Guid.Empty;
 
             // Will be set to anything else but Guid.Empty if this is a duplication of a duplication
-            if (record.Key == Guid.Empty)
+            if (record.OriginalId == Guid.Empty)
             {
                 startingRecord = record.Id;
             }
             else
             {
-                startingRecord = record.Key;
+                startingRecord = record.OriginalId;
             }
 
             Document newRecord = new Document
             {
                 Id = Guid.NewGuid(),
-                Key = startingRecord,
+                OriginalId = startingRecord,
                 Folder = record.Folder,
                 CreatedAt = DateTime.Now,
-                IsLocked = false,
+                IsDeleted = false,
                 Name = record.Name,
-                ContentId = record.ContentId,
-                Owner = record.Owner,
-                Comment = record.Comment,
+                ParentId = record.ParentId,
+                Notes = record.Notes,
+                RecordType = record.RecordType,
                 Revision = record.Revision + 1,
-                IsHidden = true,
-                Description = record.Description
+                IsDraft = true,
+                ItemHash = record.ItemHash
             };
 
             RecordRepository.InsertRecord(newRecord);
@@ -62,11 +62,11 @@ namespace PasswordManager.Data.Managers.Records
         }
 
         /// <summary>
-        /// Soft delete: only IsLocked is set and saved; the rows stay in the database.
+        /// Soft delete: only IsDeleted is set and saved; the rows stay in the database.
         /// </summary>
         public static void MarkDeleted(Document record)
         {
-            record.IsLocked = true;
+            record.IsDeleted = true;
             RecordRepository.UpdateRecord(record);
         }
 
@@ -85,7 +85,7 @@ namespace PasswordManager.Data.Managers.Records
             RecordRepository.DeleteRecord(record.Id);
         }
 
-        public static Document AddRecord(FolderNode recordCategory, string recordName, string comment = "TEXT")
+        public static Document AddRecord(FolderNode recordCategory, string recordName, string recordType = "TEXT")
         {
             Document newRecord = new Document
             {
@@ -93,13 +93,13 @@ namespace PasswordManager.Data.Managers.Records
                 Name = recordName,
                 Folder = recordCategory,
                 CreatedAt = DateTime.Now,
-                Comment = comment
+                RecordType = recordType
             };
 
             DateTime now = DateTime.Now;
-            // Description gets a hash of the current time plus a fresh Guid, so two records made
+            // ItemHash gets a hash of the current time plus a fresh Guid, so two records made
             // in the same instant still differ.
-            newRecord.Description = ValueConverter.ComputeHash(now.ToString() + Guid.NewGuid().ToString());
+            newRecord.ItemHash = ValueConverter.ComputeHash(now.ToString() + Guid.NewGuid().ToString());
 
             RecordRepository.SaveRecord(newRecord);
             newRecord = RecordRepository.GetRecordById(newRecord.Id);
