@@ -67,12 +67,12 @@ namespace Tests
             Assert.True(DatabaseOwnerRepos.IsDatabaseOwner(path));
             Assert.False(DatabaseOwnerRepos.IsDatabaseOwner(Path.Combine(folder, "other.db")));
 
-            PasswordManager.Services.SqliteDatabase.GetInstance().Close2();
+            PasswordManager.Services.SqliteDatabase.GetInstance().Close();
             string copy = Path.Combine(folder, "copy.db");
             File.Copy(path, copy);
             Assert.False(model.OpenDataFile(copy));
             var db = PasswordManager.Services.SqliteDatabase.GetInstance();
-            db.Open2(Path.Combine(folder, "missing", "secrets.db"));
+            db.Open(Path.Combine(folder, "missing", "secrets.db"));
             Assert.NotEqual("", db.Error);
             Assert.True(model.OpenDataFile(path));
         }

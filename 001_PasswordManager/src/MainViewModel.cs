@@ -92,7 +92,7 @@ namespace PasswordManager
         {
             bool isNew = !File.Exists(path);
             SqliteDatabase db = SqliteDatabase.GetInstance();
-            db.Open2(path);
+            db.Open(path);
             db.ExecuteSql("CREATE TABLE IF NOT EXISTS `groups` (`id` TEXT PRIMARY KEY, `name` TEXT, `parent_id` TEXT)");
             db.ExecuteSql("CREATE TABLE IF NOT EXISTS `records` (`id` TEXT PRIMARY KEY, `name` TEXT, `type` TEXT, `parent_id` TEXT, `created_at` INTEGER, `notes` TEXT, `version` INTEGER, `original_id` TEXT, `is_deleted` INTEGER, `is_archive` INTEGER, `is_draft` INTEGER, `item_hash` TEXT)");
             db.ExecuteSql("CREATE TABLE IF NOT EXISTS `sections` (`id` TEXT PRIMARY KEY, `name` TEXT, `order` INTEGER, `record_id` TEXT)");

@@ -31,8 +31,8 @@ namespace PasswordManager
         private string AskName(string name)
         {
             TextInputWindow window = new TextInputWindow() { Owner = this };
-            window.ViewModel3.Text = name;
-            return window.ShowDialog() == true ? window.ViewModel3.Text.Trim() : null;
+            window.Model.Text = name;
+            return window.ShowDialog() == true ? window.Model.Text.Trim() : null;
         }
 
         private void NewFolder_Click(object sender, RoutedEventArgs e)

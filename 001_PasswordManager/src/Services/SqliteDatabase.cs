@@ -30,7 +30,7 @@ namespace PasswordManager.Services
             }
             return instance;
         }
-        public void Open2(string dbName)
+        public void Open(string dbName)
         {
             databaseName = dbName;
             try
@@ -45,7 +45,7 @@ namespace PasswordManager.Services
                 LogError(error);
             }
         }
-        public void Close2()
+        public void Close()
         { 
             connection?.Close(); 
         }
@@ -105,7 +105,7 @@ namespace PasswordManager.Services
             }
             
         }
-        internal bool updateBlob(string SQLcommand, System.Collections.Specialized.NameValueCollection parameters, string blobPraameterName, byte[] blobBytes)
+        internal bool updateBlob(string SQLcommand, System.Collections.Specialized.NameValueCollection parameters, string blobParameterName, byte[] blobBytes)
         {
             try
             {
@@ -117,7 +117,7 @@ namespace PasswordManager.Services
                     {
                         command.Parameters.AddWithValue(pName, parameters[pName]);
                     }
-                    command.Parameters.AddWithValue(blobPraameterName, blobBytes);
+                    command.Parameters.AddWithValue(blobParameterName, blobBytes);
 
                     LogCommand(command);
                         return (command.ExecuteNonQuery() > 0);
@@ -186,7 +186,7 @@ namespace PasswordManager.Services
             try
             {
                 error = "";
-                DataTable df = new DataTable();
+                DataTable table = new DataTable();
                 using (SQLiteCommand command = connection.CreateCommand())
                 {
                     command.CommandText = SQLcommand;
@@ -202,11 +202,11 @@ namespace PasswordManager.Services
                     DataSet scriptParamsDataSet = new DataSet();
                     scriptAdapter.Fill(scriptParamsDataSet);
 
-                    df = scriptParamsDataSet.Tables[0];
+                    table = scriptParamsDataSet.Tables[0];
                   
 
                 }
-                return df;
+                return table;
 }
 
             catch (Exception ex)
@@ -226,7 +226,7 @@ namespace PasswordManager.Services
             string sql = command.CommandText;
             System.Console.WriteLine(sql);
         }
-        public void LogError(string SQLiteException)
+        public void LogError(string message)
         {
         }
 

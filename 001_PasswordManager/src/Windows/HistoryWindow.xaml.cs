@@ -13,13 +13,13 @@ namespace PasswordManager.Windows
 {
 	public partial class HistoryWindow : Window
 	{
-		public ViewModel ViewModel2 { get; set; } = new ViewModel();
+		public ViewModel Model { get; set; } = new ViewModel();
 
 		public HistoryWindow()
 		{
 			InitializeComponent();
-			this.DataContext = ViewModel2;
-			ViewModel2.RecordChanged += (o, e) =>
+			this.DataContext = Model;
+			Model.RecordChanged += (o, e) =>
 			{
 				updateButtonsState();
 			};
@@ -79,21 +79,21 @@ namespace PasswordManager.Windows
 
 		void nextRecordClicked(object sender, RoutedEventArgs e)
 		{
-			int index = ViewModel2.historyItems.IndexOf(ViewModel2.currentRecord);
+			int index = Model.historyItems.IndexOf(Model.currentRecord);
 			index++;
-			if (index < ViewModel2.historyItems.Count)
+			if (index < Model.historyItems.Count)
 			{
-				ViewModel2.setCurrentRecord(ViewModel2.historyItems[index]);
+				Model.setCurrentRecord(Model.historyItems[index]);
 			}
 		}
 
 		void previousRecordClicked(object sender, RoutedEventArgs e)
 		{
-			int index = ViewModel2.historyItems.IndexOf(ViewModel2.currentRecord);
+			int index = Model.historyItems.IndexOf(Model.currentRecord);
 			index--;
 			if (0 <= index)
 			{
-				ViewModel2.setCurrentRecord(ViewModel2.historyItems[index]);
+				Model.setCurrentRecord(Model.historyItems[index]);
 			}
 		}
 
@@ -101,7 +101,7 @@ namespace PasswordManager.Windows
 		{
 			// In this window currentRecord is set from historyItems entries, so IndexOf finds it.
 			// Index 0 disables Previous and the last index disables Next.
-			int index = ViewModel2.historyItems.IndexOf(ViewModel2.currentRecord);
+			int index = Model.historyItems.IndexOf(Model.currentRecord);
 			if (0 < index)
 			{
 				btnPrevious.IsEnabled = true;
@@ -110,7 +110,7 @@ namespace PasswordManager.Windows
 			{
 				btnPrevious.IsEnabled = false;
 			}
-			if(index < ViewModel2.historyItems.Count - 1)
+			if(index < Model.historyItems.Count - 1)
 			{
 				btnNext.IsEnabled = true;
 			}

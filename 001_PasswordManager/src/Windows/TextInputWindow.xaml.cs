@@ -8,11 +8,11 @@ namespace PasswordManager.Windows
 {
   public partial class TextInputWindow
   {
-    public ViewModel ViewModel3 { get; set; } = new ViewModel();
+    public ViewModel Model { get; set; } = new ViewModel();
     public TextInputWindow()
     {
       InitializeComponent();
-      DataContext = ViewModel3;
+      DataContext = Model;
     }
 
     private void Window_Loaded(object sender, RoutedEventArgs e)
@@ -27,7 +27,7 @@ namespace PasswordManager.Windows
 
     private void OkButton_Click(object sender, RoutedEventArgs e)
     {
-      if (string.IsNullOrEmpty(ViewModel3.Text)) { return; }
+      if (string.IsNullOrEmpty(Model.Text)) { return; }
       DialogResult = true;
     }
 

@@ -13,7 +13,7 @@ namespace PasswordManager.Controls.Fields
             InitializeComponent();
         }
 
-        public void lf2ee156b63e09c5dcfd20854c4e6f279(List<string> options)
+        public void SetOptions(List<string> options)
         {
             OptionsComboBox.ItemsSource = options;
         }

@@ -90,7 +90,7 @@ namespace PasswordManager.Controls.RecordView
             HistoryWindow windows = new HistoryWindow()
             {
                 Owner = Application.Current.MainWindow,
-                ViewModel2 =
+                Model =
                 {
                     Record = DataContext as Document
                 }

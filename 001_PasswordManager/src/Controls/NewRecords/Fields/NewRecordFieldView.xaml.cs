@@ -94,7 +94,7 @@ namespace PasswordManager.Controls.NewRecords.Fields
                 // TEXT fields whose template supplies options get the choice list instead of free
                 // text.
                 this.linesField.Visibility = Visibility.Visible;
-                this.linesField.lf2ee156b63e09c5dcfd20854c4e6f279(
+                this.linesField.SetOptions(
                     options
                 );
                 this.textField.Visibility = Visibility.Collapsed;
