@@ -4,7 +4,6 @@ using System.Data;
 
 using PasswordManager.Services;
 using DataRowExtensions = PasswordManager.Services.DataRowExtensions;
-using FileItem = PasswordManager.Data.StoredFile;
 
 namespace PasswordManager.Data.Repositories
 {
@@ -13,57 +12,57 @@ namespace PasswordManager.Data.Repositories
 
         /// <summary>
         /// Reads only name and size, leaving the blob unread. With no matching row, an empty
-        /// FileItem with no Id is returned, never null.
+        /// StoredFile with no Id is returned, never null.
         /// </summary>
-        public static FileItem itemDescriptionById(Guid id)
+        public static StoredFile itemDescriptionById(Guid id)
         {
             System.Collections.Specialized.NameValueCollection args =
                 new System.Collections.Specialized.NameValueCollection();
             args.Add("@id", id.ToString());
             string sql = "SELECT `file_name`, `file_size` FROM `files` WHERE `id`=@id";
 
-            FileItem itmDlg = new FileItem();
+            StoredFile file = new StoredFile();
             DataTable dt = SqliteDatabase.GetInstance().QueryTable(sql, args);
             if (0 < (dt.Rows.Count))
             {
                 DataRow row = dt.Rows[0];
-                itmDlg.Id = id;
-                itmDlg.FileName = Cipher.Decrypt(DataRowExtensions.GetString(row, 0), MainViewModel.GetInstance().FilePath);
-                itmDlg.Size = DataRowExtensions.GetLong(row, 1);
+                file.Id = id;
+                file.FileName = Cipher.Decrypt(DataRowExtensions.GetString(row, 0), MainViewModel.GetInstance().FilePath);
+                file.Size = DataRowExtensions.GetLong(row, 1);
             }
-            return itmDlg;
+            return file;
         }
 
         /// <summary>
         /// Unlike itemDescriptionById, this also loads and decrypts the `data` blob, so it is the
         /// costly call.
         /// </summary>
-        public static FileItem GetFileById(Guid id)
+        public static StoredFile GetFileById(Guid id)
         {
             System.Collections.Specialized.NameValueCollection args =
                 new System.Collections.Specialized.NameValueCollection();
             args.Add("@id", id.ToString());
             string sql = "SELECT `file_name`, `file_size` FROM `files` WHERE `id`=@id";
 
-            FileItem itmDlg = new FileItem();
+            StoredFile file = new StoredFile();
             DataTable dt = SqliteDatabase.GetInstance().QueryTable(sql, args);
             if (0 < (dt.Rows.Count))
             {
                 DataRow row = dt.Rows[0];
-                itmDlg.Id = id;
-                itmDlg.FileName = Cipher.Decrypt(DataRowExtensions.GetString(row, 0), MainViewModel.GetInstance().FilePath);
-                itmDlg.Size = DataRowExtensions.GetLong(row, 1);
+                file.Id = id;
+                file.FileName = Cipher.Decrypt(DataRowExtensions.GetString(row, 0), MainViewModel.GetInstance().FilePath);
+                file.Size = DataRowExtensions.GetLong(row, 1);
             }
             // The same args, holding @id, are reused for the blob query.
             sql = "SELECT `data` FROM `files` WHERE `id`=@id";
-            itmDlg.Content = SqliteDatabase.GetInstance().selectBlobWithReader(sql, args);
+            file.Content = SqliteDatabase.GetInstance().selectBlobWithReader(sql, args);
             // When no row matched, Content is whatever selectBlobWithReader returns for a missing
             // row, and that value is still passed to DecryptBytes.
-            itmDlg.Content = Cipher.DecryptBytes(itmDlg.Content, MainViewModel.GetInstance().FilePath);
-            return itmDlg;
+            file.Content = Cipher.DecryptBytes(file.Content, MainViewModel.GetInstance().FilePath);
+            return file;
         }
 
-        public static void InsertFile(FileItem file)
+        public static void InsertFile(StoredFile file)
         {
             string sql = "INSERT INTO `files` (`id`, `data`, `file_name`, `file_size`) VALUES (@id, @data, @file_name, @file_size)";
             System.Collections.Specialized.NameValueCollection args =

@@ -18,10 +18,10 @@ public class RecordRepository
 		// The column order in this SELECT sets the indexes 0 to 11 read below. If a column is
 		// added or moved, the mapping here, in historyRecords and in GetRecordById has to change
 		// with it.
-		string text = "SELECT `id`, `name`, `type`, `parent_id`, `created_at`, `notes`, `version`, `original_id`, `is_deleted`, `is_archive`, `is_draft`, `item_hash` FROM `records` WHERE `parent_id`=@parent_id AND `is_deleted`=@is_deleted AND `is_archive`=@is_archive AND `is_draft`=@is_draft";
+		string query = "SELECT `id`, `name`, `type`, `parent_id`, `created_at`, `notes`, `version`, `original_id`, `is_deleted`, `is_archive`, `is_draft`, `item_hash` FROM `records` WHERE `parent_id`=@parent_id AND `is_deleted`=@is_deleted AND `is_archive`=@is_archive AND `is_draft`=@is_draft";
 		// Only rows with all three flags at 0 count as active entries of the folder. The same
 		// filter is used in CountActiveRecords.
-		NameValueCollection nameValueCollection = new()
+		NameValueCollection parameters = new()
 		{
 			{  "@parent_id", folder.Id.ToString() }, 
 			{ "@is_deleted", "0" }, 
@@ -29,7 +29,7 @@ public class RecordRepository
 			{ "@is_draft", "0" }
 		};
 		List<Document> list = new();
-		foreach (System.Data.DataRow dataRow in SqliteDatabase.GetInstance().QueryTable(text, nameValueCollection).Rows)
+		foreach (System.Data.DataRow dataRow in SqliteDatabase.GetInstance().QueryTable(query, parameters).Rows)
 		{
 			list.Add(new Document {
 				Id = DataRowExtensions.GetGuid(dataRow, 0), 
@@ -56,8 +56,8 @@ public class RecordRepository
 	/// </summary>
 	internal static List<Document> historyRecords(Document record)
 	{
-		string text = "SELECT `id`, `name`, `type`, `parent_id`, `created_at`, `notes`, `version`, `original_id`, `is_deleted`, `is_archive`, `is_draft`, `item_hash` FROM `records` WHERE `original_id`=@original_id AND `is_deleted`=@is_deleted AND `is_archive`=@is_archive AND `is_draft`=@is_draft ORDER BY `version` ASC";
-		NameValueCollection nameValueCollection = new()
+		string query = "SELECT `id`, `name`, `type`, `parent_id`, `created_at`, `notes`, `version`, `original_id`, `is_deleted`, `is_archive`, `is_draft`, `item_hash` FROM `records` WHERE `original_id`=@original_id AND `is_deleted`=@is_deleted AND `is_archive`=@is_archive AND `is_draft`=@is_draft ORDER BY `version` ASC";
+		NameValueCollection parameters = new()
 		{
 			{  "@original_id", record.OriginalId.ToString() }, 
 			{ "@is_deleted", "0" }, 
@@ -65,7 +65,7 @@ public class RecordRepository
 			{ "@is_draft", "0" }
 		};
 		List<Document> list = new();
-		foreach (System.Data.DataRow dataRow in SqliteDatabase.GetInstance().QueryTable(text, nameValueCollection).Rows)
+		foreach (System.Data.DataRow dataRow in SqliteDatabase.GetInstance().QueryTable(query, parameters).Rows)
 		{
 			list.Add(new Document {
 				Id = DataRowExtensions.GetGuid(dataRow, 0), 
@@ -87,9 +87,9 @@ public class RecordRepository
 
 	public static Document GetRecordById(Guid id)
 	{
-		string text = "SELECT `id`, `name`, `type`, `parent_id`, `created_at`, `notes`, `version`, `original_id`, `is_deleted`, `is_archive`, `is_draft`, `item_hash` FROM `records` WHERE `id`=@id";
-		NameValueCollection nameValueCollection = new() { { "@id", id.ToString() } };
-		System.Data.DataTable dataTable = SqliteDatabase.GetInstance().QueryTable(text, nameValueCollection);
+		string query = "SELECT `id`, `name`, `type`, `parent_id`, `created_at`, `notes`, `version`, `original_id`, `is_deleted`, `is_archive`, `is_draft`, `item_hash` FROM `records` WHERE `id`=@id";
+		NameValueCollection parameters = new() { { "@id", id.ToString() } };
+		System.Data.DataTable dataTable = SqliteDatabase.GetInstance().QueryTable(query, parameters);
 		// Gives null when no row matches the id. SaveRecord relies on that null to choose between
 		// insert and update.
 		if (0 < dataTable.Rows.Count)
@@ -133,8 +133,8 @@ public class RecordRepository
 	/// </summary>
 	public static void UpdateRecord(Document record)
 	{
-		string text = "UPDATE `records` SET `name`=@name, `type`=@type, `parent_id`=@parent_id, `created_at`=@created_at, `notes`=@notes, `version`=@version, `original_id`=@original_id, `is_deleted`=@is_deleted, `is_archive`=@is_archive, `is_draft`=@is_draft, `item_hash`=@item_hash WHERE `id`=@id";
-		NameValueCollection nameValueCollection = new()
+		string query = "UPDATE `records` SET `name`=@name, `type`=@type, `parent_id`=@parent_id, `created_at`=@created_at, `notes`=@notes, `version`=@version, `original_id`=@original_id, `is_deleted`=@is_deleted, `is_archive`=@is_archive, `is_draft`=@is_draft, `item_hash`=@item_hash WHERE `id`=@id";
+		NameValueCollection parameters = new()
 		{
 			{ "@id", record.Id.ToString() }, 
 			{ "@name", Encrypt(record.Name, MainViewModel.GetInstance().FilePath) }, 
@@ -149,7 +149,7 @@ public class RecordRepository
 			{ "@is_draft", record.IsDraft ? "1" : "0" }, 
 			{ "@item_hash", record.ItemHash }
 		};
-		SqliteDatabase.GetInstance().ExecuteSqlWithParameters(text, nameValueCollection);
+		SqliteDatabase.GetInstance().ExecuteSqlWithParameters(query, parameters);
 	}
 
 	/// <summary>
@@ -158,8 +158,8 @@ public class RecordRepository
 	/// </summary>
 	public static void InsertRecord(Document record)
 	{
-		string text = "INSERT INTO `records` (`id`, `name`, `type`, `parent_id`, `created_at`, `notes`, `version`, `original_id`, `is_deleted`, `is_archive`, `is_draft`, `item_hash`) VALUES (@id, @name, @type, @parent_id, @created_at, @notes, @version, @original_id, @is_deleted, @is_archive, @is_draft, @item_hash)";
-		NameValueCollection nameValueCollection = new()
+		string query = "INSERT INTO `records` (`id`, `name`, `type`, `parent_id`, `created_at`, `notes`, `version`, `original_id`, `is_deleted`, `is_archive`, `is_draft`, `item_hash`) VALUES (@id, @name, @type, @parent_id, @created_at, @notes, @version, @original_id, @is_deleted, @is_archive, @is_draft, @item_hash)";
+		NameValueCollection parameters = new()
 		{
 			{ "@id", record.Id.ToString() }, 
 			{ "@name", Encrypt(record.Name, MainViewModel.GetInstance().FilePath) }, 
@@ -174,7 +174,7 @@ public class RecordRepository
 			{ "@is_draft", record.IsDraft ? "1" : "0" }, 
 			{ "@item_hash", record.ItemHash }
 		};
-		SqliteDatabase.GetInstance().ExecuteSqlWithParameters(text, nameValueCollection);
+		SqliteDatabase.GetInstance().ExecuteSqlWithParameters(query, parameters);
 	}
 
 	/// <summary>
@@ -192,8 +192,8 @@ public class RecordRepository
 	/// </summary>
 	public static int CountAllRecords()
 	{
-		string text = "SELECT COUNT(`id`) AS `cnt` FROM `records`";
-		System.Data.DataTable dataTable = SqliteDatabase.GetInstance().QueryTable(text, null);
+		string query = "SELECT COUNT(`id`) AS `cnt` FROM `records`";
+		System.Data.DataTable dataTable = SqliteDatabase.GetInstance().QueryTable(query, null);
 		if (0 < dataTable.Rows.Count)
 		{
 			return DataRowExtensions.GetInt(dataTable.Rows[0], 0);
@@ -203,14 +203,14 @@ public class RecordRepository
 
 	public static int CountActiveRecords()
 	{
-		string text = "SELECT COUNT(`id`) AS `cnt` FROM `records` WHERE `is_deleted`=@is_deleted AND `is_archive`=@is_archive AND `is_draft`=@is_draft";
-		NameValueCollection nameValueCollection = new()
+		string query = "SELECT COUNT(`id`) AS `cnt` FROM `records` WHERE `is_deleted`=@is_deleted AND `is_archive`=@is_archive AND `is_draft`=@is_draft";
+		NameValueCollection parameters = new()
 		{
 			{ "@is_deleted", "0" }, 
 			{ "@is_archive", "0" }, 
 			{ "@is_draft", "0" }
 		};
-		System.Data.DataTable dataTable = SqliteDatabase.GetInstance().QueryTable(text, nameValueCollection);
+		System.Data.DataTable dataTable = SqliteDatabase.GetInstance().QueryTable(query, parameters);
 		if (0 < dataTable.Rows.Count)
 		{
 			return DataRowExtensions.GetInt(dataTable.Rows[0], 0);
@@ -225,22 +225,22 @@ public class RecordRepository
 	/// </summary>
 	public static void ReencryptRecords(string oldKey, string newKey)
 	{
-		string text = "SELECT `id`, `name`, `type`, `notes` FROM `records`";
-		NameValueCollection nameValueCollection = new();
-		foreach (System.Data.DataRow dataRow in SqliteDatabase.GetInstance().QueryTable(text, nameValueCollection).Rows)
+		string query = "SELECT `id`, `name`, `type`, `notes` FROM `records`";
+		NameValueCollection parameters = new();
+		foreach (System.Data.DataRow dataRow in SqliteDatabase.GetInstance().QueryTable(query, parameters).Rows)
 		{
 			Guid recordId = DataRowExtensions.GetGuid(dataRow, 0);
 			// Must decrypt with oldKey rather than the current file path, since the stored text is
 			// still under the old key at this point.
-			string text2 = Decrypt(DataRowExtensions.GetString(dataRow, 1), oldKey);
-			string text3 = Decrypt(DataRowExtensions.GetString(dataRow, 2), oldKey);
-			string text4 = Decrypt(DataRowExtensions.GetString(dataRow, 3), oldKey);
-			text = "UPDATE `records` SET `name`=@name, `type`=@type, `notes`=@notes WHERE `id`=@id";
-			NameValueCollection nameValueCollection2 = new() { { "@id", recordId.ToString() } };
-			nameValueCollection2.Add("@name", Encrypt(text2, newKey));
-			nameValueCollection2.Add("@type", Encrypt(text3, newKey));
-			nameValueCollection2.Add("@notes", Encrypt(text4, newKey));
-			SqliteDatabase.GetInstance().ExecuteSqlWithParameters(text, nameValueCollection2);
+			string name = Decrypt(DataRowExtensions.GetString(dataRow, 1), oldKey);
+			string type = Decrypt(DataRowExtensions.GetString(dataRow, 2), oldKey);
+			string notes = Decrypt(DataRowExtensions.GetString(dataRow, 3), oldKey);
+			query = "UPDATE `records` SET `name`=@name, `type`=@type, `notes`=@notes WHERE `id`=@id";
+			NameValueCollection updateParameters = new() { { "@id", recordId.ToString() } };
+			updateParameters.Add("@name", Encrypt(name, newKey));
+			updateParameters.Add("@type", Encrypt(type, newKey));
+			updateParameters.Add("@notes", Encrypt(notes, newKey));
+			SqliteDatabase.GetInstance().ExecuteSqlWithParameters(query, updateParameters);
 		}
 	}
 }

@@ -8,38 +8,38 @@ namespace PasswordManager.Data.Repositories
     {
         public static List<Category> GetAllRecordSections(Document record)
         {
-            const string q_ = "SELECT `id`, `name`, `order` FROM `sections` WHERE `record_id`=@record_id";
-            var pars = new System.Collections.Specialized.NameValueCollection { { "@record_id", record.Id.ToString() } };
+            const string query = "SELECT `id`, `name`, `order` FROM `sections` WHERE `record_id`=@record_id";
+            var parameters = new System.Collections.Specialized.NameValueCollection { { "@record_id", record.Id.ToString() } };
 
-            var ret = new List<Category>();
-            foreach (System.Data.DataRow r in Services.SqliteDatabase.GetInstance().QueryTable(q_, pars).Rows)
+            var result = new List<Category>();
+            foreach (System.Data.DataRow row in Services.SqliteDatabase.GetInstance().QueryTable(query, parameters).Rows)
             {
-                ret.Add(new Category
+                result.Add(new Category
                 {
-                    Id = Services.DataRowExtensions.GetGuid(r, 0),
-                    Name = Cipher.Decrypt(Services.DataRowExtensions.GetString(r, 1), MainViewModel.GetInstance().FilePath),
-                    Position = Services.DataRowExtensions.GetInt(r, 2),
+                    Id = Services.DataRowExtensions.GetGuid(row, 0),
+                    Name = Cipher.Decrypt(Services.DataRowExtensions.GetString(row, 1), MainViewModel.GetInstance().FilePath),
+                    Position = Services.DataRowExtensions.GetInt(row, 2),
                     Document = record
                 });
             }
 
-            return ret;
+            return result;
         }
 
-        public static Category GetRecordSectionById(Document record, Guid key)
+        public static Category GetRecordSectionById(Document record, Guid id)
         {
-            const string q_ = "SELECT `id`, `name`, `order` FROM `sections` WHERE `id`=@id";
-            var pars = new System.Collections.Specialized.NameValueCollection { { "@id", key.ToString() } };
-            var dt = Services.SqliteDatabase.GetInstance().QueryTable(q_, pars);
+            const string query = "SELECT `id`, `name`, `order` FROM `sections` WHERE `id`=@id";
+            var parameters = new System.Collections.Specialized.NameValueCollection { { "@id", id.ToString() } };
+            var dt = Services.SqliteDatabase.GetInstance().QueryTable(query, parameters);
 
             if (0 < dt.Rows.Count)
             {
-                var r = dt.Rows[0];
+                var row = dt.Rows[0];
                 return new Category
                 {
-                    Id = Services.DataRowExtensions.GetGuid(r, 0),
-                    Name = Cipher.Decrypt(Services.DataRowExtensions.GetString(r, 1), MainViewModel.GetInstance().FilePath),
-                    Position = Services.DataRowExtensions.GetInt(r, 2),
+                    Id = Services.DataRowExtensions.GetGuid(row, 0),
+                    Name = Cipher.Decrypt(Services.DataRowExtensions.GetString(row, 1), MainViewModel.GetInstance().FilePath),
+                    Position = Services.DataRowExtensions.GetInt(row, 2),
                     Document = record
                 };
             }
@@ -49,8 +49,8 @@ namespace PasswordManager.Data.Repositories
 
         public static void UpdateRecordSection(Category item)
         {
-            const string q_ = "UPDATE `sections` SET `name`=@name, `order`=@order, `record_id`=@record_id WHERE `id`=@id";
-            var pars = new System.Collections.Specialized.NameValueCollection
+            const string query = "UPDATE `sections` SET `name`=@name, `order`=@order, `record_id`=@record_id WHERE `id`=@id";
+            var parameters = new System.Collections.Specialized.NameValueCollection
             {
                 {"@id", item.Id.ToString()},
                 {
@@ -60,7 +60,7 @@ namespace PasswordManager.Data.Repositories
                 {"@order", item.Position.ToString()},
                 {"@record_id", item.DocumentId.ToString()}
             };
-            Services.SqliteDatabase.GetInstance().ExecuteSqlWithParameters(q_, pars);
+            Services.SqliteDatabase.GetInstance().ExecuteSqlWithParameters(query, parameters);
         }
 
         public static void SaveRecordSection(Category item)
@@ -79,8 +79,8 @@ namespace PasswordManager.Data.Repositories
 
         public static void InsertRecordSection(Category item)
         {
-            const string q_ = "INSERT INTO `sections` (`id`, `name`, `order`, `record_id`) VALUES (@id, @name, @order, @record_id)";
-            var pars = new System.Collections.Specialized.NameValueCollection
+            const string query = "INSERT INTO `sections` (`id`, `name`, `order`, `record_id`) VALUES (@id, @name, @order, @record_id)";
+            var parameters = new System.Collections.Specialized.NameValueCollection
             {
                 {"@id", item.Id.ToString()},
                 {
@@ -90,20 +90,20 @@ namespace PasswordManager.Data.Repositories
                 {"@order", item.Position.ToString()},
                 {"@record_id", item.DocumentId.ToString()}
             };
-            Services.SqliteDatabase.GetInstance().ExecuteSqlWithParameters(q_, pars);
+            Services.SqliteDatabase.GetInstance().ExecuteSqlWithParameters(query, parameters);
         }
 
-        public static void DeleteRecordSection(Guid key)
+        public static void DeleteRecordSection(Guid id)
         {
-            const string q_ = "DELETE FROM `sections` WHERE `id`=@id";
-            var pars = new System.Collections.Specialized.NameValueCollection { { "@id", key.ToString() } };
-            Services.SqliteDatabase.GetInstance().ExecuteSqlWithParameters(q_, pars);
+            const string query = "DELETE FROM `sections` WHERE `id`=@id";
+            var parameters = new System.Collections.Specialized.NameValueCollection { { "@id", id.ToString() } };
+            Services.SqliteDatabase.GetInstance().ExecuteSqlWithParameters(query, parameters);
         }
 
         public static int CountRecordSections()
         {
-            const string q_ = "SELECT COUNT(`id`) AS `cnt` FROM `sections`";
-            var dt = Services.SqliteDatabase.GetInstance().QueryTable(q_, null);
+            const string query = "SELECT COUNT(`id`) AS `cnt` FROM `sections`";
+            var dt = Services.SqliteDatabase.GetInstance().QueryTable(query, null);
 
             if (0 < dt.Rows.Count)
                 return Services.DataRowExtensions.GetInt(dt.Rows[0], 0);
@@ -111,23 +111,23 @@ namespace PasswordManager.Data.Repositories
             return 0;
         }
 
-        public static void ReplaceRecordSectionNameText(string source_lang_uid, string destination_lang_uid)
+        public static void ReplaceRecordSectionNameText(string oldKey, string newKey)
         {
-            const string q_1 = "SELECT `id`, `name` FROM `sections`";
-            var pars = new System.Collections.Specialized.NameValueCollection();
+            const string selectQuery = "SELECT `id`, `name` FROM `sections`";
+            var parameters = new System.Collections.Specialized.NameValueCollection();
 
-            foreach (System.Data.DataRow r in Services.SqliteDatabase.GetInstance().QueryTable(q_1, pars).Rows)
+            foreach (System.Data.DataRow row in Services.SqliteDatabase.GetInstance().QueryTable(selectQuery, parameters).Rows)
             {
-                Guid id = Services.DataRowExtensions.GetGuid(r, 0);
-                string name = Cipher.Decrypt(Services.DataRowExtensions.GetString(r, 1), source_lang_uid);
+                Guid id = Services.DataRowExtensions.GetGuid(row, 0);
+                string name = Cipher.Decrypt(Services.DataRowExtensions.GetString(row, 1), oldKey);
 
-                const string q_2 = "UPDATE `sections` SET `name`=@name WHERE `id`=@id";
+                const string updateQuery = "UPDATE `sections` SET `name`=@name WHERE `id`=@id";
                 var args = new System.Collections.Specialized.NameValueCollection
                 {
                     {"@id", id.ToString()},
-                    {"@name", Cipher.Encrypt(name, destination_lang_uid)}
+                    {"@name", Cipher.Encrypt(name, newKey)}
                 };
-                Services.SqliteDatabase.GetInstance().ExecuteSqlWithParameters(q_2, args);
+                Services.SqliteDatabase.GetInstance().ExecuteSqlWithParameters(updateQuery, args);
             }
         }
     }

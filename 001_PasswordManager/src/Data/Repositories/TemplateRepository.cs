@@ -10,33 +10,33 @@ namespace PasswordManager.Data.Repositories
         {
             if (Services.SqliteDatabase.GetInstance() == null) return null;
 
-            const string q_ = "SELECT `id`, `name` FROM `templates`";
-            var ret = new List<Vault>();
-            foreach (System.Data.DataRow r in Services.SqliteDatabase.GetInstance().QueryTable(q_, null).Rows)
+            const string query = "SELECT `id`, `name` FROM `templates`";
+            var result = new List<Vault>();
+            foreach (System.Data.DataRow row in Services.SqliteDatabase.GetInstance().QueryTable(query, null).Rows)
             {
-                ret.Add(new Vault
+                result.Add(new Vault
                 {
-                    Id = Services.DataRowExtensions.GetGuid(r, 0),
-                    Name = Cipher.Decrypt(Services.DataRowExtensions.GetString(r, 1), MainViewModel.GetInstance().FilePath)
+                    Id = Services.DataRowExtensions.GetGuid(row, 0),
+                    Name = Cipher.Decrypt(Services.DataRowExtensions.GetString(row, 1), MainViewModel.GetInstance().FilePath)
                 });
             }
 
-            return ret;
+            return result;
         }
 
-        public static Vault GetTemplateById(Guid key)
+        public static Vault GetTemplateById(Guid id)
         {
-            const string q_ = "SELECT `id`, `name` FROM `templates` WHERE `id`=@id";
-            var pars = new System.Collections.Specialized.NameValueCollection { { "@id", key.ToString() } };
-            var dt = Services.SqliteDatabase.GetInstance().QueryTable(q_, pars);
+            const string query = "SELECT `id`, `name` FROM `templates` WHERE `id`=@id";
+            var parameters = new System.Collections.Specialized.NameValueCollection { { "@id", id.ToString() } };
+            var dt = Services.SqliteDatabase.GetInstance().QueryTable(query, parameters);
 
             if (0 < dt.Rows.Count)
             {
-                var r = dt.Rows[0];
+                var row = dt.Rows[0];
                 return new Vault
                 {
-                    Id = Services.DataRowExtensions.GetGuid(r, 0),
-                    Name = Cipher.Decrypt(Services.DataRowExtensions.GetString(r, 1), MainViewModel.GetInstance().FilePath)
+                    Id = Services.DataRowExtensions.GetGuid(row, 0),
+                    Name = Cipher.Decrypt(Services.DataRowExtensions.GetString(row, 1), MainViewModel.GetInstance().FilePath)
                 };
             }
 
@@ -45,8 +45,8 @@ namespace PasswordManager.Data.Repositories
 
         public static void UpdateTemplate(Vault item)
         {
-            const string q_ = "UPDATE `templates` SET `name`=@name WHERE `id`=@id";
-            var pars = new System.Collections.Specialized.NameValueCollection
+            const string query = "UPDATE `templates` SET `name`=@name WHERE `id`=@id";
+            var parameters = new System.Collections.Specialized.NameValueCollection
             {
                 {"@id", item.Id.ToString()},
                 {
@@ -54,13 +54,13 @@ namespace PasswordManager.Data.Repositories
                     Cipher.Encrypt(item.Name, MainViewModel.GetInstance().FilePath)
                 }
             };
-            Services.SqliteDatabase.GetInstance().ExecuteSqlWithParameters(q_, pars);
+            Services.SqliteDatabase.GetInstance().ExecuteSqlWithParameters(query, parameters);
         }
 
         public static void InsertTemplate(Vault item)
         {
-            const string q_ = "INSERT INTO `templates` (`id`, `name`) VALUES (@id, @name)";
-            var pars = new System.Collections.Specialized.NameValueCollection
+            const string query = "INSERT INTO `templates` (`id`, `name`) VALUES (@id, @name)";
+            var parameters = new System.Collections.Specialized.NameValueCollection
             {
                 {"@id", item.Id.ToString()},
                 {
@@ -68,20 +68,20 @@ namespace PasswordManager.Data.Repositories
                     Cipher.Encrypt(item.Name, MainViewModel.GetInstance().FilePath)
                 }
             };
-            Services.SqliteDatabase.GetInstance().ExecuteSqlWithParameters(q_, pars);
+            Services.SqliteDatabase.GetInstance().ExecuteSqlWithParameters(query, parameters);
         }
 
-        public static void DeleteTemplate(Guid key)
+        public static void DeleteTemplate(Guid id)
         {
-            const string q_ = "DELETE FROM `templates` WHERE `id`=@id";
-            var pars = new System.Collections.Specialized.NameValueCollection { { "@id", key.ToString() } };
-            Services.SqliteDatabase.GetInstance().ExecuteSqlWithParameters(q_, pars);
+            const string query = "DELETE FROM `templates` WHERE `id`=@id";
+            var parameters = new System.Collections.Specialized.NameValueCollection { { "@id", id.ToString() } };
+            Services.SqliteDatabase.GetInstance().ExecuteSqlWithParameters(query, parameters);
         }
 
         public static int CountTemplates()
         {
-            const string q_ = "SELECT COUNT(`id`) AS `cnt` FROM `templates`";
-            var dt = Services.SqliteDatabase.GetInstance().QueryTable(q_, null);
+            const string query = "SELECT COUNT(`id`) AS `cnt` FROM `templates`";
+            var dt = Services.SqliteDatabase.GetInstance().QueryTable(query, null);
 
             if (0 < dt.Rows.Count)
                 return Services.DataRowExtensions.GetInt(dt.Rows[0], 0);
@@ -89,23 +89,23 @@ namespace PasswordManager.Data.Repositories
             return 0;
         }
 
-        public static void ReplaceTemplateNameText(string source_lang_uid, string destination_lang_uid)
+        public static void ReplaceTemplateNameText(string oldKey, string newKey)
         {
-            const string q_1 = "SELECT `id`, `name` FROM `templates`";
-            var pars = new System.Collections.Specialized.NameValueCollection();
+            const string selectQuery = "SELECT `id`, `name` FROM `templates`";
+            var parameters = new System.Collections.Specialized.NameValueCollection();
 
-            foreach (System.Data.DataRow r in Services.SqliteDatabase.GetInstance().QueryTable(q_1, pars).Rows)
+            foreach (System.Data.DataRow row in Services.SqliteDatabase.GetInstance().QueryTable(selectQuery, parameters).Rows)
             {
-                Guid id = Services.DataRowExtensions.GetGuid(r, 0);
-                string name = Cipher.Decrypt(Services.DataRowExtensions.GetString(r, 1), source_lang_uid);
+                Guid id = Services.DataRowExtensions.GetGuid(row, 0);
+                string name = Cipher.Decrypt(Services.DataRowExtensions.GetString(row, 1), oldKey);
 
-                const string q_2 = "UPDATE `templates` SET `name`=@name WHERE `id`=@id";
+                const string updateQuery = "UPDATE `templates` SET `name`=@name WHERE `id`=@id";
                 var args = new System.Collections.Specialized.NameValueCollection
                 {
                     {"@id", id.ToString()},
-                    {"@name", Cipher.Encrypt(name, destination_lang_uid)}
+                    {"@name", Cipher.Encrypt(name, newKey)}
                 };
-                Services.SqliteDatabase.GetInstance().ExecuteSqlWithParameters(q_2, args);
+                Services.SqliteDatabase.GetInstance().ExecuteSqlWithParameters(updateQuery, args);
             }
         }
     }

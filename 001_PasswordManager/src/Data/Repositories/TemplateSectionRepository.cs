@@ -8,39 +8,39 @@ namespace PasswordManager.Data.Repositories
     {
         public static List<Section> GetAllSections(Vault template)
         {
-            const string q_ = "SELECT `id`, `name`, `order` FROM `template_sections` WHERE `template_id`=@template_id";
-            var pars = new System.Collections.Specialized.NameValueCollection { { "@template_id", template.Id.ToString() } };
+            const string query = "SELECT `id`, `name`, `order` FROM `template_sections` WHERE `template_id`=@template_id";
+            var parameters = new System.Collections.Specialized.NameValueCollection { { "@template_id", template.Id.ToString() } };
 
-            var ret = new List<Section>();
-            foreach (System.Data.DataRow r in Services.SqliteDatabase.GetInstance().QueryTable(q_, pars).Rows)
+            var result = new List<Section>();
+            foreach (System.Data.DataRow row in Services.SqliteDatabase.GetInstance().QueryTable(query, parameters).Rows)
             {
-                ret.Add(new Section()
+                result.Add(new Section()
                 {
-                    Id = Services.DataRowExtensions.GetGuid(r, 0),
-                    Name = Cipher.Decrypt(Services.DataRowExtensions.GetString(r, 1), MainViewModel.GetInstance().FilePath),
-                    Position = Services.DataRowExtensions.GetInt(r, 2),
+                    Id = Services.DataRowExtensions.GetGuid(row, 0),
+                    Name = Cipher.Decrypt(Services.DataRowExtensions.GetString(row, 1), MainViewModel.GetInstance().FilePath),
+                    Position = Services.DataRowExtensions.GetInt(row, 2),
                     Vault = template
                 });
             }
 
-            return ret;
+            return result;
         }
 
-        public static Section GetSectionById(Vault template, Guid key)
+        public static Section GetSectionById(Vault template, Guid id)
         {
-            const string q_ = "SELECT `id`, `name`, `order` FROM `template_sections` WHERE `id`=@id";
-            var pars = new System.Collections.Specialized.NameValueCollection { { "@id", key.ToString() } };
-            var dt = Services.SqliteDatabase.GetInstance().QueryTable(q_, pars);
+            const string query = "SELECT `id`, `name`, `order` FROM `template_sections` WHERE `id`=@id";
+            var parameters = new System.Collections.Specialized.NameValueCollection { { "@id", id.ToString() } };
+            var dt = Services.SqliteDatabase.GetInstance().QueryTable(query, parameters);
 
             if (0 < dt.Rows.Count)
             {
-                var r = dt.Rows[0];
+                var row = dt.Rows[0];
                 return new Section
                 {
-                    Id = Services.DataRowExtensions.GetGuid(r, 0),
-                    Name = Cipher.Decrypt(Services.DataRowExtensions.GetString(r, 1),
+                    Id = Services.DataRowExtensions.GetGuid(row, 0),
+                    Name = Cipher.Decrypt(Services.DataRowExtensions.GetString(row, 1),
                         MainViewModel.GetInstance().FilePath),
-                    Position = Services.DataRowExtensions.GetInt(r, 2),
+                    Position = Services.DataRowExtensions.GetInt(row, 2),
                     Vault = template
                 };
             }
@@ -50,8 +50,8 @@ namespace PasswordManager.Data.Repositories
 
         public static void UpdateSection(Section item)
         {
-            const string q_ = "UPDATE `template_sections` SET `name`=@name, `order`=@order, `template_id`=@template_id WHERE `id`=@id";
-            var pars = new System.Collections.Specialized.NameValueCollection
+            const string query = "UPDATE `template_sections` SET `name`=@name, `order`=@order, `template_id`=@template_id WHERE `id`=@id";
+            var parameters = new System.Collections.Specialized.NameValueCollection
             {
                 {"@id", item.Id.ToString()},
                 {
@@ -62,13 +62,13 @@ namespace PasswordManager.Data.Repositories
                 {"@order", item.Position.ToString()},
                 {"@template_id", item.VaultId.ToString()}
             };
-            Services.SqliteDatabase.GetInstance().ExecuteSqlWithParameters(q_, pars);
+            Services.SqliteDatabase.GetInstance().ExecuteSqlWithParameters(query, parameters);
         }
 
         public static void InsertSection(Section item)
         {
-            const string q_ = "INSERT INTO `template_sections` (`id`, `name`, `order`, `template_id`) VALUES (@id, @name, @order, @template_id)";
-            var pars = new System.Collections.Specialized.NameValueCollection
+            const string query = "INSERT INTO `template_sections` (`id`, `name`, `order`, `template_id`) VALUES (@id, @name, @order, @template_id)";
+            var parameters = new System.Collections.Specialized.NameValueCollection
             {
                 {"@id", item.Id.ToString()},
                 {
@@ -79,20 +79,20 @@ namespace PasswordManager.Data.Repositories
                 {"@order", item.Position.ToString()},
                 {"@template_id", item.VaultId.ToString()}
             };
-            Services.SqliteDatabase.GetInstance().ExecuteSqlWithParameters(q_, pars);
+            Services.SqliteDatabase.GetInstance().ExecuteSqlWithParameters(query, parameters);
         }
 
-        public static void DeleteSection(Guid key)
+        public static void DeleteSection(Guid id)
         {
-            const string q_ = "DELETE FROM `template_sections` WHERE `id`=@id";
-            var pars = new System.Collections.Specialized.NameValueCollection { { "@id", key.ToString() } };
-            Services.SqliteDatabase.GetInstance().ExecuteSqlWithParameters(q_, pars);
+            const string query = "DELETE FROM `template_sections` WHERE `id`=@id";
+            var parameters = new System.Collections.Specialized.NameValueCollection { { "@id", id.ToString() } };
+            Services.SqliteDatabase.GetInstance().ExecuteSqlWithParameters(query, parameters);
         }
 
         public static int CountSections()
         {
-            const string q_ = "SELECT COUNT(`id`) AS `cnt` FROM `template_sections`";
-            var dt = Services.SqliteDatabase.GetInstance().QueryTable(q_, null);
+            const string query = "SELECT COUNT(`id`) AS `cnt` FROM `template_sections`";
+            var dt = Services.SqliteDatabase.GetInstance().QueryTable(query, null);
 
             if (0 < dt.Rows.Count)
                 return Services.DataRowExtensions.GetInt(dt.Rows[0], 0);
@@ -100,23 +100,23 @@ namespace PasswordManager.Data.Repositories
             return 0;
         }
 
-        public static void ReplaceSectionNameText(string source_lang_uid, string destination_lang_uid)
+        public static void ReplaceSectionNameText(string oldKey, string newKey)
         {
-            const string q_1 = "SELECT `id`, `name` FROM `template_sections`";
-            var pars = new System.Collections.Specialized.NameValueCollection();
+            const string selectQuery = "SELECT `id`, `name` FROM `template_sections`";
+            var parameters = new System.Collections.Specialized.NameValueCollection();
 
-            foreach (System.Data.DataRow r in Services.SqliteDatabase.GetInstance().QueryTable(q_1, pars).Rows)
+            foreach (System.Data.DataRow row in Services.SqliteDatabase.GetInstance().QueryTable(selectQuery, parameters).Rows)
             {
-                Guid id = Services.DataRowExtensions.GetGuid(r, 0);
-                string name = Cipher.Decrypt(Services.DataRowExtensions.GetString(r, 1), source_lang_uid);
+                Guid id = Services.DataRowExtensions.GetGuid(row, 0);
+                string name = Cipher.Decrypt(Services.DataRowExtensions.GetString(row, 1), oldKey);
 
-                const string q_2 = "UPDATE `template_sections` SET `name`=@name WHERE `id`=@id";
+                const string updateQuery = "UPDATE `template_sections` SET `name`=@name WHERE `id`=@id";
                 var args = new System.Collections.Specialized.NameValueCollection
                 {
                     {"@id", id.ToString()},
-                    {"@name", Cipher.Encrypt(name, destination_lang_uid)}
+                    {"@name", Cipher.Encrypt(name, newKey)}
                 };
-                Services.SqliteDatabase.GetInstance().ExecuteSqlWithParameters(q_2, args);
+                Services.SqliteDatabase.GetInstance().ExecuteSqlWithParameters(updateQuery, args);
             }
         }
     }
