@@ -24,12 +24,12 @@ namespace PasswordManager.Windows
             {
                 if (File.Exists(AppPaths.GeneratorSettingsPath))
                 {
-                    string strCreatePasswordWindowSettings = File.ReadAllText(AppPaths.GeneratorSettingsPath);
+                    string json = File.ReadAllText(AppPaths.GeneratorSettingsPath);
                     // Every JSON property setter calls Regenerate, which also saves, so loading
                     // writes the file back once per stored setting. A read or parse error falls
                     // back to defaults.
                     Settings = JsonConvert.DeserializeObject<ViewModel>(
-                        strCreatePasswordWindowSettings);
+                        json);
                 }
             }
             catch
@@ -257,7 +257,7 @@ namespace PasswordManager.Windows
             Settings.Regenerate();
         }
 
-        private void GenerateFromText_Click(object sender, RoutedEventArgs e)
+        private void Copy_Click(object sender, RoutedEventArgs e)
         {
             Clipboard.SetDataObject(Settings.Password);
         }

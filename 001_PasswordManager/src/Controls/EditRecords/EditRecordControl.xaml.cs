@@ -43,7 +43,7 @@ namespace PasswordManager.Controls.EditRecords
             }
         }
 
-        private void BtnRemove_Click(object sender, RoutedEventArgs e)
+        private void BtnConfirm_Click(object sender, RoutedEventArgs e)
         {
             // Event args are null, not EventArgs.Empty, so handlers should use only sender.
             Confirmed?.Invoke(this, null);

@@ -24,8 +24,8 @@ namespace PasswordManager.Controls.RecordView
 
         private void onDataContextChanged(object sender, DependencyPropertyChangedEventArgs e)
         {
-            Document x = DataContext as Document;
-            control.Visibility = x == null ? Visibility.Collapsed : Visibility.Visible;
+            Document record = DataContext as Document;
+            control.Visibility = record == null ? Visibility.Collapsed : Visibility.Visible;
         }
 
 
@@ -39,17 +39,17 @@ namespace PasswordManager.Controls.RecordView
         /// </summary>
         private void RecordViewToolbarControl_onDeleteClicked(object sender, EventArgs e)
         {
-            Document x = DataContext as Document;
-            if (x == null) return;
+            Document record = DataContext as Document;
+            if (record == null) return;
 
             // The "{{ITEM_NAME}}" token in the resource text is replaced with the record's name.
-            string question = Properties.Resources.QuestionDeleteItem.Replace("{{ITEM_NAME}}", x.Name);
+            string question = Properties.Resources.QuestionDeleteItem.Replace("{{ITEM_NAME}}", record.Name);
             if (MessageBoxResult.Yes == MessageBox.Show(question, Properties.Resources.AppTitle, MessageBoxButton.YesNo, MessageBoxImage.Question))
             {
                 // The record is marked deleted, then taken out of its folder's list, then the main
                 // filter is reapplied so the listing reflects the removal.
-                RecordManager.MarkDeleted(x);
-                x.Folder.Documents.Remove(x);
+                RecordManager.MarkDeleted(record);
+                record.Folder.Documents.Remove(record);
                 MainViewModel.GetInstance().ApplyFilter();
             }
         }
@@ -87,7 +87,7 @@ namespace PasswordManager.Controls.RecordView
         {
             // The window is modeless and owned by the main window. Record is null when the context
             // is not a Document.
-            HistoryWindow windows = new HistoryWindow()
+            HistoryWindow window = new HistoryWindow()
             {
                 Owner = Application.Current.MainWindow,
                 Model =
@@ -95,7 +95,7 @@ namespace PasswordManager.Controls.RecordView
                     Record = DataContext as Document
                 }
             };
-            windows.Show();
+            window.Show();
 
 
         }
