@@ -1,6 +1,3 @@
-using Newtonsoft.Json;
-using RenneVan;
-
 namespace PasswordManager.Data
 {
     public class DataCategory: FolderNode

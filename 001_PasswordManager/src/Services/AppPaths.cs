@@ -1,6 +1,5 @@
-using  PasswordManager.Data;
+using PasswordManager.Data;
 using RenneVan;
-using System.IO;
 
 namespace PasswordManager.Services
 {

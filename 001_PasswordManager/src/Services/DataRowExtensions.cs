@@ -1,6 +1,5 @@
 using System;
 using System.Data;
-using PasswordManager.Data;
 using RenneVan;
 
 namespace PasswordManager.Services

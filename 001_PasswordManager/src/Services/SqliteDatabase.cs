@@ -1,9 +1,7 @@
-using RenneVan;
 using System;
 using System.Data;
 using System.Data.SQLite;
 using System.IO;
-using System.Text;
 
 namespace PasswordManager.Services
 {

@@ -1,12 +1,7 @@
-using System;
-
 using System.Windows;
 using PasswordManager.Services;
 using RenneVan;
-using System.Windows.Controls;
 using System.Windows.Input;
-using PasswordManager.Data;
-using PasswordManager.Properties;
 
 namespace PasswordManager.Windows
 {

@@ -1,5 +1,4 @@
 using System.Windows;
-using PasswordManager.Windows.ViewModels;
 
 // ReSharper disable once CheckNamespace
 namespace PasswordManager.Windows

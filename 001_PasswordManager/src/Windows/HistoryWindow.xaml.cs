@@ -3,9 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 
 using System.Windows;
-using PasswordManager.Services;
-using System.Windows.Controls;
-using PasswordManager.Data;
 using RenneVan;
 using PasswordManager.Data.Repositories;
 

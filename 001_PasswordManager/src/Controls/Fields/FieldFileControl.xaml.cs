@@ -1,12 +1,7 @@
-using Microsoft.Win32;
 using PasswordManager.Data;
-using PasswordManager.Data.Repositories;
-using PasswordManager.Windows;
 using System;
 using System.Windows;
 using System.Windows.Controls;
-using System.Windows.Controls.Primitives;
-using System.Windows.Threading;
 
 namespace PasswordManager.Controls.Fields
 {

@@ -1,10 +1,7 @@
 using PasswordManager.Data;
-using PasswordManager.Windows;
 using System;
 using System.Windows;
 using System.Windows.Controls;
-using System.Windows.Controls.Primitives;
-using System.Windows.Threading;
 
 namespace PasswordManager.Controls.Fields
 {

@@ -1,13 +1,9 @@
 using PasswordManager.Data;
-using PasswordManager.Data.Repositories;
-using PasswordManager.DataConvert;
 using RenneVan;
 using System;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using System.Windows.Media.Animation;
-using System.Windows.Threading;
 
 namespace PasswordManager.Controls.NewRecords
 {

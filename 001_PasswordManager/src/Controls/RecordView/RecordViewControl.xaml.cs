@@ -1,12 +1,7 @@
 using PasswordManager.Data;
-using PasswordManager.Data.Managers;
 using PasswordManager.Data.Managers.Records;
-using PasswordManager.DataConvert;
-using PasswordManager.Properties;
 using PasswordManager.Windows;
-using PasswordManager.Windows.RecordWindows;
 using System;
-using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Controls;
 

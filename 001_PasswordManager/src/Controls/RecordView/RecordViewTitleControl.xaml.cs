@@ -1,5 +1,3 @@
-using PasswordManager.Data;
-using PasswordManager.Data.Repositories;
 using System.Windows;
 using System.Windows.Controls;
 

@@ -3,9 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Controls;
 using System.Windows;
-using System.Windows.Threading;
-using System.Runtime.InteropServices;
-using PasswordManager.Data;
 
 namespace PasswordManager.Controls.Settings {
     public partial class FieldEditor : UserControl {

@@ -1,12 +1,9 @@
-using PasswordManager.Controls.Settings.ViewModels;
 using PasswordManager.Data.Managers.Templates;
 using PasswordManager.Data;
 using System;
 using System.Linq;
 using System.Windows.Controls;
 using System.Windows;
-using System.Windows.Threading;
-using System.Runtime.InteropServices;
 
 namespace PasswordManager.Controls.Settings {
     public partial class SectionEditor : UserControl {

@@ -2,8 +2,6 @@ using PasswordManager.Controls.Settings.ViewModels;
 using PasswordManager.Data.Managers.Templates;
 using PasswordManager.Data.Repositories;
 using PasswordManager.Data;
-using System;
-using System.Collections.Generic;
 using System.Windows.Controls;
 using System.Windows;
 using System.Windows.Input;

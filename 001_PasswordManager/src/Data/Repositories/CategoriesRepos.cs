@@ -1,5 +1,4 @@
 using RenneVan;
-using System;
 using System.Collections.Generic;
 using System.Data;
 

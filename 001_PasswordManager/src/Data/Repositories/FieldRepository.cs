@@ -2,7 +2,6 @@ using RenneVan;
 using System;
 using System.Collections.Generic;
 using System.Collections.Specialized;
-using System.Text;
 using System.Data;
 using PasswordManager.Services;
 using DataRowExtensions = PasswordManager.Services.DataRowExtensions;

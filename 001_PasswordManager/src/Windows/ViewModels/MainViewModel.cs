@@ -1,12 +1,10 @@
 using System;
 using System.Collections.ObjectModel;
 using System.Linq;
-using PasswordManager;
 using PasswordManager.Data;
 using PasswordManager.Data.Managers.Field;
 using PasswordManager.Data.Managers.Records;
 using PasswordManager.Data.Repositories;
-using PasswordManager.Services;
 using RenneVan;
 
 namespace PasswordManager.Windows.ViewModels

@@ -1,8 +1,6 @@
 using System.Linq;
 using RenneVan;
 using PasswordManager.Data;
-using PasswordManager.Properties;
-using PasswordManager.Services;
 using System.Collections.ObjectModel;
 
 // ReSharper disable once CheckNamespace

@@ -1,6 +1,4 @@
-using PasswordManager.Data;
 using System;
-using System.Windows;
 using System.Windows.Controls;
 
 namespace PasswordManager.Controls.NewRecords.Fields

@@ -1,6 +1,5 @@
 using PasswordManager.Data.Repositories;
 using System;
-using System.Collections.Generic;
 using System.Linq;
 
 namespace PasswordManager.Data.Managers.Groups

@@ -1,5 +1,4 @@
 using PasswordManager.Data.Repositories;
-using System;
 using System.Linq;
 
 namespace PasswordManager.Data.Managers.Templates
