@@ -39,8 +39,7 @@ namespace PasswordManager.Data.Managers.Groups
         }
 
         /// <summary>
-        /// Always creates a top-level category under the root group; the cast to FolderNode in the
-        /// Add call fails at run time unless DataCategory converts to it.
+        /// Always creates a top-level category under the root group.
         /// </summary>
         public static DataCategory newCategory(string categoryName)
         {
@@ -55,7 +54,7 @@ namespace PasswordManager.Data.Managers.Groups
             newCategory = CategoriesRepos.GetCategoryById(newCategory.Id);
             newCategory.IsLoaded = true;
 
-            MainViewModel.GetInstance().RootGroup.Folders.Add((FolderNode)newCategory);
+            MainViewModel.GetInstance().RootGroup.Folders.Add(newCategory);
 
             return newCategory;
         }
