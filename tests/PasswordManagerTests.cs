@@ -47,7 +47,7 @@ namespace Tests
             var editor = new PasswordManager.Windows.ViewModels.MainViewModel() { CurrentNode = target };
             editor.LoadVaults();
             editor.SelectedVault = editor.Vaults.Single(x => x.Name == "Login");
-            var fields = editor.Tree.Categories.SelectMany(x => x.Credentials).ToList();
+            var fields = editor.NewRecord.Categories.SelectMany(x => x.Credentials).ToList();
             fields.Single(x => x.Title == "Password").Value = password;
             if (user != null) fields.Single(x => x.Title == "User").Value = user;
             return editor.SaveRecord();

@@ -149,7 +149,7 @@ namespace PasswordManager
             if (record == null) return false;
             Document draft = RecordManager.NewVersion(record);
             RecordEditWindow window = new RecordEditWindow() { Owner = Application.Current.MainWindow };
-            window.ViewModel.LoadVault(draft);
+            window.ViewModel.LoadRecord(draft);
             if (window.ShowDialog() != true)
             {
                 RecordManager.DeleteRecord(draft);

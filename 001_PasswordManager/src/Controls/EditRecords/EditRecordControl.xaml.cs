@@ -35,7 +35,7 @@ namespace PasswordManager.Controls.EditRecords
         /// </summary>
         private void Btn_GenerateValue_Click(object sender, RoutedEventArgs e)
         {
-            var field = (DataContext as VaultViewModel)?.Vault.Categories.SelectMany(x => x.Credentials).FirstOrDefault(x => x.ContentType == "PASSWORD");
+            var field = (DataContext as VaultViewModel)?.Record.Categories.SelectMany(x => x.Credentials).FirstOrDefault(x => x.ContentType == "PASSWORD");
             PasswordGeneratorWindow window = new PasswordGeneratorWindow() { Owner = Window.GetWindow(this) };
             if (field != null && window.ShowDialog() == true)
             {

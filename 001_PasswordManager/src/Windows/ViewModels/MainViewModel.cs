@@ -30,12 +30,12 @@ namespace PasswordManager.Windows.ViewModels
         {
             get;set;
         }
-        public Document Tree
+        public Document NewRecord
         {
-            get { return tree; }
+            get { return newRecord; }
             set
             {
-                setProperty(ref tree, value, nameof(Tree));
+                setProperty(ref newRecord, value, nameof(NewRecord));
             }
         }
 
@@ -61,18 +61,18 @@ namespace PasswordManager.Windows.ViewModels
         private void UpdateSelectedVault()
         {
             LoadSections(SelectedVault);
-            Tree
+            NewRecord
                 .ApplyTemplate(SelectedVault);
-            Tree.Folder = CurrentNode;
+            NewRecord.Folder = CurrentNode;
 
             ValidateRequiredFields();
 
             SortedCategories.Clear();
-            SelectedCategory = Tree
+            SelectedCategory = NewRecord
                 .Categories
                 .FirstOrDefault(x => x.Name == "_DEFAULT_");
 
-            foreach (Category category in Tree
+            foreach (Category category in NewRecord
                 .Categories
                 .Where(x=>x.Name != "_DEFAULT_")
                 .OrderBy(x=> x.Position))
@@ -85,7 +85,7 @@ namespace PasswordManager.Windows.ViewModels
         public void ValidateRequiredFields()
         {
             bool result = true;
-            foreach(Category category in Tree
+            foreach(Category category in NewRecord
                 .Categories)
             {
                 int t = category.Credentials
@@ -134,8 +134,8 @@ namespace PasswordManager.Windows.ViewModels
             {
                 return null;
             }
-            Document record = RecordManager.AddRecord(CurrentNode, Tree.Name);
-            foreach (Category category in Tree.Categories.OrderBy(x => x.Position))
+            Document record = RecordManager.AddRecord(CurrentNode, NewRecord.Name);
+            foreach (Category category in NewRecord.Categories.OrderBy(x => x.Position))
             {
                 Category section = RecordManager.AddSection(record, category.Name);
                 foreach (Credential field in category.Credentials)
@@ -147,7 +147,7 @@ namespace PasswordManager.Windows.ViewModels
         }
 
         public ObservableCollection<Vault> Vaults { get; set; } = new ObservableCollection<Vault>();
-        private Document tree = new Document();
+        private Document newRecord = new Document();
         private Category selectedCategory = new Category();
 
         public ObservableCollection<Category> SortedCategories { get; set; } 

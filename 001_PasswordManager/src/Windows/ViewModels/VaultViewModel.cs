@@ -10,11 +10,11 @@ namespace PasswordManager.Windows.ViewModels
   : BindableBase
   {
     public FolderNode Selected { get; set; }
-    private Document vault = new Document();
-    public Document Vault
+    private Document record = new Document();
+    public Document Record
     {
-      get { return vault; }
-      set { setProperty(ref vault, value); }
+      get { return record; }
+      set { setProperty(ref record, value); }
     }
 
     private Category defaultProfile = new Category();
@@ -26,9 +26,9 @@ namespace PasswordManager.Windows.ViewModels
 
     public ObservableCollection<Category> Entries { get; set; } = new ObservableCollection<Category>();
 
-    public void LoadVault(Document document)
+    public void LoadRecord(Document document)
     {
-      this.Vault = document;
+      this.Record = document;
       DefaultProfile = document.Categories.FirstOrDefault(x => x.Name == "_DEFAULT_");
       Entries.Clear();
       foreach (var category in document.Categories.Where(x => x.Name != "_DEFAULT_").OrderBy(x => x.Position))
