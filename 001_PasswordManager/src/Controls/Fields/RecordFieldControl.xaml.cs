@@ -190,12 +190,12 @@ namespace PasswordManager.Controls.Fields
             /// PASSWORD or BINARY_FILE is shown as TEXT.
             /// </summary>
             public void UpdateFromRecord(
-                Credential record
+                Credential field
             )
             {
-                this.CurrentField = record;
+                this.CurrentField = field;
                 if (
-                    record.ContentType
+                    field.ContentType
                     == "PASSWORD"
                 )
                 {
@@ -204,7 +204,7 @@ namespace PasswordManager.Controls.Fields
                     // One asterisk per character, e.g. an 8-character value shows "********".
                     for (
                         int i = 0;
-                        i < record.Value.Length;
+                        i < field.Value.Length;
                         i++
                     )
                     {
@@ -212,7 +212,7 @@ namespace PasswordManager.Controls.Fields
                     }
                 }
                 else if (
-                    record.ContentType
+                    field.ContentType
                     == "BINARY_FILE"
                 )
                 {
@@ -223,7 +223,7 @@ namespace PasswordManager.Controls.Fields
                 {
                     this.ControlType = "TEXT";
                     this.DisplayText =
-                        record.Value;
+                        field.Value;
                 }
 
                 Console.WriteLine("controlType: " + this.ControlType);
