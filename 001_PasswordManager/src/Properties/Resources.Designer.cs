@@ -117,9 +117,9 @@ namespace PasswordManager.Properties {
         /// <summary>
         ///   Looks up a localized string similar to Deactivate this copy?.
         /// </summary>
-        public static string Questrion_DeactivateThisCopy {
+        public static string Question_DeactivateThisCopy {
             get {
-                return ResourceManager.GetString("Questrion_DeactivateThisCopy", resourceCulture);
+                return ResourceManager.GetString("Question_DeactivateThisCopy", resourceCulture);
             }
         }
 

@@ -57,7 +57,7 @@ namespace PasswordManager.Windows
         private void Deactivate_Click(object sender, RoutedEventArgs e)
         {
             if (MessageBoxResult.Yes ==
-                MessageBox.Show(PasswordManager.Properties.Resources.Questrion_DeactivateThisCopy, PasswordManager.Properties.Resources.AppTitle, MessageBoxButton.YesNo,
+                MessageBox.Show(PasswordManager.Properties.Resources.Question_DeactivateThisCopy, PasswordManager.Properties.Resources.AppTitle, MessageBoxButton.YesNo,
                     MessageBoxImage.Question))
             {
                 // After the file is removed, updateUI asks LicenseChecker again so the button,
