@@ -29,12 +29,7 @@ namespace Player
         public string TestFile = "";
         public bool IsTestInProgress = false;
         public string AnswerLetters = "ABCDEFGHIJKLMNOPQRSTUVWXYZ";
-        public double feadAnimationTime = 0.3;
-
-        public TestViewModel aSysTest
-        {
-            get { return ViewModel; }
-        }
+        public double fadeAnimationTime = 0.3;
 
         /// <summary>
         /// -1 lifts the trial limit of 5 questions: only for a valid licence.

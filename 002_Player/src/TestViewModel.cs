@@ -36,12 +36,6 @@ namespace Player
         /// </summary>
         public ObservableCollection<DataQuestion> dataQuestionList { get; set; } = new ObservableCollection<DataQuestion>();
 
-        public ObservableCollection<DataQuestion> Questions
-        {
-            get { return dataQuestionList; }
-            set { dataQuestionList = value; }
-        }
-
         public ObservableCollection<DataQuestion> markedQuestions { get; } = new ObservableCollection<DataQuestion>();
 
         private DataResults _dataResults;

@@ -2,7 +2,6 @@ using System.Windows;
 using System.Windows.Controls;
 using Player.ServiceClasses;
 using Player.DataClasses;
-using Player.classes;
 using System.Windows.Threading;
 using Player.Controls;
 namespace Player.Controls

@@ -3,7 +3,6 @@ using System.Windows.Controls;
 using Controls = System.Windows.Controls;
 using System.Windows.Media.Animation;
 using Player.DataClasses;
-using Player.classes;
 namespace Player.Controls
 {
     public partial class IntroControl : System.Windows.Controls.UserControl

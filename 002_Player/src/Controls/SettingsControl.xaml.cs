@@ -8,7 +8,6 @@ using System.Linq;
 using System.Windows.Resources;
 using Player.DataClasses;
 using Microsoft.Win32;
-using Player.classes;
 
 namespace Player.Controls
 {

@@ -190,14 +190,14 @@ namespace Player.ServiceClasses
         {
             ObservableCollection<DataClasses.DataQuestion> ret = new ObservableCollection<DataClasses.DataQuestion>();
             Random r = new Random();
-            for (int i = 0; i < CurrentApp.aSysTest.Questions.Count; i++)
+            for (int i = 0; i < CurrentApp.ViewModel.dataQuestionList.Count; i++)
             {
                 // Inside-out shuffle: item i goes to a random index 0..i, which gives every order
                 // equal chance. The property then receives a new collection object rather than the
                 // reordered old one.
-                ret.Insert(r.Next(0, i + 1), CurrentApp.aSysTest.Questions[i]);
+                ret.Insert(r.Next(0, i + 1), CurrentApp.ViewModel.dataQuestionList[i]);
             }
-            CurrentApp.aSysTest.Questions = ret;
+            CurrentApp.ViewModel.dataQuestionList = ret;
         }
 
         // alpha char for anser
@@ -438,12 +438,12 @@ namespace Player.ServiceClasses
         // fade away element
         public static void FadeOut(UIElement element)
         {
-            // Duration is CurrentApp.feadAnimationTime, in seconds. FillBehavior.Stop returns
+            // Duration is CurrentApp.fadeAnimationTime, in seconds. FillBehavior.Stop returns
             // opacity to its local value at the end.
             DoubleAnimation da = new DoubleAnimation()
             {
                 To = 0,
-                Duration = TimeSpan.FromSeconds(CurrentApp.feadAnimationTime),
+                Duration = TimeSpan.FromSeconds(CurrentApp.fadeAnimationTime),
                 FillBehavior = FillBehavior.Stop
             };
 
@@ -467,7 +467,7 @@ namespace Player.ServiceClasses
             DoubleAnimation da = new DoubleAnimation()
             {
                 To = 1,
-                Duration = TimeSpan.FromSeconds(CurrentApp.feadAnimationTime),
+                Duration = TimeSpan.FromSeconds(CurrentApp.fadeAnimationTime),
                 FillBehavior = FillBehavior.Stop
             };
 
