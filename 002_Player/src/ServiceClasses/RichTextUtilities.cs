@@ -73,7 +73,7 @@ namespace Player.ServiceClasses
                 tr.Load(ms1, from);
                 tr.Save(ms, to);
             }
-            catch (Exception ex) { }
+            catch (Exception) { }
 
             // Any load or save failure is swallowed, and the result is then whatever was written
             // before the failure, often an empty string.
@@ -81,7 +81,7 @@ namespace Player.ServiceClasses
         }
 
         // To display [to] format content at RichTextBox
-        public static void SetRichText(RichTextBox oRich, string content, string imgFormat = null)
+        public static void SetRichText(RichTextBox oRich, string content, string dataFormat = null)
         {
             // The box is cleared before the empty check, so empty content leaves it blank. After
             // the clear, Selection spans the whole document, so Load replaces everything.
@@ -89,12 +89,12 @@ namespace Player.ServiceClasses
             if ("" == content) return;
             try
             {
-                // The parameter names the data format despite its name; it defaults to RTF.
-                imgFormat = imgFormat == null ? DataFormats.Rtf : imgFormat;
+                // The data format defaults to RTF.
+                dataFormat = dataFormat == null ? DataFormats.Rtf : dataFormat;
                 MemoryStream ms = new System.IO.MemoryStream(System.Text.Encoding.UTF8.GetBytes(content));
-                oRich.Selection.Load(ms, imgFormat);
+                oRich.Selection.Load(ms, dataFormat);
             }
-            catch (Exception ex) { }
+            catch (Exception) { }
         }
 
         // current aplication Path
@@ -115,32 +115,32 @@ namespace Player.ServiceClasses
 
         // get displayed contents at richtextbox
         // RichTextBox rtb -------> [to]
-        public static string GetRichText(RichTextBox oRich, string imgFormat = null)
+        public static string GetRichText(RichTextBox oRich, string dataFormat = null)
         {
-            imgFormat = imgFormat == null ? DataFormats.Rtf : imgFormat;
+            dataFormat = dataFormat == null ? DataFormats.Rtf : dataFormat;
             TextRange tr = new TextRange(oRich.Document.ContentStart, oRich.Document.ContentEnd);
 
             // The Text format returns plain text directly; other formats are serialised and
             // decoded as UTF-8.
-            if (DataFormats.Text == imgFormat)
+            if (DataFormats.Text == dataFormat)
             {
                 return tr.Text;
             }
             else
             {
                 MemoryStream ms = new System.IO.MemoryStream();
-                tr.Save(ms, imgFormat);
+                tr.Save(ms, dataFormat);
                 return System.Text.Encoding.UTF8.GetString(ms.ToArray());
             }
         }
 
         // richtextbox's content to flow document
-        public static DataClasses.DataFlowDocument ToFlowDocument(string xaml, string imgFormat = null)
+        public static DataClasses.DataFlowDocument ToFlowDocument(string xaml, string dataFormat = null)
         {
             // Unlike SetRichText, the default format here is Xaml.
-            imgFormat = imgFormat == null ? DataFormats.Xaml : imgFormat;
+            dataFormat = dataFormat == null ? DataFormats.Xaml : dataFormat;
             RichTextBox oRich = new RichTextBox();
-            SetRichText(oRich, xaml, imgFormat);
+            SetRichText(oRich, xaml, dataFormat);
             DataClasses.DataFlowDocument ret = new DataClasses.DataFlowDocument();
             ret.set(oRich.Document);
             return ret;
@@ -339,9 +339,8 @@ namespace Player.ServiceClasses
                                             img.Height = maxWidth * ratio;
                                         }
                                         // The constructor with a TextPointer inserts the container
-                                        // into the document itself, so the variable is not needed
-                                        // afterwards.
-                                        InlineUIContainer newContainer = new InlineUIContainer(img, frontRange.Start);
+                                        // into the document itself.
+                                        new InlineUIContainer(img, frontRange.Start);
                                     }
                                     else
                                     {
@@ -357,7 +356,7 @@ namespace Player.ServiceClasses
                                         inline = para.Inlines.ElementAt(j);
                                         range = new TextRange(para.ContentStart, para.ContentEnd);
                                     }
-                                    catch (Exception ex) { }
+                                    catch (Exception) { }
                                 }
 
                                 else if (inline as Span != null)
@@ -402,7 +401,7 @@ namespace Player.ServiceClasses
                                                 img.Width = maxWidth;
                                                 img.Height = maxWidth * ratio;
                                             }
-                                            InlineUIContainer newContainer = new InlineUIContainer(img, frontRange.Start);
+                                            new InlineUIContainer(img, frontRange.Start);
                                         }
 
                                         try
@@ -410,7 +409,7 @@ namespace Player.ServiceClasses
                                             inSpan = span.Inlines.ElementAt(k);
                                             range = new TextRange(para.ContentStart, para.ContentEnd);
                                         }
-                                        catch (Exception ex) { }
+                                        catch (Exception) { }
                                     }
                                     // A pass that places no image would repeat unchanged, so the
                                     // markers left (unknown names, or in an earlier inline) stay.
