@@ -272,11 +272,11 @@ namespace Player
             this.DataContext = CurrentApp.ViewModel;
             CurrentApp.ViewModel.currentQuestion = null;
             CurrentApp.ViewModel.PrepareQuestions(CurrentApp.DataWork.MyFilter, CurrentApp.TestFile, CurrentApp.ViewModel.dataTestContext);
-            foreach (DataQuestion dq in CurrentApp.ViewModel.dataQuestionList)
+            foreach (DataQuestion question in CurrentApp.ViewModel.dataQuestionList)
             {
-                dq.userAnswer = "";
-                dq.result = "";
-                dq.isMarked = false;
+                question.userAnswer = "";
+                question.result = "";
+                question.isMarked = false;
             }
             GotoQuestion(0);
             if (0 < CurrentApp.ViewModel.dataTestContext.timeLimitMinutes && CurrentApp.ViewModel.dataSettings.isTimerOn)
@@ -418,22 +418,22 @@ namespace Player
             AnswersPanel.Children.Clear();
             if (dataContext.currentQuestion.type == QuestionType.MultipleChoiceMultipleSelection || dataContext.currentQuestion.type == QuestionType.MultipleChoiceSingleSelection)
             {
-                foreach (DataAnswer aq in dataContext.currentQuestion.answers)
+                foreach (DataAnswer answer in dataContext.currentQuestion.answers)
                 {
                     AnswerItemControl item = new AnswerItemControl();
 
-                    item.Tag = aq;
+                    item.Tag = answer;
                     item.clear();
 
                     if (CurrentApp.ViewModel.dataTestContext.testType == ToggleState.On)
                     {
-                        RichTextUtilities.SetRichText(item.richTextBoxExplanation, aq.answer, null);
-                        RichTextUtilities.InsertImages(item.richTextBoxExplanation, CurrentApp.ViewModel.dataTestContext, -1);
+                        RichTextUtilities.SetRichText(item.richTextBoxAnswer, answer.answer, null);
+                        RichTextUtilities.InsertImages(item.richTextBoxAnswer, CurrentApp.ViewModel.dataTestContext, -1);
                     }
                     else
                     {
-                        RichTextUtilities.SetRichText(item.richTextBoxExplanation, RichTextUtilities.ExtractXamlFromHtml(aq.answer), DataFormats.Xaml);
-                        RichTextUtilities.InsertImages(item.richTextBoxExplanation, CurrentApp.ViewModel.dataTestContext, -1);
+                        RichTextUtilities.SetRichText(item.richTextBoxAnswer, RichTextUtilities.ExtractXamlFromHtml(answer.answer), DataFormats.Xaml);
+                        RichTextUtilities.InsertImages(item.richTextBoxAnswer, CurrentApp.ViewModel.dataTestContext, -1);
                     }
 
                     item.textBlockNumber.Text = CurrentApp.AnswerLetters[AnswersPanel.Children.Count].ToString();
@@ -497,18 +497,18 @@ namespace Player
             ExhibitsPanel.Children.Clear();
             if (0 < dataContext.currentQuestion.GetExhibitCount())
             {
-                for (int a = 0; a < dataContext.currentQuestion.GetExhibitCount(); ++a)
+                for (int index = 0; index < dataContext.currentQuestion.GetExhibitCount(); ++index)
                 {
-                    Button b = new Button();
-                    b.Style = CurrentApp.Resources[StringDecoder.__ds("+bWGctf8oa68FVVNf+nq6w==")] as Style;
+                    Button button = new Button();
+                    button.Style = CurrentApp.Resources[StringDecoder.__ds("+bWGctf8oa68FVVNf+nq6w==")] as Style;
 
-                    Image i = new Image();
-                    i.Source = dataContext.currentQuestion.getExhibit(a);
-                    b.Content = i;
-                    b.Height = 44;
-                    b.HorizontalAlignment = System.Windows.HorizontalAlignment.Center;
-                    b.Click += new RoutedEventHandler(Exhibit_Click);
-                    ExhibitsPanel.Children.Add(b);
+                    Image image = new Image();
+                    image.Source = dataContext.currentQuestion.getExhibit(index);
+                    button.Content = image;
+                    button.Height = 44;
+                    button.HorizontalAlignment = System.Windows.HorizontalAlignment.Center;
+                    button.Click += new RoutedEventHandler(Exhibit_Click);
+                    ExhibitsPanel.Children.Add(button);
                 }
             }
 
@@ -555,27 +555,27 @@ namespace Player
             ShowTestView();
         }
 
-        private string FixCaseStudyImages(string theHTML)
+        private string FixCaseStudyImages(string html)
         {
-            string caseStudyWithImages = theHTML;
-            int i = caseStudyWithImages.IndexOf("[@_img_");
-            while (0 <= i)
+            string caseStudyWithImages = html;
+            int start = caseStudyWithImages.IndexOf("[@_img_");
+            while (0 <= start)
             {
-                int ii = caseStudyWithImages.IndexOf("_@]", i);
-                if (0 > ii)
+                int end = caseStudyWithImages.IndexOf("_@]", start);
+                if (0 > end)
                     break;
-                string x = caseStudyWithImages.Substring(i, (ii - i) + 3);
+                string marker = caseStudyWithImages.Substring(start, (end - start) + 3);
 
-                string y = x.Replace("[@_", "").Replace("_@]", "");
-                foreach (ContentImage csi in CurrentApp.ViewModel.dataTestContext.contentImages)
+                string imageName = marker.Replace("[@_", "").Replace("_@]", "");
+                foreach (ContentImage image in CurrentApp.ViewModel.dataTestContext.contentImages)
                 {
-                    if (csi.imageName == y)
+                    if (image.imageName == imageName)
                     {
-                        caseStudyWithImages = caseStudyWithImages.Replace(x, "<img src='data:image/png;base64," + ConversionHelper.ToBase64(csi.GetImageData()) + "' />");
+                        caseStudyWithImages = caseStudyWithImages.Replace(marker, "<img src='data:image/png;base64," + ConversionHelper.ToBase64(image.GetImageData()) + "' />");
                         break;
                     }
                 }
-                i = caseStudyWithImages.IndexOf("[@_img_", i + 1);
+                start = caseStudyWithImages.IndexOf("[@_img_", start + 1);
             }
 
             return caseStudyWithImages;
@@ -583,18 +583,18 @@ namespace Player
 
         private void Exhibit_Click(object sender, RoutedEventArgs e)
         {
-            Button b = sender as Button;
-            if (null == b)
+            Button button = sender as Button;
+            if (null == button)
                 return;
-            Image i = b.Content as Image;
-            if (ExhibitViewer.Visibility == Visibility.Visible && i.Source == ExhibitViewer.imageExhibit.Source)
+            Image image = button.Content as Image;
+            if (ExhibitViewer.Visibility == Visibility.Visible && image.Source == ExhibitViewer.imageExhibit.Source)
             {
                 HideOverlays();
             }
             else
             {
                 HideOverlays();
-                ExhibitViewer.imageExhibit.Source = i.Source;
+                ExhibitViewer.imageExhibit.Source = image.Source;
                 ExhibitViewer.Visibility = Visibility.Visible;
             }
         }
@@ -637,9 +637,9 @@ namespace Player
                     foreach (AnswerItemControl item in AnswersPanel.Children)
                     {
                         if (0 <= dataContext.currentQuestion.rightAnswers.IndexOf(item.textBlockNumber.Text))
-                            item.borderContainer.Visibility = Visibility.Visible;
+                            item.borderRightAnswer.Visibility = Visibility.Visible;
                         else
-                            item.borderContent.Visibility = Visibility.Visible;
+                            item.borderWrongAnswer.Visibility = Visibility.Visible;
                     }
                     ExplanationPanel.Tag = this;
                     ExplanationPanel.Visibility = Visibility.Visible;
@@ -651,8 +651,8 @@ namespace Player
         {
             foreach (AnswerItemControl item in AnswersPanel.Children)
             {
-                item.borderContainer.Visibility = Visibility.Collapsed;
-                item.borderContent.Visibility = Visibility.Collapsed;
+                item.borderRightAnswer.Visibility = Visibility.Collapsed;
+                item.borderWrongAnswer.Visibility = Visibility.Collapsed;
             }
             ExplanationPanel.Visibility = Visibility.Collapsed;
         }
@@ -701,9 +701,9 @@ namespace Player
 
             if (e.Key == Key.F1)
             {
-                HelpWindow hw = new HelpWindow();
-                hw.Owner = this;
-                hw.ShowDialog();
+                HelpWindow helpWindow = new HelpWindow();
+                helpWindow.Owner = this;
+                helpWindow.ShowDialog();
             }
 
             if (e.Key == Key.Escape)
@@ -815,14 +815,14 @@ namespace Player
             }
         }
 
-        private void KeyEventHandler_PanelAnswer(int checkValue)
+        private void KeyEventHandler_PanelAnswer(int index)
         {
-            if (checkValue < AnswersPanel.Children.Count)
+            if (index < AnswersPanel.Children.Count)
             {
-                AnswerItemControl c = (AnswersPanel.Children[checkValue] as AnswerItemControl);
-                if (null != c)
+                AnswerItemControl item = AnswersPanel.Children[index] as AnswerItemControl;
+                if (null != item)
                 {
-                    c.ToggleAnswer(c.buttonToggle, null);
+                    item.ToggleAnswer(item.buttonToggle, null);
                 }
             }
         }

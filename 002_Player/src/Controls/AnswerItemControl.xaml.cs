@@ -26,10 +26,10 @@ namespace Player.Controls
         {
             // In read-only mode clicks change nothing, which keeps a reviewed answer fixed.
             if (isReadOnly) return;
-            Button b = sender as Button;
-            if (b == null) return;
+            Button button = sender as Button;
+            if (button == null) return;
             // The button's Tag must carry the question; any other Tag makes the click do nothing.
-            DataClasses.DataQuestion dataQuestion = b.Tag as DataClasses.DataQuestion;
+            DataClasses.DataQuestion dataQuestion = button.Tag as DataClasses.DataQuestion;
             if (dataQuestion == null) return;
             // Single selection flips the radio button; every other type flips the check box.
             if (dataQuestion.type == DataClasses.QuestionType.MultipleChoiceSingleSelection)
