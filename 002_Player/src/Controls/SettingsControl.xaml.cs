@@ -30,19 +30,19 @@ namespace Player.Controls
 
 		private void VirtualExamButton_Click(object sender, RoutedEventArgs e)
 		{
-			var appHandlerFunc = this.DataContext as TestViewModel;
-			if(appHandlerFunc == null) return;
-			appHandlerFunc.MainWindowInstance.questionPanel.Margin = new Thickness(50,50,30,14);
-			appHandlerFunc.isPracticeExamType = false;
+			var viewModel = this.DataContext as TestViewModel;
+			if(viewModel == null) return;
+			viewModel.MainWindowInstance.questionPanel.Margin = new Thickness(50,50,30,14);
+			viewModel.isPracticeExamType = false;
 			StartExam();
 		}
 
 		private void PracticeExamButton_Click(object sender, RoutedEventArgs e)
 		{  
-			var appHandlerFunc = this.DataContext as TestViewModel;
-			if (appHandlerFunc == null) return;
-			appHandlerFunc.MainWindowInstance.questionPanel.Margin = new Thickness(50, 50, 120, 14);
-			appHandlerFunc.isPracticeExamType = true;
+			var viewModel = this.DataContext as TestViewModel;
+			if (viewModel == null) return;
+			viewModel.MainWindowInstance.questionPanel.Margin = new Thickness(50, 50, 120, 14);
+			viewModel.isPracticeExamType = true;
 			StartExam();
 		}
 
@@ -58,19 +58,19 @@ namespace Player.Controls
 		/// Start Exam
 		/// </summary>
 		private void StartExam(){
-			var appHandlerFunc = this.DataContext as TestViewModel;
-			if(appHandlerFunc == null) return;
+			var viewModel = this.DataContext as TestViewModel;
+			if(viewModel == null) return;
 			// Without the -1 mode, at most the first 5 matching questions are collected. With it,
 			// the cap is the total of all exams, e.g. 30 + 20 = 50.
-			int questionsPerPage = 5;
+			int maxQuestions = 5;
 			if(-1 == CurrentApp.questionLimitMode){
-				questionsPerPage = 0;
-				foreach(DataExam dr in CurrentApp.ViewModel.dataTestContext.exams)
-					questionsPerPage+=dr.questions.Count;
+				maxQuestions = 0;
+				foreach(DataExam exam in CurrentApp.ViewModel.dataTestContext.exams)
+					maxQuestions+=exam.questions.Count;
 			}			
-			appHandlerFunc.dataSettings.SaveSettings();
-			appHandlerFunc.markedQuestions.Clear();
-			appHandlerFunc.dataQuestionList.Clear();
+			viewModel.dataSettings.SaveSettings();
+			viewModel.markedQuestions.Clear();
+			viewModel.dataQuestionList.Clear();
 			var displayNumbers = new ObservableCollection<int>();// Display list
 			var questionIds = new ObservableCollection<int>();// Question list
 			if(this.RadioExam.IsChecked.Value){
@@ -78,44 +78,44 @@ namespace Player.Controls
 				var item = this.ExamComboBox.SelectedItem as DataExam;
 				// No exam selected: no questions, so the test is not started.
 				if(item == null) return;
-				foreach (var x in item.questions){
+				foreach (var question in item.questions){
 					qcount++;
 					// The cap is applied before shuffling, so shuffling only reorders the
 					// questions already collected.
-					if(qcount > questionsPerPage) continue;
+					if(qcount > maxQuestions) continue;
 					// Only exam mode copies the case study; section mode leaves it as it was.
-					x.examCaseStudy = item.caseStudy;
-					questionIds.Add(x.id);
+					question.examCaseStudy = item.caseStudy;
+					questionIds.Add(question.id);
 				}
 			}else{
 				int qcount = 0;
 
-				foreach(var dr in appHandlerFunc.dataTestContext.exams){
-					foreach (var x in dr.questions){
-						foreach (DataSection xi in this.SectionListBox.Items){
-							if(xi.name == x.section.name && xi.isChecked){
+				foreach(var exam in viewModel.dataTestContext.exams){
+					foreach (var question in exam.questions){
+						foreach (DataSection section in this.SectionListBox.Items){
+							if(section.name == question.section.name && section.isChecked){
 								qcount++;
-								if(qcount > questionsPerPage) continue;
-								questionIds.Add(x.id);
+								if(qcount > maxQuestions) continue;
+								questionIds.Add(question.id);
 							}
 						}
 					}
 				}
 			}
 			
-			if(appHandlerFunc.dataSettings.isRandomQuestions){
+			if(viewModel.dataSettings.isRandomQuestions){
 				ListExtensions.Shuffle<int>(questionIds);
 			}
 			// The limit applies only if it is smaller. With 40 ids, a limit of 25 takes 25 and a
 			// limit of 60 takes 40.
-			questionsPerPage = questionIds.Count;
-			if(appHandlerFunc.dataSettings.isLimitQuestions){
-				if(questionsPerPage>appHandlerFunc.dataSettings.limitQuestions &&
-					appHandlerFunc.dataSettings.limitQuestions < questionIds.Count)
-					questionsPerPage = appHandlerFunc.dataSettings.limitQuestions;
+			maxQuestions = questionIds.Count;
+			if(viewModel.dataSettings.isLimitQuestions){
+				if(maxQuestions>viewModel.dataSettings.limitQuestions &&
+					viewModel.dataSettings.limitQuestions < questionIds.Count)
+					maxQuestions = viewModel.dataSettings.limitQuestions;
             }
-            for (int i = 0; i < questionsPerPage; i++){
-				var question = appHandlerFunc.dataTestContext.questionById(questionIds[i]);
+            for (int i = 0; i < maxQuestions; i++){
+				var question = viewModel.dataTestContext.questionById(questionIds[i]);
 				if(question!=null){
 					// Question objects are reused between runs, so answers, results and marks from
 					// the last test are reset.
@@ -123,20 +123,20 @@ namespace Player.Controls
 					question.number = (i+1).ToString();
 					question.result = "";
 					question.isMarked = false;
-					appHandlerFunc.dataQuestionList.Add(question);
+					viewModel.dataQuestionList.Add(question);
 					displayNumbers.Add(i+1);
 				}
             }
-            if (appHandlerFunc.dataSettings.isRandomAnswers){
-				foreach (var x in appHandlerFunc.dataQuestionList){
-					if(1 < x.answers.Count)
-						x.answersShuffle();
+            if (viewModel.dataSettings.isRandomAnswers){
+				foreach (var question in viewModel.dataQuestionList){
+					if(1 < question.answers.Count)
+						question.answersShuffle();
 				}
             }
             // With no questions the test is not started and the panel stays as it is.
-            if(appHandlerFunc.dataQuestionList.Count == 0) {
+            if(viewModel.dataQuestionList.Count == 0) {
             }else{					
-				appHandlerFunc.MainWindowInstance.StartNewTest();
+				viewModel.MainWindowInstance.StartNewTest();
 			}
         }
     }
