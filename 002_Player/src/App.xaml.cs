@@ -2,7 +2,6 @@ using System;
 using System.Reflection;
 using System.Windows;
 using System.Windows.Threading;
-using Player.DataClasses;
 using RenneVan;
 using RenneVan.AIS;
 

@@ -1,9 +1,5 @@
 using System.Windows;
 using System.Windows.Controls;
-using Player.ServiceClasses;
-using Player.DataClasses;
-using System.Windows.Threading;
-using Player.Controls;
 namespace Player.Controls
 {
     public partial class ExhibitControl : UserControl

@@ -1,8 +1,3 @@
-using System.Windows;
-using System.Windows.Controls;
-using Controls = System.Windows.Controls;
-using System.Windows.Media.Animation;
-using Player.DataClasses;
 namespace Player.Controls
 {
     public partial class IntroControl : System.Windows.Controls.UserControl

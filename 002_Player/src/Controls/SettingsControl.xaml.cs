@@ -1,13 +1,9 @@
 using System;
 using System.Windows;
 using System.Windows.Controls;
-using Player.Controls;
 using System.Collections.ObjectModel;
 using Player.ServiceClasses;
-using System.Linq;
-using System.Windows.Resources;
 using Player.DataClasses;
-using Microsoft.Win32;
 
 namespace Player.Controls
 {

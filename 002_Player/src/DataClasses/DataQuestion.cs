@@ -2,7 +2,6 @@ using System.Collections.ObjectModel;
 using System.Windows.Media;
 using System.Windows.Media.Imaging;
 using Player.ServiceClasses;
-using RenneVan;
 
 namespace Player.DataClasses
 {

@@ -1,10 +1,5 @@
 using System;
-using System.Xml.Serialization;
-using Ionic.Zip;
 using System.Collections.ObjectModel;
-using Player.ServiceClasses;
-using Newtonsoft.Json;
-using System.Windows;
 
 namespace Player.DataClasses
 {
