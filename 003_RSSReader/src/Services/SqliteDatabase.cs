@@ -75,11 +75,11 @@ namespace RSSReader.Services
             try
             {
                 this.strError = "";
-                using (SQLiteCommand sQLiteCommand = this.sqlConnection.CreateCommand())
+                using (SQLiteCommand command = this.sqlConnection.CreateCommand())
                 {
-                    sQLiteCommand.CommandText = query;
-                    this.debugQuery(sQLiteCommand);
-                    sQLiteCommand.ExecuteNonQuery();
+                    command.CommandText = query;
+                    this.debugQuery(command);
+                    command.ExecuteNonQuery();
                 }
             }
             catch (Exception ex)
@@ -98,17 +98,17 @@ namespace RSSReader.Services
             try
             {
                 this.strError = "";
-                using (SQLiteCommand sQLiteCommand = this.sqlConnection.CreateCommand())
+                using (SQLiteCommand command = this.sqlConnection.CreateCommand())
                 {
-                    sQLiteCommand.CommandText = query;
+                    command.CommandText = query;
                     string[] allKeys = paramsValue.AllKeys;
                     for (int i = 0; i < allKeys.Length; i++)
                     {
                         string name = allKeys[i];
-                        sQLiteCommand.Parameters.AddWithValue(name, paramsValue[name]);
+                        command.Parameters.AddWithValue(name, paramsValue[name]);
                     }
-                    this.debugQuery(sQLiteCommand);
-                    sQLiteCommand.ExecuteNonQuery();
+                    this.debugQuery(command);
+                    command.ExecuteNonQuery();
                 }
             }
             catch (Exception ex)
@@ -129,22 +129,22 @@ namespace RSSReader.Services
             {
                 this.strError = "";
                 DataTable dataTable = new DataTable();
-                using (SQLiteCommand sQLiteCommand = this.sqlConnection.CreateCommand())
+                using (SQLiteCommand command = this.sqlConnection.CreateCommand())
                 {
-                    sQLiteCommand.CommandText = query;
+                    command.CommandText = query;
                     if (paramsValue != null)
                     {
                         string[] allKeys = paramsValue.AllKeys;
                         for (int i = 0; i < allKeys.Length; i++)
                         {
                             string name = allKeys[i];
-                            sQLiteCommand.Parameters.AddWithValue(name, paramsValue[name]);
+                            command.Parameters.AddWithValue(name, paramsValue[name]);
                         }
                     }
-                    this.debugQuery(sQLiteCommand);
-                    SQLiteDataAdapter sQLiteDataAdapter = new SQLiteDataAdapter(sQLiteCommand);
+                    this.debugQuery(command);
+                    SQLiteDataAdapter adapter = new SQLiteDataAdapter(command);
                     DataSet dataSet = new DataSet();
-                    sQLiteDataAdapter.Fill(dataSet);
+                    adapter.Fill(dataSet);
                     // Only the first result set is returned; a query without a result set makes
                     // Tables[0] throw and the method returns null.
                     dataTable = dataSet.Tables[0];
@@ -169,17 +169,17 @@ namespace RSSReader.Services
             {
                 this.strError = "";
 
-                using (SQLiteCommand sQLiteCommand = this.sqlConnection.CreateCommand())
+                using (SQLiteCommand command = this.sqlConnection.CreateCommand())
                 {
-                    sQLiteCommand.CommandText = query;
+                    command.CommandText = query;
                     string[] allKeys = paramsValue.AllKeys;
                     for (int i = 0; i < allKeys.Length; i++)
                     {
                         string name = allKeys[i];
-                        sQLiteCommand.Parameters.AddWithValue(name, paramsValue[name]);
+                        command.Parameters.AddWithValue(name, paramsValue[name]);
                     }
-                    this.debugQuery(sQLiteCommand);
-                    result = Convert.ToInt32(sQLiteCommand.ExecuteScalar().ToString());
+                    this.debugQuery(command);
+                    result = Convert.ToInt32(command.ExecuteScalar().ToString());
                     return result;
                 }
             }
@@ -200,29 +200,29 @@ namespace RSSReader.Services
             try
             {
                 this.strError = "";
-                using (SQLiteCommand sQLiteCommand = this.sqlConnection.CreateCommand())
+                using (SQLiteCommand command = this.sqlConnection.CreateCommand())
                 {
-                    sQLiteCommand.CommandText = query;
+                    command.CommandText = query;
                     string[] allKeys = paramsValue.AllKeys;
                     for (int i = 0; i < allKeys.Length; i++)
                     {
                         string name = allKeys[i];
-                        sQLiteCommand.Parameters.AddWithValue(name, paramsValue[name]);
+                        command.Parameters.AddWithValue(name, paramsValue[name]);
                     }
-                    this.debugQuery(sQLiteCommand);
-                    using (SQLiteDataReader sQLiteDataReader = sQLiteCommand.ExecuteReader())
+                    this.debugQuery(command);
+                    using (SQLiteDataReader reader = command.ExecuteReader())
                     {
                         using (MemoryStream memoryStream = new MemoryStream())
                         {
-                            while (sQLiteDataReader.Read())
+                            while (reader.Read())
                             {
-                                byte[] array = this.readBlobData(sQLiteDataReader);
-                                if (array.Length != 0)
+                                byte[] blob = this.readBlobData(reader);
+                                if (blob.Length != 0)
                                 {
-                                    memoryStream.Write(array, 0, array.Length);
+                                    memoryStream.Write(blob, 0, blob.Length);
                                 }
                             }
-                            sQLiteDataReader.Close();
+                            reader.Close();
                             blobData = memoryStream.ToArray();
                         }
                     }
@@ -248,17 +248,17 @@ namespace RSSReader.Services
             }
             // The blob is read in 2048-byte chunks at a growing offset; a 5000-byte blob takes
             // reads of 2048, 2048 and 904 bytes.
-            int num = 2048;
-            byte[] array = new byte[num];
-            long num2 = 0L;
-            long num3 = 0L;
+            int chunkSize = 2048;
+            byte[] buffer = new byte[chunkSize];
+            long bytesRead = 0L;
+            long offset = 0L;
             byte[] result;
             using (MemoryStream memoryStream = new MemoryStream())
             {
-                while ((num2 = reader.GetBytes(0, num3, array, 0, array.Length)) > 0L)
+                while ((bytesRead = reader.GetBytes(0, offset, buffer, 0, buffer.Length)) > 0L)
                 {
-                    memoryStream.Write(array, 0, (int)num2);
-                    num3 += num2;
+                    memoryStream.Write(buffer, 0, (int)bytesRead);
+                    offset += bytesRead;
                 }
                 result = memoryStream.ToArray();
             }
@@ -273,20 +273,20 @@ namespace RSSReader.Services
             try
             {
                 this.strError = "";
-                using (SQLiteCommand sQLiteCommand = this.sqlConnection.CreateCommand())
+                using (SQLiteCommand command = this.sqlConnection.CreateCommand())
                 {
-                    sQLiteCommand.CommandText = query;
+                    command.CommandText = query;
                     string[] allKeys = paramsValue.AllKeys;
                     for (int i = 0; i < allKeys.Length; i++)
                     {
                         string name = allKeys[i];
-                        sQLiteCommand.Parameters.AddWithValue(name, paramsValue[name]);
+                        command.Parameters.AddWithValue(name, paramsValue[name]);
                     }
                     // The blob parameter is added last, so blobField must name a placeholder in
                     // the query and not one of the keys already added.
-                    sQLiteCommand.Parameters.AddWithValue(blobField, blobBytes);
-                    this.debugQuery(sQLiteCommand);
-                    return sQLiteCommand.ExecuteNonQuery() > 0;
+                    command.Parameters.AddWithValue(blobField, blobBytes);
+                    this.debugQuery(command);
+                    return command.ExecuteNonQuery() > 0;
                 }
             }
             catch (Exception e)
@@ -299,17 +299,17 @@ namespace RSSReader.Services
         /*
             Вывод в консоль дебага по выполаемому запросу sqlite
         */
-        public void debugQuery(SQLiteCommand sQLiteCommand)
+        public void debugQuery(SQLiteCommand command)
         {
-            string text = sQLiteCommand.CommandText;
-            foreach (SQLiteParameter sQLiteParameter in sQLiteCommand.Parameters)
+            string sql = command.CommandText;
+            foreach (SQLiteParameter parameter in command.Parameters)
             {
-                string text2 = sQLiteParameter.Value is string ? "'" : "";
+                string quote = parameter.Value is string ? "'" : "";
                 // Values are pasted into the text only for the log; the command still runs with
                 // real parameters.
-                text = text.Replace(sQLiteParameter.ParameterName.ToString(), text2 + sQLiteParameter.Value?.ToString() + text2);
+                sql = sql.Replace(parameter.ParameterName.ToString(), quote + parameter.Value?.ToString() + quote);
             }
-            Console.WriteLine(string.Format("{0} SQL QUERY:\r\n{1}", DateTime.Now, text));
+            Console.WriteLine(string.Format("{0} SQL QUERY:\r\n{1}", DateTime.Now, sql));
         }
         /*
          * ошибка выполнения запроса
@@ -333,9 +333,9 @@ namespace RSSReader.Services
                     itemId.ToString()
                 }
             };
-            int num = SqliteDatabase.sqlite.executeScalar(query, paramsValue);
+            int count = SqliteDatabase.sqlite.executeScalar(query, paramsValue);
             // A failed count returns -1, which this treats as existing.
-            return num != 0;
+            return count != 0;
         }
 
         public bool execSql(string query, System.Collections.Generic.Dictionary<string, object> paramsValue)
@@ -343,15 +343,15 @@ namespace RSSReader.Services
             try
             {
                 this.strError = "";
-                using (SQLiteCommand sQLiteCommand = this.sqlConnection.CreateCommand())
+                using (SQLiteCommand command = this.sqlConnection.CreateCommand())
                 {
-                    sQLiteCommand.CommandText = query;
+                    command.CommandText = query;
                     foreach (var paramName in paramsValue.Keys)
                     {
-                        sQLiteCommand.Parameters.AddWithValue(paramName, paramsValue[paramName]);
+                        command.Parameters.AddWithValue(paramName, paramsValue[paramName]);
                     }
-                    this.debugQuery(sQLiteCommand);
-                    return sQLiteCommand.ExecuteNonQuery() > 0;
+                    this.debugQuery(command);
+                    return command.ExecuteNonQuery() > 0;
 
                 }
             }
