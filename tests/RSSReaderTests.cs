@@ -70,7 +70,7 @@ namespace Tests
             Assert.Equal("City", loadedChannel.itemTitle);
             Assert.Equal(new[] { "Newer", "New", "Old" }, loadedChannel.dataNews.Select(x => x.dataTitle));
             Assert.Equal(new DateTime(2026, 3, 1), loadedChannel.dataNews[0].dataPublishedDate);
-            Assert.Same(loadedChannel, loadedChannel.dataNews[0].theChannel);
+            Assert.Same(loadedChannel, loadedChannel.dataNews[0].dataChannel);
             Assert.Equal(2, loadedChannel.newCount);
             Assert.Equal(2, loadedNews.newCount);
             Assert.Equal(2, model.RootFolder.newCount);

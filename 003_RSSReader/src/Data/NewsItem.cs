@@ -29,11 +29,5 @@ namespace RSSReader.Data
         }
 
         public Channel dataChannel { get; set; }
-
-        public Channel theChannel
-        {
-            get { return dataChannel; }
-            set { dataChannel = value; }
-        }
     }
 }

@@ -20,7 +20,7 @@ namespace RSSReader.Services.AppManager
         public static void hideNewsItem(RSSReader.Data.NewsItem dataNews)
         {
             dataNews.isDeleted = true;
-            dataNews.theChannel.dataNews.Remove(dataNews);           
+            dataNews.dataChannel.dataNews.Remove(dataNews);           
 
             RSSReader.Data.MainViewModel.Instance.currentList.Remove(dataNews);
 

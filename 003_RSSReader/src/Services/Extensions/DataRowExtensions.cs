@@ -62,12 +62,12 @@ namespace RSSReader.Services.Extensions
         public static float ParseFloat(string theString)
         {
             float theValue = 0f;
-            string x = CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator;
-            string astring = CultureInfo.CurrentCulture.NumberFormat.NumberGroupSeparator;
+            string decimalSeparator = CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator;
+            string groupSeparator = CultureInfo.CurrentCulture.NumberFormat.NumberGroupSeparator;
 
-            theString = theString.Replace(astring, "");
+            theString = theString.Replace(groupSeparator, "");
 
-            theString = theString.Replace(x, ".");
+            theString = theString.Replace(decimalSeparator, ".");
             float.TryParse(theString, NumberStyles.Float, CultureInfo.InvariantCulture, out theValue);
 
             return theValue;
@@ -81,11 +81,11 @@ namespace RSSReader.Services.Extensions
         public static double ParseDouble(string theString)
         {
             double theValue = 0;
-            string x = CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator;
-            string astring = CultureInfo.CurrentCulture.NumberFormat.NumberGroupSeparator;
-            theString = theString.Replace(astring, "");
+            string decimalSeparator = CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator;
+            string groupSeparator = CultureInfo.CurrentCulture.NumberFormat.NumberGroupSeparator;
+            theString = theString.Replace(groupSeparator, "");
 
-            theString = theString.Replace(x, ".");
+            theString = theString.Replace(decimalSeparator, ".");
             double.TryParse(theString, NumberStyles.Float, CultureInfo.InvariantCulture, out theValue);
             return theValue;
         }

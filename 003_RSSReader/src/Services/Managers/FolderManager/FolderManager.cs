@@ -37,20 +37,20 @@ namespace RSSReader.Services.Managers.FolderManager
 
         public static void detachFolderFromFolder(Folder theSourceFolder)
         {
-            var theParrent = theSourceFolder.parentObject;
-            if (theParrent != null)
+            var theParent = theSourceFolder.parentObject;
+            if (theParent != null)
             {
-                theParrent.Children.Remove(theSourceFolder);
+                theParent.Children.Remove(theSourceFolder);
                 theSourceFolder.parentObject = null;
             }
         }
 
         public static void detachChannelFromFolder(Channel theChannel)
         {
-            var theParrent = theChannel.parentObject;
-            if (theParrent != null)
+            var theParent = theChannel.parentObject;
+            if (theParent != null)
             {
-                theParrent.Children.Remove(theChannel);
+                theParent.Children.Remove(theChannel);
                 theChannel.parentObject = null;
             }
         }
@@ -89,10 +89,10 @@ namespace RSSReader.Services.Managers.FolderManager
             foreach (var item in theFolder.Children.Where(x => x is Channel))
             {                
                 var theChannel = (Channel)item;
-                foreach (var item2 in theChannel.dataNews.Where(x => x.isReaded != isReaded))
+                foreach (var newsItem in theChannel.dataNews.Where(x => x.isReaded != isReaded))
                 {
-                    item2.isReaded = isReaded;
-                    RSSReader.Services.Repositories.ItemRepository.updateItem(item2);
+                    newsItem.isReaded = isReaded;
+                    RSSReader.Services.Repositories.ItemRepository.updateItem(newsItem);
                 }
             }
             foreach (var item in theFolder.Children.Where(x => x is Folder))
