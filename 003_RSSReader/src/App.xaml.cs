@@ -3,7 +3,6 @@ using System.Reflection;
 using System.Windows;
 using System.Windows.Threading;
 using RSSReader.Data;
-using RSSReader.Services;
 using RenneVan;
 
 namespace RSSReader

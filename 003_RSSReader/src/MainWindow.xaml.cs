@@ -6,8 +6,6 @@ using System.Diagnostics;
 using RSSReader.Data;
 using RSSReader.Services;
 using RSSReader.Windows;
-using RSSReader.Controls;
-using RenneVan;
 
 namespace RSSReader
 {

@@ -1,8 +1,6 @@
-using CodeHollow.FeedReader;
 using System;
 using System.Collections.Generic;
 using System.Data;
-using System.Data.SQLite;
 using System.Linq;
 
 

@@ -7,7 +7,6 @@ using System.IO;
 using RSSReader.Data;
 using RSSReader.Services.Repositories;
 using System.Collections.Concurrent;
-using System.Threading;
 using System.Linq;
 
 namespace RSSReader.Services

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Specialized;
 using System.Data;
 using System.Data.SQLite;
-using System.Windows;
 using System.IO;
 
 namespace RSSReader.Services

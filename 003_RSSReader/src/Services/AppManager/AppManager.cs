@@ -1,6 +1,3 @@
-using HtmlAgilityPack;
-using RSSReader.Services.Repositories;
-
 namespace RSSReader.Services.AppManager
 {
     public class AppManager
