@@ -4,7 +4,7 @@ using System.Windows.Controls;
 namespace PasswordManager.Controls.Fields
 {
     /// <summary>
-    /// Edits a TEXT field whose template field lists options (its Options): one of them is chosen.
+    /// Edits a TEXT field whose template field lists Options: one of them is chosen.
     /// </summary>
     public partial class LinesFieldControl : UserControl
     {
